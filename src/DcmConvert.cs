@@ -1,4 +1,3 @@
-using Melvevan.WS.Service.Entity.DcmEntity;
 using System;
 
 namespace Melvevan.WS.Renderer

@@ -1,4 +1,3 @@
-using Melvevan.WS.Service.Entity.DcmEntity;
 using System;
 using System.Collections.Generic;
 
