@@ -112,7 +112,7 @@ namespace Melvevan.WS.Renderer
             DcmCornerConfigTempList.Add(new DcmCornerConfigTemp("Patient Orientation", null, "PatientPosition", CornerNames.RightTop));
 
             DcmCornerConfigTempList.Add(new DcmCornerConfigTemp("Scan Type", null, "ScanSeriesType", CornerNames.LeftBottom));
-            DcmCornerConfigTempList.Add(new DcmCornerConfigTemp("kV", "kV", "kvp", CornerNames.LeftBottom));
+            DcmCornerConfigTempList.Add(new DcmCornerConfigTemp("kV", "kV", "KVP", CornerNames.LeftBottom));
             DcmCornerConfigTempList.Add(new DcmCornerConfigTemp("mA and Rotation Time", "mA", "ma", CornerNames.LeftBottom));
             DcmCornerConfigTempList.Add(new DcmCornerConfigTemp("Tube Position", "Tube", "TubePosition", CornerNames.LeftBottom));
             // Property must match the member name used for lookup, so names here are kept exactly

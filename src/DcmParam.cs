@@ -45,6 +45,7 @@ namespace Melvevan.WS.Renderer
 			ExposureTime = dataset.GetSingleValueOrDefault<string>(DicomTag.ExposureTime, "").TrimEnd('\0');
 			Exposure = dataset.GetSingleValueOrDefault<string>(DicomTag.Exposure, "").TrimEnd('\0');
 			InstanceNumber = dataset.GetSingleValueOrDefault<string>(DicomTag.InstanceNumber, "").TrimEnd('\0');
+			ImageNumber = InstanceNumber;
 
 			// The pixel-layout defaults describe a single-sample, 16-bit signed image when the
 			// tags are missing.
@@ -65,6 +66,7 @@ namespace Melvevan.WS.Renderer
 			SeriesTime = dataset.GetSingleValueOrDefault<string>(DicomTag.SeriesTime, "").TrimEnd('\0');
 			KVP = dataset.GetSingleValueOrDefault<string>(DicomTag.KVP, "").TrimEnd('\0');
 			XRayTubeCurrent = dataset.GetSingleValueOrDefault<string>(DicomTag.XRayTubeCurrent, "").TrimEnd('\0');
+			ma = XRayTubeCurrent;
 			ExposureTime = dataset.GetSingleValueOrDefault<string>(DicomTag.ExposureTime, "").TrimEnd('\0');
 			InstitutionName = dataset.GetSingleValueOrDefault<string>(DicomTag.InstitutionName, "").TrimEnd('\0');
 			PatientName = dataset.GetSingleValueOrDefault<string>(DicomTag.PatientName, "").TrimEnd('\0');

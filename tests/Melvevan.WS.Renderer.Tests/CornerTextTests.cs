@@ -1,8 +1,7 @@
 using System;
-using System.Collections.Generic;
-using Autofac;
+using System.IO;
+using Dicom;
 using Melvevan.WS.Renderer;
-using Melvevan.WS.Service;
 using Xunit;
 
 namespace Melvevan.WS.Renderer.Tests
@@ -10,11 +9,48 @@ namespace Melvevan.WS.Renderer.Tests
     public class CornerTextTests
     {
         [Fact]
-        public void CornerConfig_FromTheContainer_GivesTheCornersNamesInTableOrder()
+        public void CornerInfosModel_FromACtFile_GivesTheFourCornersLines()
         {
-            ICornerConfig config = ContainerManager.GetContainer().Resolve<ICornerConfig>();
-            Assert.Equal(new List<string> { "PatientID", "SeriesNumber", "PatientName", "Gender", "ContrastBolusAgent" }, config.Get("CT", "LT"));
-            Assert.Empty(config.Get("CT", "XX"));
+            string folder = Path.Combine(Path.GetTempPath(), "corner-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            var elements = DicomTestFiles.ImageElements(2, 2);
+            elements.AddRange(new (DicomTag, string, object)[]
+            {
+                (DicomTag.Modality, "CS", "CT"),
+                (DicomTag.StudyInstanceUID, "UI", "1.2.3"),
+                (DicomTag.SeriesInstanceUID, "UI", "1.2.3.4"),
+                (DicomTag.PatientName, "PN", "DOE^JOHN"),
+                (DicomTag.PatientID, "LO", "P123"),
+                (DicomTag.PatientSex, "CS", "M"),
+                (DicomTag.PatientAge, "AS", "045Y"),
+                (DicomTag.SeriesNumber, "IS", "3"),
+                (DicomTag.InstanceNumber, "IS", "5"),
+                (DicomTag.InstitutionName, "LO", "General"),
+                (DicomTag.AcquisitionDate, "DA", "20200115"),
+                (DicomTag.AcquisitionTime, "TM", "142530"),
+                (DicomTag.KVP, "DS", "120"),
+                (DicomTag.XRayTubeCurrent, "IS", "200"),
+                (DicomTag.WindowWidth, "DS", "400"),
+                (DicomTag.WindowCenter, "DS", "40"),
+            });
+            DicomTestFiles.Write(Path.Combine(folder, "1.dcm"), elements, DicomTestFiles.Bytes(1, 2, 3, 4));
+
+            CornerInfosModel model = new CornerInfosModel(folder);
+            model.DicomParas.ImageCount = 120;
+
+            Assert.Equal("P123\r\n3 5/120\r\nDOE^JOHN\r\nM/045Y", model.GetLTInfo());
+            Assert.Contains("General", model.GetRTInfo());
+            Assert.Contains("01/15/2020", model.GetRTInfo());
+            Assert.Contains("14:25:30", model.GetRTInfo());
+            Assert.Contains("120 KV", model.GetLBInfo());
+            Assert.Contains("mA 200", model.GetLBInfo());
+            Assert.Contains("W/L: 400 40", model.GetRBInfo());
+        }
+
+        [Fact]
+        public void GetLTNameArr_GivesTheLeftTopNamesThroughTheContainer()
+        {
+            Assert.Equal(new[] { "PatientID", "SeriesNumber", "PatientName", "Gender", "ContrastBolusAgent" }, CornerInfosModel.GetLTNameArr());
         }
 
         [Fact]
