@@ -1,11 +1,25 @@
-// Stand-in for Kitware's ActiViz .NET wrapper of VTK (a renderer, not rebuilt here).
+// Stand-in for Kitware's ActiViz .NET wrapper of VTK (a renderer, not rebuilt here): keeps its
+// target reduction; no decimation is done, the output stays empty.
 namespace Kitware.VTK
 {
-    public class vtkDecimatePro : vtkAlgorithm
+    public class vtkDecimatePro : vtkPolyDataAlgorithm
     {
+        private double targetReduction = 0.9;
+
         public static vtkDecimatePro New()
         {
             return new vtkDecimatePro();
+        }
+
+        public void SetTargetReduction(double r)
+        {
+            targetReduction = r;
+            Modified();
+        }
+
+        public double GetTargetReduction()
+        {
+            return targetReduction;
         }
     }
 }

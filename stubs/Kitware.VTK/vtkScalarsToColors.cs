@@ -1,11 +1,10 @@
-// Stand-in for Kitware's ActiViz .NET wrapper of VTK (a renderer, not rebuilt here).
+// Stand-in for Kitware's ActiViz .NET wrapper of VTK (a renderer, not rebuilt here): the base of
+// the tables that map a scalar to a colour.
 namespace Kitware.VTK
 {
-    public class vtkScalarsToColors : vtkObject
+    public abstract class vtkScalarsToColors : vtkObject
     {
-        public static vtkScalarsToColors New()
-        {
-            return new vtkScalarsToColors();
-        }
+        /// <summary>The RGB colour (0..1) that v maps to.</summary>
+        public abstract double[] GetColor(double v);
     }
 }
