@@ -111,8 +111,11 @@ namespace Kitware.VTK
             return scalars;
         }
 
+        /// <summary>The value there; 0 outside the extent.</summary>
         public double GetScalarComponentAsDouble(int x, int y, int z, int component)
         {
+            if (x < extent[0] || x > extent[1] || y < extent[2] || y > extent[3] || z < extent[4] || z > extent[5])
+                return 0;
             return Read(Index(x, y, z) * components + component);
         }
 
@@ -172,11 +175,9 @@ namespace Kitware.VTK
         }
 
         /// <summary>Flat point index of structured coordinates (inside the extent).</summary>
-        internal int Index(int x, int y, int z)
+        private int Index(int x, int y, int z)
         {
             int[] d = GetDimensions();
-            if (x < extent[0] || x > extent[1] || y < extent[2] || y > extent[3] || z < extent[4] || z > extent[5])
-                throw new ArgumentOutOfRangeException(nameof(x), "coordinates outside the extent");
             return ((z - extent[4]) * d[1] + (y - extent[2])) * d[0] + (x - extent[0]);
         }
 
