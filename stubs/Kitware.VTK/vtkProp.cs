@@ -1,0 +1,415 @@
+// Stand-in for Kitware's ActiViz .NET wrapper of VTK (a renderer, not rebuilt here): props and
+// actors. 3D props report bounds from their input and their position, scale and turns.
+using System;
+
+namespace Kitware.VTK
+{
+    public class vtkProp : vtkObject
+    {
+        private int visibility = 1;
+        private int pickable = 1;
+
+        public void SetVisibility(int v)
+        {
+            visibility = v;
+            Modified();
+        }
+
+        public int GetVisibility()
+        {
+            return visibility;
+        }
+
+        public void VisibilityOn()
+        {
+            SetVisibility(1);
+        }
+
+        public void VisibilityOff()
+        {
+            SetVisibility(0);
+        }
+
+        public void SetPickable(int p)
+        {
+            pickable = p;
+            Modified();
+        }
+
+        public int GetPickable()
+        {
+            return pickable;
+        }
+
+        public void PickableOn()
+        {
+            SetPickable(1);
+        }
+
+        public void PickableOff()
+        {
+            SetPickable(0);
+        }
+
+        /// <summary>xmin, xmax, ymin, ymax, zmin, zmax in world; null for props without bounds.</summary>
+        public virtual double[] GetBounds()
+        {
+            return null;
+        }
+    }
+
+    public class vtkProp3D : vtkProp
+    {
+        private double[] position = { 0, 0, 0 };
+        private double[] origin = { 0, 0, 0 };
+        private double[] scale = { 1, 1, 1 };
+        private double[,] rotation = { { 1, 0, 0 }, { 0, 1, 0 }, { 0, 0, 1 } };
+        private vtkLinearTransform userTransform;
+
+        public void SetPosition(double x, double y, double z)
+        {
+            position = new[] { x, y, z };
+            Modified();
+        }
+
+        public void SetPosition(double[] p)
+        {
+            SetPosition(p[0], p[1], p[2]);
+        }
+
+        public double[] GetPosition()
+        {
+            return (double[])position.Clone();
+        }
+
+        public void AddPosition(double x, double y, double z)
+        {
+            SetPosition(position[0] + x, position[1] + y, position[2] + z);
+        }
+
+        public void SetOrigin(double x, double y, double z)
+        {
+            origin = new[] { x, y, z };
+            Modified();
+        }
+
+        public double[] GetOrigin()
+        {
+            return (double[])origin.Clone();
+        }
+
+        public void SetScale(double x, double y, double z)
+        {
+            scale = new[] { x, y, z };
+            Modified();
+        }
+
+        public void SetScale(double s)
+        {
+            SetScale(s, s, s);
+        }
+
+        public double[] GetScale()
+        {
+            return (double[])scale.Clone();
+        }
+
+        /// <summary>Turns the prop about its own z axis (through its origin), right-handed.</summary>
+        public void RotateZ(double angle)
+        {
+            double t = angle * Math.PI / 180, c = Math.Cos(t), s = Math.Sin(t);
+            double[,] r = new double[3, 3];
+            for (int i = 0; i < 3; i++)
+            {
+                r[i, 0] = rotation[i, 0] * c + rotation[i, 1] * s;
+                r[i, 1] = -rotation[i, 0] * s + rotation[i, 1] * c;
+                r[i, 2] = rotation[i, 2];
+            }
+            rotation = r;
+            Modified();
+        }
+
+        public void SetUserTransform(vtkLinearTransform transform)
+        {
+            userTransform = transform;
+            Modified();
+        }
+
+        public vtkLinearTransform GetUserTransform()
+        {
+            return userTransform;
+        }
+
+        /// <summary>Bounds of the input before the prop's own placement; null when it has none.</summary>
+        protected virtual double[] GetInputBounds()
+        {
+            return null;
+        }
+
+        /// <summary>The input bounds with the 8 corners placed by scale, turn and position.</summary>
+        public override double[] GetBounds()
+        {
+            double[] b = GetInputBounds();
+            if (b == null || b[0] > b[1] || b[2] > b[3] || b[4] > b[5])
+                return b;
+            double[] r = { double.MaxValue, double.MinValue, double.MaxValue, double.MinValue, double.MaxValue, double.MinValue };
+            for (int k = 0; k < 8; k++)
+            {
+                double[] p = { b[k & 1], b[2 + ((k >> 1) & 1)], b[4 + ((k >> 2) & 1)] };
+                double[] q = new double[3];
+                for (int j = 0; j < 3; j++)
+                    q[j] = (p[j] - origin[j]) * scale[j];
+                for (int i = 0; i < 3; i++)
+                {
+                    double v = origin[i] + position[i];
+                    for (int j = 0; j < 3; j++)
+                        v += rotation[i, j] * q[j];
+                    r[2 * i] = Math.Min(r[2 * i], v);
+                    r[2 * i + 1] = Math.Max(r[2 * i + 1], v);
+                }
+            }
+            return r;
+        }
+
+        public double[] GetCenter()
+        {
+            double[] b = GetBounds() ?? new double[6];
+            return new[] { (b[0] + b[1]) / 2, (b[2] + b[3]) / 2, (b[4] + b[5]) / 2 };
+        }
+    }
+
+    public class vtkActor : vtkProp3D
+    {
+        private vtkMapper mapper;
+        private vtkProperty property;
+
+        public static vtkActor New()
+        {
+            return new vtkActor();
+        }
+
+        public void SetMapper(vtkMapper m)
+        {
+            mapper = m;
+            Modified();
+        }
+
+        public vtkMapper GetMapper()
+        {
+            return mapper;
+        }
+
+        public void SetProperty(vtkProperty p)
+        {
+            property = p;
+            Modified();
+        }
+
+        public vtkProperty GetProperty()
+        {
+            return property ?? (property = vtkProperty.New());
+        }
+
+        protected override double[] GetInputBounds()
+        {
+            return mapper?.GetBounds();
+        }
+    }
+
+    public class vtkImageActor : vtkProp3D
+    {
+        private vtkImageData input;
+        private vtkImageProperty property;
+        private int[] displayExtent = { 0, -1, 0, -1, 0, -1 };
+
+        public static vtkImageActor New()
+        {
+            return new vtkImageActor();
+        }
+
+        public void SetInputData(vtkImageData image)
+        {
+            input = image;
+            Modified();
+        }
+
+        public vtkImageData GetInput()
+        {
+            return input;
+        }
+
+        public void SetDisplayExtent(int x0, int x1, int y0, int y1, int z0, int z1)
+        {
+            displayExtent = new[] { x0, x1, y0, y1, z0, z1 };
+            Modified();
+        }
+
+        public int[] GetDisplayExtent()
+        {
+            return (int[])displayExtent.Clone();
+        }
+
+        public void SetProperty(vtkImageProperty p)
+        {
+            property = p;
+            Modified();
+        }
+
+        public vtkImageProperty GetProperty()
+        {
+            return property ?? (property = vtkImageProperty.New());
+        }
+
+        protected override double[] GetInputBounds()
+        {
+            return input?.GetBounds();
+        }
+    }
+
+    public class vtkVolume : vtkProp3D
+    {
+        private vtkAbstractVolumeMapper mapper;
+        private vtkVolumeProperty property;
+
+        public static vtkVolume New()
+        {
+            return new vtkVolume();
+        }
+
+        public void SetMapper(vtkAbstractVolumeMapper m)
+        {
+            mapper = m;
+            Modified();
+        }
+
+        public vtkAbstractVolumeMapper GetMapper()
+        {
+            return mapper;
+        }
+
+        public void SetProperty(vtkVolumeProperty p)
+        {
+            property = p;
+            Modified();
+        }
+
+        public vtkVolumeProperty GetProperty()
+        {
+            return property ?? (property = vtkVolumeProperty.New());
+        }
+
+        protected override double[] GetInputBounds()
+        {
+            return mapper?.GetBounds();
+        }
+    }
+
+    /// <summary>Text that always faces the camera; its bounds are its anchor point.</summary>
+    public class vtkBillboardTextActor3D : vtkProp3D
+    {
+        private string input = "";
+        private vtkTextProperty textProperty = vtkTextProperty.New();
+
+        public static vtkBillboardTextActor3D New()
+        {
+            return new vtkBillboardTextActor3D();
+        }
+
+        public void SetInput(string text)
+        {
+            input = text;
+            Modified();
+        }
+
+        public string GetInput()
+        {
+            return input;
+        }
+
+        public void SetTextProperty(vtkTextProperty p)
+        {
+            textProperty = p;
+            Modified();
+        }
+
+        public vtkTextProperty GetTextProperty()
+        {
+            return textProperty;
+        }
+
+        protected override double[] GetInputBounds()
+        {
+            return new double[6];
+        }
+    }
+
+    /// <summary>The labelled cube of an orientation marker: keeps its face texts.</summary>
+    public class vtkAnnotatedCubeActor : vtkProp3D
+    {
+        public static vtkAnnotatedCubeActor New()
+        {
+            return new vtkAnnotatedCubeActor();
+        }
+
+        protected override double[] GetInputBounds()
+        {
+            return new[] { -0.5, 0.5, -0.5, 0.5, -0.5, 0.5 };
+        }
+    }
+
+    /// <summary>A prop drawn in display coordinates; its position is in pixels.</summary>
+    public class vtkActor2D : vtkProp
+    {
+        private vtkMapper2D mapper;
+        private vtkProperty2D property;
+        private double[] position = { 0, 0 };
+
+        public static vtkActor2D New()
+        {
+            return new vtkActor2D();
+        }
+
+        public void SetMapper(vtkMapper2D m)
+        {
+            mapper = m;
+            Modified();
+        }
+
+        public vtkMapper2D GetMapper()
+        {
+            return mapper;
+        }
+
+        public void SetPosition(double x, double y)
+        {
+            position = new[] { x, y };
+            Modified();
+        }
+
+        public double[] GetPosition()
+        {
+            return (double[])position.Clone();
+        }
+
+        public void SetDisplayPosition(int x, int y)
+        {
+            SetPosition(x, y);
+        }
+
+        public vtkProperty2D GetProperty()
+        {
+            return property ?? (property = vtkProperty2D.New());
+        }
+
+        public void SetProperty(vtkProperty2D p)
+        {
+            property = p;
+            Modified();
+        }
+    }
+
+    /// <summary>A placing transform; props keep it as their user transform.</summary>
+    public class vtkLinearTransform : vtkObject
+    {
+    }
+}
