@@ -425,6 +425,11 @@ namespace Kitware.VTK
             SetEnabled(1);
         }
 
+        public void EnabledOff()
+        {
+            SetEnabled(0);
+        }
+
         public void SetInteractive(int i)
         {
             interactive = i;

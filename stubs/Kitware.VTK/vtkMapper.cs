@@ -95,9 +95,23 @@ namespace Kitware.VTK
 
     public class vtkPolyDataMapper2D : vtkMapper2D
     {
+        private int colorMode;
+
         public static vtkPolyDataMapper2D New()
         {
             return new vtkPolyDataMapper2D();
+        }
+
+        /// <summary>0 default, 1 map scalars, 2 direct scalars.</summary>
+        public int GetColorMode()
+        {
+            return colorMode;
+        }
+
+        public void SetColorModeToDefault()
+        {
+            colorMode = 0;
+            Modified();
         }
 
         public vtkPolyData GetInput()

@@ -75,6 +75,21 @@ namespace Kitware.VTK
         {
         }
 
+        /// <summary>Drops every subscriber of every event.</summary>
+        public void RemoveAllObservers()
+        {
+            AnyEvt = null;
+            LeftButtonPressEvt = null;
+            LeftButtonReleaseEvt = null;
+            MiddleButtonPressEvt = null;
+            MiddleButtonReleaseEvt = null;
+            RightButtonPressEvt = null;
+            RightButtonReleaseEvt = null;
+            MouseMoveEvt = null;
+            MouseWheelForwardEvt = null;
+            MouseWheelBackwardEvt = null;
+        }
+
         /// <summary>True where the named event (by id) has a subscriber of its own.</summary>
         public bool HasObserver(uint eventId)
         {

@@ -129,6 +129,16 @@ namespace Kitware.VTK
             Modified();
         }
 
+        /// <summary>Turns about x, y, z in degrees, read as RotateZ, then RotateX, then RotateY.</summary>
+        public double[] GetOrientation()
+        {
+            double[,] r = rotation;
+            double x = Math.Atan2(-r[1, 2], Math.Sqrt(r[1, 0] * r[1, 0] + r[1, 1] * r[1, 1]));
+            double y = Math.Atan2(r[0, 2], r[2, 2]);
+            double z = Math.Atan2(r[1, 0], r[1, 1]);
+            return new[] { x * 180 / Math.PI, y * 180 / Math.PI, z * 180 / Math.PI };
+        }
+
         public void SetUserTransform(vtkLinearTransform transform)
         {
             userTransform = transform;
@@ -171,10 +181,16 @@ namespace Kitware.VTK
             return r;
         }
 
-        public double[] GetCenter()
+        /// <summary>Length of the diagonal of the bounds.</summary>
+        public double GetLength()
         {
             double[] b = GetBounds() ?? new double[6];
-            return new[] { (b[0] + b[1]) / 2, (b[2] + b[3]) / 2, (b[4] + b[5]) / 2 };
+            return Vec.Length(new[] { b[1] - b[0], b[3] - b[2], b[5] - b[4] });
+        }
+
+        /// <summary>Brings the mapper's input up to date.</summary>
+        public virtual void Update()
+        {
         }
     }
 
@@ -210,15 +226,21 @@ namespace Kitware.VTK
             return property ?? (property = vtkProperty.New());
         }
 
+        public override void Update()
+        {
+            mapper?.Update();
+        }
+
         protected override double[] GetInputBounds()
         {
             return mapper?.GetBounds();
         }
     }
 
+    /// <summary>Shows an image (the slices of its display extent); its bounds are the input's.</summary>
     public class vtkImageActor : vtkProp3D
     {
-        private vtkImageData input;
+        private readonly vtkImageSliceMapper mapper = new vtkImageSliceMapper();
         private vtkImageProperty property;
         private int[] displayExtent = { 0, -1, 0, -1, 0, -1 };
 
@@ -229,13 +251,18 @@ namespace Kitware.VTK
 
         public void SetInputData(vtkImageData image)
         {
-            input = image;
+            mapper.SetInputData(image);
             Modified();
         }
 
         public vtkImageData GetInput()
         {
-            return input;
+            return mapper.GetInput();
+        }
+
+        public vtkImageSliceMapper GetMapper()
+        {
+            return mapper;
         }
 
         public void SetDisplayExtent(int x0, int x1, int y0, int y1, int z0, int z1)
@@ -247,6 +274,24 @@ namespace Kitware.VTK
         public int[] GetDisplayExtent()
         {
             return (int[])displayExtent.Clone();
+        }
+
+        /// <summary>Shows the whole xy extent of the input at slice z.</summary>
+        public void SetZSlice(int z)
+        {
+            int[] d = GetInput()?.GetDimensions() ?? new[] { 0, 0, 0 };
+            SetDisplayExtent(0, d[0] - 1, 0, d[1] - 1, z, z);
+        }
+
+        public int GetZSlice()
+        {
+            return displayExtent[4];
+        }
+
+        /// <summary>The last slice of the input (its extent starts at 0).</summary>
+        public int GetWholeZMax()
+        {
+            return (GetInput()?.GetDimensions()[2] ?? 0) - 1;
         }
 
         public void SetProperty(vtkImageProperty p)
@@ -262,7 +307,16 @@ namespace Kitware.VTK
 
         protected override double[] GetInputBounds()
         {
-            return input?.GetBounds();
+            return GetInput()?.GetBounds();
+        }
+    }
+
+    /// <summary>The image actor's mapper: it holds the input image.</summary>
+    public class vtkImageSliceMapper : vtkAlgorithm
+    {
+        public vtkImageData GetInput()
+        {
+            return GetInputDataObject(0) as vtkImageData;
         }
     }
 
@@ -296,6 +350,11 @@ namespace Kitware.VTK
         public vtkVolumeProperty GetProperty()
         {
             return property ?? (property = vtkVolumeProperty.New());
+        }
+
+        public override void Update()
+        {
+            mapper?.Update();
         }
 
         protected override double[] GetInputBounds()
@@ -346,9 +405,35 @@ namespace Kitware.VTK
     /// <summary>The labelled cube of an orientation marker: keeps its face texts.</summary>
     public class vtkAnnotatedCubeActor : vtkProp3D
     {
+        /// <summary>Face texts in the order x+, x-, y+, y-, z+, z-; text turns about x, y, z.</summary>
+        private readonly string[] faceTexts = { "X+", "X-", "Y+", "Y-", "Z+", "Z-" };
+        private readonly double[] faceTextRotations = new double[3];
+        private readonly vtkProperty cubeProperty = vtkProperty.New();
+        private readonly vtkProperty textEdgesProperty = vtkProperty.New();
+
         public static vtkAnnotatedCubeActor New()
         {
             return new vtkAnnotatedCubeActor();
+        }
+
+        public void SetXPlusFaceText(string t) { faceTexts[0] = t; }
+        public void SetXMinusFaceText(string t) { faceTexts[1] = t; }
+        public void SetYPlusFaceText(string t) { faceTexts[2] = t; }
+        public void SetYMinusFaceText(string t) { faceTexts[3] = t; }
+        public void SetZPlusFaceText(string t) { faceTexts[4] = t; }
+        public void SetZMinusFaceText(string t) { faceTexts[5] = t; }
+        public void SetXFaceTextRotation(double a) { faceTextRotations[0] = a; }
+        public void SetYFaceTextRotation(double a) { faceTextRotations[1] = a; }
+        public void SetZFaceTextRotation(double a) { faceTextRotations[2] = a; }
+
+        public vtkProperty GetCubeProperty()
+        {
+            return cubeProperty;
+        }
+
+        public vtkProperty GetTextEdgesProperty()
+        {
+            return textEdgesProperty;
         }
 
         protected override double[] GetInputBounds()
