@@ -78,16 +78,6 @@ namespace Kitware.VTK
             return parallelProjection;
         }
 
-        public void ParallelProjectionOn()
-        {
-            SetParallelProjection(1);
-        }
-
-        public void ParallelProjectionOff()
-        {
-            SetParallelProjection(0);
-        }
-
         public void SetParallelScale(double s)
         {
             parallelScale = s;
@@ -97,12 +87,6 @@ namespace Kitware.VTK
         public double GetParallelScale()
         {
             return parallelScale;
-        }
-
-        public void SetViewAngle(double a)
-        {
-            viewAngle = a;
-            Modified();
         }
 
         public double GetViewAngle()

@@ -129,16 +129,6 @@ namespace Kitware.VTK
             return Interactor;
         }
 
-        public void SetCurrentRenderer(vtkRenderer renderer)
-        {
-            CurrentRenderer = renderer;
-        }
-
-        public vtkRenderer GetCurrentRenderer()
-        {
-            return CurrentRenderer;
-        }
-
         /// <summary>The renderer of the window whose viewport holds (x, y); else its first.</summary>
         public void FindPokedRenderer(int x, int y)
         {
@@ -310,11 +300,6 @@ namespace Kitware.VTK
         public int GetCurrentImageNumber()
         {
             return currentImageNumber;
-        }
-
-        public vtkImageProperty GetCurrentImageProperty()
-        {
-            return currentImageProperty;
         }
 
         public override void OnLeftButtonDown()

@@ -153,7 +153,7 @@ namespace Kitware.VTK
         }
     }
 
-    /// <summary>Makes an RGB (or RGBA) image of the window's size, filled with the first renderer's background.</summary>
+    /// <summary>Makes a black RGB image of the window's size (nothing is drawn).</summary>
     public class vtkWindowToImageFilter : vtkAlgorithm
     {
         private vtkRenderWindow input;
@@ -207,13 +207,10 @@ namespace Kitware.VTK
         protected override void Execute()
         {
             int[] size = input?.GetSize() ?? new[] { 0, 0 };
-            double[] bg = input?.GetRenderers().GetFirstRenderer()?.GetBackground() ?? new double[3];
             output = vtkImageData.New();
             output.SetDimensions(size[0], size[1], 1);
             output.AllocateScalars(3, components);
             byte[] pixels = new byte[size[0] * size[1] * components];
-            for (int i = 0; i < pixels.Length; i++)
-                pixels[i] = (byte)Math.Round(255 * Math.Max(0, Math.Min(1, bg[i % components])));
             if (pixels.Length > 0)
                 Marshal.Copy(pixels, 0, output.GetScalarPointer(), pixels.Length);
         }

@@ -20,16 +20,6 @@ namespace Kitware.VTK
             return visibility;
         }
 
-        public void VisibilityOn()
-        {
-            SetVisibility(1);
-        }
-
-        public void VisibilityOff()
-        {
-            SetVisibility(0);
-        }
-
         public void SetPickable(int p)
         {
             pickable = p;
@@ -39,11 +29,6 @@ namespace Kitware.VTK
         public int GetPickable()
         {
             return pickable;
-        }
-
-        public void PickableOn()
-        {
-            SetPickable(1);
         }
 
         public void PickableOff()
@@ -80,11 +65,6 @@ namespace Kitware.VTK
         public double[] GetPosition()
         {
             return (double[])position.Clone();
-        }
-
-        public void AddPosition(double x, double y, double z)
-        {
-            SetPosition(position[0] + x, position[1] + y, position[2] + z);
         }
 
         public void SetOrigin(double x, double y, double z)
@@ -474,11 +454,6 @@ namespace Kitware.VTK
         public double[] GetPosition()
         {
             return (double[])position.Clone();
-        }
-
-        public void SetDisplayPosition(int x, int y)
-        {
-            SetPosition(x, y);
         }
 
         public vtkProperty2D GetProperty()

@@ -26,12 +26,6 @@ namespace Kitware.VTK
             renderer.SetRenderWindow(this);
         }
 
-        public void RemoveRenderer(vtkRenderer renderer)
-        {
-            renderers.RemoveItem(renderer);
-            renderer.SetRenderWindow(null);
-        }
-
         public vtkRendererCollection GetRenderers()
         {
             return renderers;
@@ -73,7 +67,6 @@ namespace Kitware.VTK
     public class vtkViewport : vtkObject
     {
         private double[] viewport = { 0, 0, 1, 1 };
-        private double[] background = { 0, 0, 0 };
 
         public void SetViewport(double xmin, double ymin, double xmax, double ymax)
         {
@@ -89,17 +82,6 @@ namespace Kitware.VTK
         public double[] GetViewport()
         {
             return (double[])viewport.Clone();
-        }
-
-        public void SetBackground(double r, double g, double b)
-        {
-            background = new[] { r, g, b };
-            Modified();
-        }
-
-        public double[] GetBackground()
-        {
-            return (double[])background.Clone();
         }
 
         /// <summary>The window this viewport draws into; its size sets the pixel size.</summary>
@@ -192,11 +174,6 @@ namespace Kitware.VTK
             RemoveViewProp(prop);
         }
 
-        public void AddVolume(vtkProp prop)
-        {
-            AddViewProp(prop);
-        }
-
         public void RemoveVolume(vtkProp prop)
         {
             RemoveViewProp(prop);
@@ -208,14 +185,6 @@ namespace Kitware.VTK
             foreach (vtkActor a in props.OfType<vtkActor>())
                 actors.AddItem(a);
             return actors;
-        }
-
-        public vtkVolumeCollection GetVolumes()
-        {
-            vtkVolumeCollection volumes = vtkVolumeCollection.New();
-            foreach (vtkVolume v in props.OfType<vtkVolume>())
-                volumes.AddItem(v);
-            return volumes;
         }
 
         /// <summary>The props in the order they were added (later ones draw on top).</summary>
@@ -345,7 +314,6 @@ namespace Kitware.VTK
     public class vtkCollection : vtkObject
     {
         private readonly List<vtkObject> items = new List<vtkObject>();
-        private int traversal;
 
         public static vtkCollection New()
         {
@@ -358,22 +326,16 @@ namespace Kitware.VTK
             Modified();
         }
 
-        public void RemoveItem(vtkObject item)
-        {
-            items.Remove(item);
-            Modified();
-        }
-
-        public void RemoveItem(int i)
-        {
-            if (i >= 0 && i < items.Count)
-                items.RemoveAt(i);
-            Modified();
-        }
-
         public void RemoveAllItems()
         {
             items.Clear();
+            Modified();
+        }
+
+        /// <summary>Puts the item after the i'th one; at the front when i is negative.</summary>
+        public void InsertItem(int i, vtkObject item)
+        {
+            items.Insert(Math.Max(0, Math.Min(i + 1, items.Count)), item);
             Modified();
         }
 
@@ -391,21 +353,6 @@ namespace Kitware.VTK
         {
             return i >= 0 && i < items.Count ? items[i] : null;
         }
-
-        public void InitTraversal()
-        {
-            traversal = 0;
-        }
-
-        public vtkObject GetNextItemAsObject()
-        {
-            return traversal < items.Count ? items[traversal++] : null;
-        }
-
-        public vtkObject GetLastItemAsObject()
-        {
-            return items.Count > 0 ? items[items.Count - 1] : null;
-        }
     }
 
     public class vtkRendererCollection : vtkCollection
@@ -414,49 +361,21 @@ namespace Kitware.VTK
         {
             return GetItemAsObject(0) as vtkRenderer;
         }
-
-        public vtkRenderer GetNextItem()
-        {
-            return GetNextItemAsObject() as vtkRenderer;
-        }
     }
 
-    public class vtkPropCollection : vtkCollection
-    {
-        public vtkProp GetNextProp()
-        {
-            return GetNextItemAsObject() as vtkProp;
-        }
-    }
-
-    public class vtkActorCollection : vtkPropCollection
+    public class vtkActorCollection : vtkCollection
     {
         public static new vtkActorCollection New()
         {
             return new vtkActorCollection();
         }
-
-        public vtkActor GetNextActor()
-        {
-            return GetNextItemAsObject() as vtkActor;
-        }
-
-        public vtkActor GetLastActor()
-        {
-            return GetLastItemAsObject() as vtkActor;
-        }
     }
 
-    public class vtkVolumeCollection : vtkPropCollection
+    public class vtkVolumeCollection : vtkCollection
     {
         public static new vtkVolumeCollection New()
         {
             return new vtkVolumeCollection();
-        }
-
-        public vtkVolume GetNextVolume()
-        {
-            return GetNextItemAsObject() as vtkVolume;
         }
     }
 }
