@@ -4,14 +4,8 @@ using Xunit;
 
 namespace Melvevan.WS.Renderer.Tests
 {
-    public class ServiceTests
+    public class VolumeTransferTests
     {
-        [Fact]
-        public void GetLTNameArr_GivesTheLeftTopNamesThroughTheContainer()
-        {
-            Assert.Equal(new[] { "PatientID", "SeriesNumber", "PatientName", "Gender", "ContrastBolusAgent" }, CornerInfosModel.GetLTNameArr());
-        }
-
         [Fact]
         public void SetTransferMode_Mip_FillsTheCurvesAndLightingFromTheTable()
         {
