@@ -75,5 +75,33 @@ namespace Melvevan.WS.Renderer.Tests
             Move(iren, to);
             Release(iren, to);
         }
+
+        /// <summary>A control of the given size with a 3D view showing the volume through the table.</summary>
+        public static DisplayView3D Show3D(vtkImageData volume, Melvevan.WS.Service.VrtLutVtk table, int width = 200, int height = 200)
+        {
+            RenderWindowControl control = new RenderWindowControl { Size = new Size(width, height) };
+            DisplayView3D view = new DisplayView3D();
+            view.SetRenderWindow(control.RenderWindow);
+            view.Init();
+            view.SetVolumeLUT(table);
+            view.ShowVolume(volume);
+            return view;
+        }
+
+        /// <summary>The display point of a world point for any parallel camera (view up kept square to the view).</summary>
+        public static int[] ToDisplay3D(DisplayViewBase view, double x, double y, double z)
+        {
+            vtkCamera camera = view.GetRenderer().GetActiveCamera();
+            int[] size = view.GetRenderWindow().GetSize();
+            double[] f = camera.GetFocalPoint(), up = camera.GetViewUp(), d = camera.GetDirectionOfProjection();
+            double[] right = { d[1] * up[2] - d[2] * up[1], d[2] * up[0] - d[0] * up[2], d[0] * up[1] - d[1] * up[0] };
+            double[] v = { x - f[0], y - f[1], z - f[2] };
+            double perUnit = size[1] / 2.0 / camera.GetParallelScale();
+            return new[]
+            {
+                (int)Math.Round(size[0] / 2.0 + (v[0] * right[0] + v[1] * right[1] + v[2] * right[2]) * perUnit),
+                (int)Math.Round(size[1] / 2.0 + (v[0] * up[0] + v[1] * up[1] + v[2] * up[2]) * perUnit),
+            };
+        }
     }
 }
