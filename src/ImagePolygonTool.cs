@@ -221,9 +221,9 @@ namespace Melvevan.WS.Renderer
         }
       }
 
-      // spacing x·spacing y·count/100 gives cm² from mm², then the 0.25 factor is applied. With
-      // 1×1 mm spacing and 400 px this gives 1.0.
-      double area = Math.Round(spac[0] * spac[1] * 0.25 * count / 100, 1);
+      // spacing x·spacing y·count/100 gives cm² from mm². With 1×1 mm spacing and 400 px this
+      // gives 4.0.
+      double area = Math.Round(spac[0] * spac[1] * count / 100, 1);
       var = Math.Round(Math.Sqrt(var / count), 1);
       var meanText = "Mean:" + mean.ToString() + ",SD:" + var.ToString() + "\r\nArea:" + area.ToString()
         + "cm²(" + count.ToString() + "px)";

@@ -11,7 +11,7 @@ namespace Melvevan.WS.Renderer
     /// Freehand measurement tool: a press on empty image space starts a new curve, dragging adds
     /// points and updates its length label, and a press on an existing curve selects it.
     /// </summary>
-    class ImageSplineTool : ImageToolBase2D
+    public class ImageSplineTool : ImageToolBase2D
     {
         private SplineToolActor pickedLine = null;
         private SplineToolActor newLine = null;
@@ -245,7 +245,7 @@ namespace Melvevan.WS.Renderer
             }
 
             // Plain hover: highlight whichever curve is under the cursor.
-            pickedLine = FindActor((propPicker as vtkAbstractPicker).GetProp3D());
+            pickedLine = FindActor((propPicker as vtkAbstractPropPicker).GetProp3D());
             if (pickedLine != null)
             {
                 pickedLine.SetPickState(0);

@@ -8,7 +8,7 @@ namespace Kitware.VTK
     public class vtkAbstractPicker : vtkObject
     {
         private double[] pickPosition = { 0, 0, 0 };
-        private vtkProp3D prop;
+        protected vtkProp3D prop;
         private vtkRenderer renderer;
 
         /// <summary>Returns 1 when a prop was hit, 0 otherwise; z is not used.</summary>
@@ -76,15 +76,15 @@ namespace Kitware.VTK
         {
             return renderer;
         }
-
-        public vtkProp3D GetProp3D()
-        {
-            return prop;
-        }
     }
 
     public class vtkAbstractPropPicker : vtkAbstractPicker
     {
+        public vtkProp3D GetProp3D()
+        {
+            return prop;
+        }
+
         public vtkActor GetActor()
         {
             return GetProp3D() as vtkActor;
