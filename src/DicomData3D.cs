@@ -182,24 +182,24 @@ namespace Melvevan.WS.Renderer
             {
                 Parallel.For(0, Width, x =>
                 {
-                    //翻转函数，将相对中心点为中心的两个横纵值相乘后为负的点
+                    //翻转函数，绕中心点((宽-1)/2, (高-1)/2)旋转，坐标取两倍以免偶数边长的中心落在半格上
                     for (int j = 0; j < SamplesPerPixel; j++)
                     {
-                        int oldx = (x - Width / 2) * cos - (y - Height / 2) * sin;
-                        int oldy = (x - Width / 2) * sin + (y - Height / 2) * cos;
+                        int oldx = (2 * x - Width + 1) * cos - (2 * y - Height + 1) * sin;
+                        int oldy = (2 * x - Width + 1) * sin + (2 * y - Height + 1) * cos;
                         if (cos == 0)
                         {
-                            dicomDataFlip[oldx + Height / 2 + ((oldy + Width / 2) * Height) + j] = dicomData[x + y * Width + j];
+                            dicomDataFlip[((oldx + Height - 1) / 2 + (oldy + Width - 1) / 2 * Height) * SamplesPerPixel + j] = dicomData[(x + y * Width) * SamplesPerPixel + j];
                         }
                         else
                         {
-                            dicomDataFlip[oldx + Width / 2 + ((oldy + Height / 2) * Width) + j] = dicomData[x + y * Width + j];
+                            dicomDataFlip[((oldx + Width - 1) / 2 + (oldy + Height - 1) / 2 * Width) * SamplesPerPixel + j] = dicomData[(x + y * Width) * SamplesPerPixel + j];
                         }
                     }
                 });
             });
 
-            Buffer.BlockCopy(dicomData, 0, dicomdata, dicomData.Length * index * 2, dicomData.Length * 2);
+            Buffer.BlockCopy(dicomDataFlip, 0, dicomdata, dicomData.Length * index * 2, dicomData.Length * 2);
 
         }
 
@@ -294,24 +294,24 @@ namespace Melvevan.WS.Renderer
             {
                 Parallel.For(0, width, x =>
                 {
-                    //翻转函数，将相对中心点为中心的两个横纵值相乘后为负的点
+                    //翻转函数，绕中心点((宽-1)/2, (高-1)/2)旋转，坐标取两倍以免偶数边长的中心落在半格上
                     for (int j = 0; j < samplesPerPixel; j++)
                     {
-                        int oldx = (x - width / 2) * cos - (y - height / 2) * sin;
-                        int oldy = (x - width / 2) * sin + (y - height / 2) * cos;
+                        int oldx = (2 * x - width + 1) * cos - (2 * y - height + 1) * sin;
+                        int oldy = (2 * x - width + 1) * sin + (2 * y - height + 1) * cos;
                         if (cos == 0)
                         {
-                            dicomDataFlip[oldx + height / 2 + ((oldy + width / 2) * height) + j] = dicomData[x + y * width + j];
+                            dicomDataFlip[((oldx + height - 1) / 2 + (oldy + width - 1) / 2 * height) * samplesPerPixel + j] = dicomData[(x + y * width) * samplesPerPixel + j];
                         }
                         else
                         {
-                            dicomDataFlip[oldx + width / 2 + ((oldy + height / 2) * width) + j] = dicomData[x + y * width + j];
+                            dicomDataFlip[((oldx + width - 1) / 2 + (oldy + height - 1) / 2 * width) * samplesPerPixel + j] = dicomData[(x + y * width) * samplesPerPixel + j];
                         }
                     }
                 });
             });
 
-            Buffer.BlockCopy(dicomData, 0, dicomdata, dicomData.Length * index * 2, dicomData.Length * 2);
+            Buffer.BlockCopy(dicomDataFlip, 0, dicomdata, dicomData.Length * index * 2, dicomData.Length * 2);
         }
 
         public void Dispose()

@@ -137,18 +137,19 @@ namespace Melvevan.WS.Renderer
                 {
                     for (int i = 0; i < samplesPerPixel; i++)
                     {
-                        // Pixels are rotated about the integer centre (width/2, height/2).
-                        int newX = (x- width/2)* cos - (y - height/2)* sin;
-                        int newY = (x - width/2) * sin + (y - height/2) * cos;
+                        // Pixels are rotated about the centre ((width-1)/2, (height-1)/2), in doubled
+                        // coordinates so that the centre of an even side stays whole.
+                        int newX = (2 * x - width + 1) * cos - (2 * y - height + 1) * sin;
+                        int newY = (2 * x - width + 1) * sin + (2 * y - height + 1) * cos;
                         if (cos == 0)
                         {
                             // For a quarter turn the output is height pixels wide, so rows are
                             // indexed with height as the stride.
-                            dicomDataFlip[newX+height/2 + (newY+ width/2) * height + i] = dicomData[x + y * width + i];
+                            dicomDataFlip[((newX + height - 1) / 2 + (newY + width - 1) / 2 * height) * samplesPerPixel + i] = dicomData[(x + y * width) * samplesPerPixel + i];
                         }
                         else
                         {
-                            dicomDataFlip[newX+ width/2 + (newY + height/2) * width + i] = dicomData[x + y * width + i];
+                            dicomDataFlip[((newX + width - 1) / 2 + (newY + height - 1) / 2 * width) * samplesPerPixel + i] = dicomData[(x + y * width) * samplesPerPixel + i];
                         }
                     }
                 });
