@@ -558,20 +558,18 @@ namespace Melvevan.WS.Renderer
         /// <param name="index"></param>
         public void Zoom(double index)
         {
-            for (int i = 0; i < this.renderList.Count; i++)
+            foreach (vtkCamera camera in this.renderList.Select(t => t.GetRenderer().GetActiveCamera()).Distinct())
             {
-                this.renderList.ElementAt(i).GetRenderer().GetActiveCamera().Zoom(index);
-
+                camera.Zoom(index);
             }
             this.windowInteractor.Render();
         }
 
         public void Roll(double index)
         {
-            for (int i = 0; i < this.renderList.Count; i++)
+            foreach (vtkCamera camera in this.renderList.Select(t => t.GetRenderer().GetActiveCamera()).Distinct())
             {
-                this.renderList.ElementAt(i).GetRenderer().GetActiveCamera().Roll(index);
-
+                camera.Roll(index);
             }
             this.windowInteractor.Render();
         }

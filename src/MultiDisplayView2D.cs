@@ -666,9 +666,13 @@ namespace Melvevan.WS.Renderer
         {
             int count = renderList.Count();
 
+            // Items that share one camera (ShowImage(PageIndex)) zoom it once, not once per item.
+            foreach (vtkCamera camera in renderList.Select(t => t.GetRenderer().GetActiveCamera()).Distinct())
+            {
+                camera.Zoom(index);
+            }
             for (int i = 0; i < count; ++i)
             {
-                renderList.ElementAt(i).GetRenderer().GetActiveCamera().Zoom(index);
                 // The zoom factor is also passed to the item, so that its recorded scale follows
                 // the camera.
                 renderList.ElementAt(i).SetParallelScaleValue(index);
@@ -680,11 +684,9 @@ namespace Melvevan.WS.Renderer
 
         public void Roll(double index)
         {
-            int count = renderList.Count();
-
-            for (int i = 0; i < count; ++i)
+            foreach (vtkCamera camera in renderList.Select(t => t.GetRenderer().GetActiveCamera()).Distinct())
             {
-                renderList.ElementAt(i).GetRenderer().GetActiveCamera().Roll(index);
+                camera.Roll(index);
             }
             if (windowInteractor != null)
                 windowInteractor.Render();

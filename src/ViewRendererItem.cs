@@ -895,7 +895,7 @@ namespace Melvevan.WS.Renderer
                 m_crossScaleTool = new ScaleTool();
                 m_crossScaleTool.SetImageData(this.GetVtkImageData());
                 m_crossScaleTool.SetRender(this.windowRenderer);
-                m_crossScaleTool.DrawSideScale((int)this.GetImageSpacing() * this.GetSliceNumber());
+                m_crossScaleTool.DrawSideScale((int)(this.GetImageSpacing() * this.GetSliceNumber()));
                 m_crossScaleTool.SetSideRulerShow(false);
             }
         }
