@@ -9,13 +9,13 @@ namespace Melvevan.WS.Renderer.Tests
 {
     public class FilmTests
     {
-        /// <summary>Three series of 3, 2 and 4 slices; series s has the value 10 * s everywhere.</summary>
+        /// <summary>Three series of 3, 2 and 4 slices, each with an image info (the film counts a series without one as one image).</summary>
         private static List<ImageData> ThreeSeries()
         {
             return new[] { 3, 2, 4 }.Select((slices, s) =>
             {
                 ImageData series = new ImageData();
-                series.AddImageData(ViewHost.Volume(8, 8, slices, new[] { 1.0, 1.0, 1.0 }, (x, y, z) => (short)(10 * s)));
+                series.AddImageData(ViewHost.Volume(8, 8, slices, new[] { 1.0, 1.0, 1.0 }, (x, y, z) => 0));
                 series.SetImageInfor(new ImageDataInfor());
                 return series;
             }).ToList();
