@@ -10,7 +10,7 @@ namespace Melvevan.WS.Renderer
     /// measurement goes through actor states 1, 2 and 3 across clicks, and a release after state 3
     /// finishes it.
     /// </summary>
-    class CobbAngleTool : ImageToolBase2D
+    public class CobbAngleTool : ImageToolBase2D
     {
         /// <summary>
         /// 选点
@@ -148,6 +148,7 @@ namespace Melvevan.WS.Renderer
             m_CobbAngle = new CobbAngleToolActor();
             angleList.Add(m_CobbAngle);
             m_CobbAngle.SetSliceNumber(imageActor.GetSliceNumber());
+            m_CobbAngle.SetRenderer(windowRenderer);
             m_CobbAngle.InitActor();
             m_CobbAngle.SetPointVisible(0);                              //设置是否选中点可见
             m_CobbAngle.SetColor(defaultColor[0], defaultColor[1], defaultColor[2]);

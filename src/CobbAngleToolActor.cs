@@ -7,7 +7,7 @@ namespace Melvevan.WS.Renderer
     /// center, point 2, and a dotted line runs from point 1 to point 3. Text and its leader line
     /// come from ToolActorBase.
     /// </summary>
-    class CobbAngleToolActor : ToolActorBase
+    public class CobbAngleToolActor : ToolActorBase
     {
         private vtkActor angleActor;
         private vtkActor lineActor;

@@ -321,7 +321,7 @@ namespace Melvevan.WS.Renderer
                         pickedLine.SetPoint2(point[0], point[1], pointHeight);
                     }
                     pickedLine.UpdateActor();
-                    pickedLine.UpdateText();
+                    UpdateText();
                     windowInteractor.Render();
                     return;
                 }

@@ -179,6 +179,14 @@ namespace Kitware.VTK
             RemoveViewProp(prop);
         }
 
+        public vtkPropCollection GetViewProps()
+        {
+            vtkPropCollection all = vtkPropCollection.New();
+            foreach (vtkProp p in props)
+                all.AddItem(p);
+            return all;
+        }
+
         public vtkActorCollection GetActors()
         {
             vtkActorCollection actors = vtkActorCollection.New();
@@ -360,6 +368,14 @@ namespace Kitware.VTK
         public vtkRenderer GetFirstRenderer()
         {
             return GetItemAsObject(0) as vtkRenderer;
+        }
+    }
+
+    public class vtkPropCollection : vtkCollection
+    {
+        public static new vtkPropCollection New()
+        {
+            return new vtkPropCollection();
         }
     }
 
