@@ -100,11 +100,8 @@ namespace Melvevan.WS.Renderer
             {
                 case 0:
                     SetAxesToYZ();
-                    // Axis 0 takes its range and start slice from the Y extent and dimension,
-                    // while axis 1 takes them from X. Both the slice number and slicePos use these
-                    // values, so keep them paired when changing either branch.
-                    sliceMax = imageData.GetExtent()[3];
-                    currentSlice = (imageData.GetDimensions()[1] / 2);
+                    sliceMax = imageData.GetExtent()[1];
+                    currentSlice = (imageData.GetDimensions()[0] / 2);
                     // Set after SetAxesTo*, because those reset column 3 to zero.
                     resliceAxes.SetElement(0, 3, slicePos[0]);
                     resliceAxes.SetElement(1, 3, slicePos[1]);
@@ -112,8 +109,8 @@ namespace Melvevan.WS.Renderer
                     break;
                 case 1:
                     SetAxesToXZ();
-                    sliceMax = imageData.GetExtent()[1];
-                    currentSlice = (imageData.GetDimensions()[0] / 2);
+                    sliceMax = imageData.GetExtent()[3];
+                    currentSlice = (imageData.GetDimensions()[1] / 2);
                     resliceAxes.SetElement(0, 3, slicePos[0]);
                     resliceAxes.SetElement(1, 3, slicePos[1]);
                     resliceAxes.SetElement(2, 3, slicePos[2]);
@@ -256,16 +253,16 @@ namespace Melvevan.WS.Renderer
             {
                 case 0:
                     SetAxesToYZ();
-                    sliceMax = imageData.GetExtent()[3];
-                    currentSlice = (imageData.GetDimensions()[1] / 2);
+                    sliceMax = imageData.GetExtent()[1];
+                    currentSlice = (imageData.GetDimensions()[0] / 2);
                     resliceAxes.SetElement(0, 3, slicePos[0]);
                     resliceAxes.SetElement(1, 3, slicePos[1]);
                     resliceAxes.SetElement(2, 3, slicePos[2]);
                     break;
                 case 1:
                     SetAxesToXZ();
-                    sliceMax = imageData.GetExtent()[1];
-                    currentSlice = (imageData.GetDimensions()[0] / 2);
+                    sliceMax = imageData.GetExtent()[3];
+                    currentSlice = (imageData.GetDimensions()[1] / 2);
                     resliceAxes.SetElement(0, 3, slicePos[0]);
                     resliceAxes.SetElement(1, 3, slicePos[1]);
                     resliceAxes.SetElement(2, 3, slicePos[2]);
