@@ -60,10 +60,10 @@ public class DisplayViewBase
             case 0:
                 // Example: with x bounds 0..200, the camera sits at x = 100, centred on the data.
                 pos[0] = (imageBounds[1] + imageBounds[0]) / 2;
-                pos[1] = imageBounds[4] - 100;
+                pos[1] = imageBounds[2] - 100;
                 pos[2] = (imageBounds[5] + imageBounds[4]) / 2;
                 windowRenderer.GetActiveCamera().SetPosition(pos[0], pos[1], pos[2]);
-                windowRenderer.GetActiveCamera().SetFocalPoint(pos[0], (imageBounds[1] + imageBounds[0]) / 2, pos[2]);
+                windowRenderer.GetActiveCamera().SetFocalPoint(pos[0], (imageBounds[2] + imageBounds[3]) / 2, pos[2]);
                 windowRenderer.GetActiveCamera().SetViewUp(0, 0, -1);
                 windowRenderer.ResetCamera(imageBounds[0], imageBounds[1], imageBounds[2], imageBounds[3], imageBounds[4], imageBounds[5]);
                 windowRenderer.GetActiveCamera().Zoom(1.25);
@@ -71,10 +71,10 @@ public class DisplayViewBase
             //back
             case 1:
                 pos[0] = (imageBounds[1] + imageBounds[0]) / 2;
-                pos[1] = imageBounds[5] + 100;
+                pos[1] = imageBounds[3] + 100;
                 pos[2] = (imageBounds[5] + imageBounds[4]) / 2;
                 windowRenderer.GetActiveCamera().SetPosition(pos[0], pos[1], pos[2]);
-                windowRenderer.GetActiveCamera().SetFocalPoint(pos[0], (imageBounds[1] + imageBounds[0]) / 2, pos[2]);
+                windowRenderer.GetActiveCamera().SetFocalPoint(pos[0], (imageBounds[2] + imageBounds[3]) / 2, pos[2]);
                 windowRenderer.GetActiveCamera().SetViewUp(0, 0, -1);
                 windowRenderer.ResetCamera(imageBounds[0], imageBounds[1], imageBounds[2], imageBounds[3], imageBounds[4], imageBounds[5]);
                 windowRenderer.GetActiveCamera().Zoom(1.25);
