@@ -1167,10 +1167,8 @@ namespace Melvevan.WS.Renderer
 
             crossLineXZ.SetPosition(pos[0], pos[1], 1.0);
             vCrossLineXZ.SetPosition(pos[0], pos[1], 1.0);
-            // Mirrors against dims[0] and divides by spacing[0], even though this horizontal axis
-            // is set from Y elsewhere. The two axes only agree when X and Y have the same size and
-            // spacing.
-            var valueX = imageData.GetDimensions()[0] - (int) (Math.Floor(pos[0] / imageData.GetSpacing()[0]));
+            // The horizontal axis is mirrored Y, as elsewhere: dims[1] less the index along Y.
+            var valueX = imageData.GetDimensions()[1] - (int) (Math.Floor(pos[0] / imageData.GetSpacing()[1]));
             var valueY = (int) (Math.Floor(pos[1] / imageData.GetSpacing()[2]));
             valueY = imageData.GetDimensions()[2] - 1 - valueY;
             yzView.SetSliceNumber(valueX);
@@ -1264,10 +1262,8 @@ namespace Melvevan.WS.Renderer
             UpdageSliceXY(angle);
 
             // Picks the orientation letters for the other two views by 90° sectors of the angle.
-            // The sector edges are ±45 and ±135, and the first test uses 145 as its lower bound.
-            // Angles between 135 and 145 match none of the tests, so the labels keep their
-            // previous text.
-            if (angle >= 145 && angle <= 180 || angle >= -180 && angle < -135)
+            // The sector edges are ±45 and ±135.
+            if (angle >= 135 && angle <= 180 || angle >= -180 && angle < -135)
             {
                 xzView.SetOriText(3, "P");
                 xzView.SetOriText(1, "A");
@@ -1330,7 +1326,7 @@ namespace Melvevan.WS.Renderer
             vCrossLineXY.RateteZ(angle - currAngle);
             UpdageSliceXY(angle);
 
-            if (angle >= 145 && angle <= 180 || angle >= -180 && angle < -135)
+            if (angle >= 135 && angle <= 180 || angle >= -180 && angle < -135)
             {
                 xzView.SetOriText(3, "P");
                 xzView.SetOriText(1, "A");
@@ -2449,13 +2445,13 @@ namespace Melvevan.WS.Renderer
         {
             // Scrolling forward goes back one XY slice. At slice 0 only the view is redrawn, so
             // the crosshairs do not move past the first slice.
-            xyView.PreSlice();
             if (xyView.GetSliceNumber() == 0)
             {
                 xyInteractor.Render();
                 return;
             }
 
+            xyView.PreSlice();
             double[] xzPos = crossLineXZ.GetCenterActor().GetPosition();
             double[] yzPos = crossLineYZ.GetCenterActor().GetPosition();
             // One slice step moves the horizontal lines of XZ/YZ by exactly one Z spacing, upward,
@@ -2472,7 +2468,6 @@ namespace Melvevan.WS.Renderer
 
         private void XY_MoveBackwardEvt(vtkObject sender, vtkObjectEventArgs e)
         {
-            xyView.NextSlice();
             // The stop is at the last slice index (dims − 1), which matches the guard at slice 0
             // in the forward handler.
             if (xyView.GetSliceNumber() >= imageData.GetDimensions()[2] - 1)
@@ -2481,6 +2476,7 @@ namespace Melvevan.WS.Renderer
                 return;
             }
 
+            xyView.NextSlice();
             double[] xzPos = crossLineXZ.GetCenterActor().GetPosition();
             double[] yzPos = crossLineYZ.GetCenterActor().GetPosition();
             crossLineXZ.SetPosition(xzPos[0], xzPos[1] - imageData.GetSpacing()[2], 1.0);
@@ -2495,14 +2491,13 @@ namespace Melvevan.WS.Renderer
 
         private void XZ_MoveForwardEvt(vtkObject sender, vtkObjectEventArgs e)
         {
-            xzView.PreSlice();
-            // This guard tests the XY slice number, not the XZ one.
-            if (xyView.GetSliceNumber() <= 0)
+            if (xzView.GetSliceNumber() <= 0)
             {
-                xyInteractor.Render();
+                xzInteractor.Render();
                 return;
             }
 
+            xzView.PreSlice();
             double x = xzView.GetSliceNumber() * imageData.GetSpacing()[0];
             double[] xzPos = crossLineXZ.GetCenterActor().GetPosition();
             // The XZ horizontal coordinate is mirrored back into a Y position, using (dims −
