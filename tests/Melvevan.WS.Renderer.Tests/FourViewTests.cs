@@ -23,8 +23,9 @@ namespace Melvevan.WS.Renderer.Tests
         {
             vtkImageData volume = ViewHost.Volume(nx, ny, nz, new[] { 1.0, 1.0, 1.0 }, (x, y, z) => 0);
             xy = ViewHost.Show2D(volume, 2, 400, 400);
-            xz = ViewHost.Show2D(volume, 1, 400, 400);
-            yz = ViewHost.Show2D(volume, 0, 400, 400);
+            // The tool's XZ view has Y across (its letters are A and P) and steps along X: orientation 0.
+            xz = ViewHost.Show2D(volume, 0, 400, 400);
+            yz = ViewHost.Show2D(volume, 1, 400, 400);
             RenderWindowControl control = new RenderWindowControl { Size = new Size(200, 200) };
             DisplayView3D view3D = new DisplayView3D();
             view3D.SetRenderWindow(control.RenderWindow);
