@@ -59,8 +59,8 @@ namespace Melvevan.WS.Renderer
             Height = dcmInfor.Rows;
             SamplesPerPixel = dcmInfor.SamplesPerPixel;
             Layer = dcmInfor.ImageCount;
-            SpacingX = dcmInfor.PixelSpacing[0];
-            SpacingY = dcmInfor.PixelSpacing[1];
+            SpacingX = dcmInfor.PixelSpacing[1];
+            SpacingY = dcmInfor.PixelSpacing[0];
             var firstZ = dcmInfor.ImagePositionPatient[2];
             if (dicomList.Count < 2 || SamplesPerPixel == 3)
             {
@@ -145,7 +145,7 @@ namespace Melvevan.WS.Renderer
                     Buffer.BlockCopy(dicomRawData, 0, temp, 0, dicomRawData.Length);
                     Parallel.For(0, temp.Length, i =>
                     {
-                        dicomData[i] = (short)(temp[i] + _rescaleIntercept);
+                        dicomData[i] = (short)(temp[i] * _rescaleSlope + _rescaleIntercept);
                     });
                 }
                 else
@@ -257,7 +257,7 @@ namespace Melvevan.WS.Renderer
                     Buffer.BlockCopy(dicomRawData, 0, temp, 0, dicomRawData.Length);
                     Parallel.For(0, temp.Length, i =>
                     {
-                        dicomData[i] = (short)(temp[i] + _rescaleIntercept);
+                        dicomData[i] = (short)(temp[i] * _rescaleSlope + _rescaleIntercept);
                     });
                 }
                 else

@@ -65,8 +65,8 @@ namespace Melvevan.WS.Renderer
             SamplesPerPixel = dcmInfor.SamplesPerPixel;
             Layer = 1;
             // With no pixel spacing, 1 is used for both axes.
-            SpacingX = dcmInfor.PixelSpacing.Length<1?1:dcmInfor.PixelSpacing[0];
-            SpacingY = dcmInfor.PixelSpacing.Length < 1 ? 1 : dcmInfor.PixelSpacing[1];
+            SpacingX = dcmInfor.PixelSpacing.Length<1?1:dcmInfor.PixelSpacing[1];
+            SpacingY = dcmInfor.PixelSpacing.Length < 1 ? 1 : dcmInfor.PixelSpacing[0];
             // A single slice has no real depth, so a fixed 0.1 is used for the Z spacing.
             SpacingZ = Convert.ToSingle(0.1);
             _rescaleSlope = dcmInfor.RescaleSlope;
@@ -131,7 +131,7 @@ namespace Melvevan.WS.Renderer
                     Parallel.For(0, temp2.Length, i =>
                     {
                         // 需要进行偏移
-                        data[i] = (short)(temp2[i] + _rescaleIntercept);
+                        data[i] = (short)(temp2[i] * _rescaleSlope + _rescaleIntercept);
                     });
                 }
                 else

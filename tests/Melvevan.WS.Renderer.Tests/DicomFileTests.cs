@@ -36,7 +36,7 @@ namespace Melvevan.WS.Renderer.Tests
                 (param.StudyInstanceUID, param.SeriesInstanceUID, param.Modality, param.PatientName, param.InstanceNumber, param.WindowCenter));
             Assert.Equal(new float[] { 0.5f, 0.75f }, param.PixelSpacing);
             Assert.Equal(new float[] { -10, 20.5f, 30 }, param.ImagePositionPatient);
-            Assert.Equal((3, 2, 0.75f, "DOE^J"), (scout.Width, scout.Height, scout.SpacingY, scout.PatientName));
+            Assert.Equal((3, 2, 0.75f, 0.5f, "DOE^J"), (scout.Width, scout.Height, scout.SpacingX, scout.SpacingY, scout.PatientName));
             // The scout keeps the rows bottom-up.
             Assert.Equal(new short[] { 4, 5, -6, 1, 2, 3 }, scout.DicomData);
         }

@@ -28,7 +28,7 @@ namespace Melvevan.WS.Renderer.Tests
                 (DicomTag.SeriesInstanceUID, "UI", "1.2.3.4"),
                 (DicomTag.Modality, "CS", "CT"),
                 (DicomTag.InstanceNumber, "IS", instance.ToString()),
-                (DicomTag.PixelSpacing, "DS", "0.5\\0.5"),
+                (DicomTag.PixelSpacing, "DS", "0.5\\0.7"),
                 (DicomTag.ImagePositionPatient, "DS", $"0\\0\\{z}"),
             });
             elements.AddRange(extra);
@@ -63,7 +63,8 @@ namespace Melvevan.WS.Renderer.Tests
             vtkImageData volume = data.GetImage();
             Assert.Equal(1, data.GetImageCount());
             Assert.Equal(new[] { 3, 2, 3 }, volume.GetDimensions());
-            Assert.Equal(new[] { 0.5, 0.5, 2.5 }, volume.GetSpacing());
+            // PixelSpacing is the row spacing (along y), then the column spacing (along x).
+            Assert.Equal(new[] { 0.7, 0.5, 2.5 }, volume.GetSpacing().Select(v => Math.Round(v, 5)));
             // Highest z first: with the rows bottom-up, this keeps the volume right-handed.
             Assert.Equal(BottomUp(2).Concat(BottomUp(1)).Concat(BottomUp(0)), DataHelper.GetShortArray(volume));
             ImageDataInfor infor = data.GetImageInfor();
@@ -86,17 +87,29 @@ namespace Melvevan.WS.Renderer.Tests
         }
 
         [Fact]
-        public void ReadImageFromDirectory_UnsignedPixelsAreRescaled()
+        public void UnsignedPixelsAreRescaledBySlopeAndInterceptOnEveryPath()
         {
-            string folder = NewFolder();
-            DicomTestFiles.Write(Path.Combine(folder, "u.dcm"),
-                Slice(1, 4, 1, 0, 0, (DicomTag.RescaleIntercept, "DS", "-1024"), (DicomTag.RescaleSlope, "DS", "1")),
-                DicomTestFiles.Bytes(1000, 1024, 1030, 3072));
+            string folder = NewFolder(), path = Path.Combine(folder, "u.dcm");
+            DicomTestFiles.Write(path,
+                Slice(1, 4, 1, 0, 0, (DicomTag.RescaleIntercept, "DS", "-1024"), (DicomTag.RescaleSlope, "DS", "2")),
+                DicomTestFiles.Bytes(1000, 1024, 1030, 2301));
+            var scout = new DicomDataScout();
+            scout.InitByFilePath(path);
+            var dataset = DicomFile.Open(path).Dataset;
+            var data3D = new DicomData3D();
+            data3D.InitByDatasetList(new List<DicomDataset> { dataset });
+            short[] slice = new short[4], sliceBySize = new short[4];
+            data3D.UpdateDicomData(slice, dataset, 0);
+            data3D.UpdateDicomData(sliceBySize, dataset, 0, 4, 1, 1, 2);
 
             vtkImageData volume = ImageDataReader.ReadImageFromDirectory(folder).GetImage();
             Directory.Delete(folder, true);
 
-            Assert.Equal(new short[] { -24, 0, 6, 2048 }, DataHelper.GetShortArray(volume));
+            short[] rescaled = { 976, 1024, 1036, 3578 };
+            Assert.Equal(rescaled, DataHelper.GetShortArray(volume));
+            Assert.Equal(rescaled, scout.DicomData);
+            Assert.Equal(rescaled, slice);
+            Assert.Equal(rescaled, sliceBySize);
         }
 
         [Fact]
