@@ -121,7 +121,6 @@ namespace Melvevan.WS.Renderer
             DcmCornerConfigTempList.Add(new DcmCornerConfigTemp("Pitch", "Pitch", "SpiralPitchFactor", CornerNames.LeftBottom));
             DcmCornerConfigTempList.Add(new DcmCornerConfigTemp("Kernel", null, "ConvolutionKernel", CornerNames.LeftBottom));
             DcmCornerConfigTempList.Add(new DcmCornerConfigTemp("FilterType", "Filter", "FilterType", CornerNames.LeftBottom));
-            // Matrix is shown through the Rows property only.
             DcmCornerConfigTempList.Add(new DcmCornerConfigTemp("Matrix", "Matrix", "Rows", CornerNames.LeftBottom));
             DcmCornerConfigTempList.Add(new DcmCornerConfigTemp("Comments", null, "StudyDescription", CornerNames.LeftBottom));
 

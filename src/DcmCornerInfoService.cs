@@ -312,13 +312,12 @@ namespace Melvevan.WS.Renderer
                             result += sb.ToString();
                         }
                     }
-                    else if (cornerInfoVerName.CompareTo("Matrix") == 0) //矩阵
+                    else if (cornerInfoVerName.CompareTo("Rows") == 0) //矩阵
                     {
 
                         if (IsNotSocutSerieTypeInCT(DcmParam.ScanSeriesType))
                         {
                             StringBuilder sb = new StringBuilder();
-                            // The matrix is shown by the Rows value alone.
                             sb.Append(GetCornerParamWinShowStr("Rows", DcmParam, true, "\r\n"));
                             result += sb.ToString();
                         }

@@ -37,6 +37,7 @@ namespace Melvevan.WS.Renderer.Tests
 
             CornerInfosModel model = new CornerInfosModel(folder);
             model.DicomParas.ImageCount = 120;
+            model.DicomParas.ScanSeriesType = "Axial";
 
             Assert.Equal("P123\r\n3 5/120\r\nDOE^JOHN\r\nM/045Y", model.GetLTInfo());
             Assert.Contains("General", model.GetRTInfo());
@@ -44,6 +45,7 @@ namespace Melvevan.WS.Renderer.Tests
             Assert.Contains("14:25:30", model.GetRTInfo());
             Assert.Contains("120 KV", model.GetLBInfo());
             Assert.Contains("mA 200", model.GetLBInfo());
+            Assert.Contains("Matrix 2", model.GetLBInfo());
             Assert.Contains("W/L: 400 40", model.GetRBInfo());
         }
 
