@@ -51,8 +51,8 @@ namespace Melvevan.WS.Renderer
             pointHeight += 5;
             // Integer division on the dimension, for example 513 / 2 = 256, so the centre rounds
             // down to a whole voxel.
-            double viewMarginTop = imageData.GetOrigin()[0] + (imageData.GetDimensions()[0] / 2) * imageData.GetSpacing()[0];
-            double viewMarginLeft = imageData.GetOrigin()[1] + (imageData.GetDimensions()[1] / 2) * imageData.GetSpacing()[1];
+            double viewMarginTop = imageData.GetOrigin()[1] + (imageData.GetDimensions()[1] / 2) * imageData.GetSpacing()[1];
+            double viewMarginLeft = imageData.GetOrigin()[0] + (imageData.GetDimensions()[0] / 2) * imageData.GetSpacing()[0];
             Scale.InitSideScale(pointHeight);
             // The ruler is centred at the top value. Ticks start 50 below it, so the 100-unit span
             // lines up with the vertical line.

@@ -127,12 +127,12 @@ namespace Melvevan.WS.Renderer.Tests
         }
 
         [Fact]
-        public void SideRuler_ForASpacingUnderOne_StandsAtSpacingTimesSlice()
+        public void SideRuler_StandsRightOfTheImageCentredOnIt_AtSpacingTimesSlice()
         {
             RenderWindowControl control = new RenderWindowControl { Size = new Size(200, 200) };
             ViewRendererItem item = new ViewRendererItem();
             control.RenderWindow.AddRenderer(item.GetRenderer());
-            item.SetImageData(ViewHost.Volume(8, 8, 10, new[] { 0.5, 0.5, 0.5 }, (x, y, z) => 0));
+            item.SetImageData(ViewHost.Volume(16, 8, 10, new[] { 0.5, 0.5, 0.5 }, (x, y, z) => 0));
             item.SetSliceNumber(8);
             item.ShowImage();
             item.SetShowFilmImage(new ShowFilmImage());
@@ -142,7 +142,9 @@ namespace Melvevan.WS.Renderer.Tests
 
             vtkActorCollection actors = item.GetRenderer().GetActors();
             vtkActor ruler = (vtkActor)actors.GetItemAsObject(0);
-            Assert.Equal((1, 0.5 * 8 + 5), (ruler.GetVisibility(), ruler.GetPosition()[2]));
+            // The image spans x 0..7.5 and y 0..3.5: the ruler's x is 2 * 4 + 50, its y the centre row's 2.
+            Assert.Equal(1, ruler.GetVisibility());
+            Assert.Equal(new[] { 58, 2, 0.5 * 8 + 5 }, ruler.GetPosition());
         }
     }
 }
