@@ -53,6 +53,12 @@ namespace Melvevan.WS.Renderer.Example
                 view.SetInforText(0, corner.GetLBInfo());
                 view.SetInforText(1, corner.GetRBInfo());
                 view.OrientationTextOn();
+                // An axial view: P below, L right, A above, R left.
+                view.SetOriText(0, "P");
+                view.SetOriText(1, "L");
+                view.SetOriText(2, "A");
+                view.SetOriText(3, "R");
+                Console.WriteLine("orientation letters, below, right, above, left: " + string.Join(" ", Enumerable.Range(0, 4).Select(view.GetOriText)));
                 Console.WriteLine("corner text, upper left:\n" + corner.GetLTInfo());
                 Console.WriteLine("corner text, upper right:\n" + corner.GetRTInfo());
                 Console.WriteLine("corner text, lower left:\n" + corner.GetLBInfo());
