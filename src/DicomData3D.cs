@@ -182,7 +182,7 @@ namespace Melvevan.WS.Renderer
             {
                 Parallel.For(0, Width, x =>
                 {
-                    //翻转函数，绕中心点((宽-1)/2, (高-1)/2)旋转，坐标取两倍以免偶数边长的中心落在半格上
+                    //翻转函数，绕中心点((宽-1)/2, (高-1)/2)旋转
                     for (int j = 0; j < SamplesPerPixel; j++)
                     {
                         int oldx = (2 * x - Width + 1) * cos - (2 * y - Height + 1) * sin;
@@ -294,7 +294,7 @@ namespace Melvevan.WS.Renderer
             {
                 Parallel.For(0, width, x =>
                 {
-                    //翻转函数，绕中心点((宽-1)/2, (高-1)/2)旋转，坐标取两倍以免偶数边长的中心落在半格上
+                    //翻转函数，绕中心点((宽-1)/2, (高-1)/2)旋转
                     for (int j = 0; j < samplesPerPixel; j++)
                     {
                         int oldx = (2 * x - width + 1) * cos - (2 * y - height + 1) * sin;

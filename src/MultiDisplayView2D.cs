@@ -666,7 +666,7 @@ namespace Melvevan.WS.Renderer
         {
             int count = renderList.Count();
 
-            // Items that share one camera (ShowImage(PageIndex)) zoom it once, not once per item.
+            // Items may share one camera (ShowImage(PageIndex)); each camera zooms once.
             foreach (vtkCamera camera in renderList.Select(t => t.GetRenderer().GetActiveCamera()).Distinct())
             {
                 camera.Zoom(index);

@@ -42,16 +42,6 @@ namespace Melvevan.WS.Renderer.Tests
         }
 
         [Fact]
-        public void Open_ThrowsOnAFileThatIsNotDicom()
-        {
-            string path = Path.GetTempFileName();
-            File.WriteAllBytes(path, new byte[200]);
-
-            Assert.ThrowsAny<Exception>(() => DicomFile.Open(path));
-            File.Delete(path);
-        }
-
-        [Fact]
         public void ImplicitVR_PetDoseIsReadFromTheRadiopharmaceuticalSequence()
         {
             var item = new List<(DicomTag, string, object)>

@@ -12,7 +12,7 @@ namespace Melvevan.WS.Renderer.Tests
         {
             TestPaths.PutStubsOnPath();
             string output = ExeCommandHelper.ExeCommand("echo hello");
-            Assert.Contains("hello", output);
+            Assert.Equal("hello\n", output);
         }
     }
 }

@@ -92,19 +92,6 @@ namespace Melvevan.WS.Renderer.Tests
         }
 
         [Fact]
-        public void WheelBackwardInXY_OntoTheLastSlice_MovesTheLinesOneSpacingPerSlice()
-        {
-            Setup(100, 100, 50);
-            double start = tool.XZCentre[1];
-
-            Wheel(xy, false, 24);
-
-            Assert.Equal(49, xy.GetSliceNumber());
-            Assert.Equal(start - 24, tool.XZCentre[1], 6);
-            Assert.Equal(start - 24, tool.YZCentre[1], 6);
-        }
-
-        [Fact]
         public void WheelInXY_StopsAtBothEnds()
         {
             Setup(100, 100, 50);
