@@ -1,5 +1,5 @@
 // Stand-in for Kitware's ActiViz .NET wrapper of VTK (a renderer, not rebuilt here): keeps its
-// target reduction; no decimation is done, the output stays empty.
+// target reduction; no decimation is done, the output is the input unchanged.
 namespace Kitware.VTK
 {
     public class vtkDecimatePro : vtkPolyDataAlgorithm
@@ -20,6 +20,11 @@ namespace Kitware.VTK
         public double GetTargetReduction()
         {
             return targetReduction;
+        }
+
+        protected override void Execute()
+        {
+            GetOutput().DeepCopy(GetInputDataObject(0));
         }
     }
 }

@@ -49,6 +49,11 @@ namespace Kitware.VTK
             return points == null ? 0 : points.GetNumberOfPoints();
         }
 
+        public long GetNumberOfPolys()
+        {
+            return Polys.Cells.Count;
+        }
+
         public void DeepCopy(vtkDataObject source)
         {
             vtkPolyData src = (vtkPolyData)source;

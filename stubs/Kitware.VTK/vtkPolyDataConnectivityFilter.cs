@@ -1,5 +1,5 @@
 // Stand-in for Kitware's ActiViz .NET wrapper of VTK (a renderer, not rebuilt here): keeps its
-// extraction mode; no regions are extracted, the output stays empty.
+// extraction mode; no regions are extracted, the output is the input unchanged.
 namespace Kitware.VTK
 {
     public class vtkPolyDataConnectivityFilter : vtkPolyDataAlgorithm
@@ -21,6 +21,11 @@ namespace Kitware.VTK
         public int GetExtractionMode()
         {
             return extractionMode;
+        }
+
+        protected override void Execute()
+        {
+            GetOutput().DeepCopy(GetInputDataObject(0));
         }
     }
 }

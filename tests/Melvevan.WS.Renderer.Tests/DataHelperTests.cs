@@ -48,7 +48,19 @@ namespace Melvevan.WS.Renderer.Tests
             Assert.Equal((4, 1), (shorts.GetScalarType(), shorts.GetNumberOfScalarComponents()));
             Assert.Equal((3, 3), (colour.GetScalarType(), colour.GetNumberOfScalarComponents()));
             Assert.Equal(new byte[24], DataHelper.GetByteArray(mask));
-            Assert.Equal(0, DataHelper.SurfaceReconstruction(mask).GetNumberOfPoints());
+        }
+
+        [Fact]
+        public void SurfaceReconstruction_OfABlockOfOnesGivesItsOuterFaces()
+        {
+            // A 5 x 5 x 5 mask with ones at indices 1..3 on each axis.
+            bool inBlock(int k) => k >= 1 && k <= 3;
+            byte[] mask = Enumerable.Range(0, 125).Select(i => (byte)(inBlock(i % 5) && inBlock(i / 5 % 5) && inBlock(i / 25) ? 1 : 0)).ToArray();
+
+            vtkPolyData surface = DataHelper.SurfaceReconstruction(DataHelper.ByteToImage(ref mask, new[] { 5, 5, 5 }, new double[] { 1, 1, 1 }));
+
+            Assert.Equal(new[] { 0.5, 3.5, 0.5, 3.5, 0.5, 3.5 }, surface.GetBounds());
+            Assert.Equal(54, surface.GetNumberOfPolys());
         }
 
         private static double[][] Points(vtkPoints points) =>
