@@ -95,11 +95,6 @@ namespace Kitware.VTK
             }
             return inputs[i] as vtkDataObject;
         }
-
-        public vtkDataObject GetInputDataObject(int port, int connection)
-        {
-            return GetInputDataObject(connection);
-        }
     }
 
     /// <summary>Base of image and poly data.</summary>
@@ -111,12 +106,5 @@ namespace Kitware.VTK
     public abstract class vtkDataSet : vtkDataObject
     {
         public abstract double[] GetBounds();
-
-        public void GetBounds(double[] bounds)
-        {
-            double[] b = GetBounds();
-            for (int i = 0; i < 6; i++)
-                bounds[i] = b[i];
-        }
     }
 }

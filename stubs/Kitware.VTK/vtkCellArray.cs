@@ -38,11 +38,6 @@ namespace Kitware.VTK
             Modified();
         }
 
-        public long GetNumberOfCells()
-        {
-            return Cells.Count;
-        }
-
         internal void Add(IEnumerable<long> ids)
         {
             Cells.Add(new List<long>(ids));

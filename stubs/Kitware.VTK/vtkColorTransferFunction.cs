@@ -33,7 +33,7 @@ namespace Kitware.VTK
             return points.Count;
         }
 
-        public override double[] GetColor(double v)
+        public double[] GetColor(double v)
         {
             return Interpolation.At(points, v, 3);
         }

@@ -20,11 +20,6 @@ namespace Kitware.VTK
             Modified();
         }
 
-        public double GetValue(int i)
-        {
-            return values.TryGetValue(i, out double v) ? v : 0;
-        }
-
         protected override void Execute()
         {
             vtkImageData input = (vtkImageData)GetInputDataObject(0);

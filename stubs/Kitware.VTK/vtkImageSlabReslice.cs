@@ -15,7 +15,6 @@ namespace Kitware.VTK
         private readonly vtkImageData output = new vtkImageData();
         private vtkMatrix4x4 resliceAxes;
         private int outputDimensionality = 3;
-        private int interpolationMode;
         private int blendMode = 2;
         private double slabThickness = 10;
         private double backgroundLevel;
@@ -31,32 +30,16 @@ namespace Kitware.VTK
             Modified();
         }
 
-        public vtkMatrix4x4 GetResliceAxes()
-        {
-            return resliceAxes;
-        }
-
         public void SetOutputDimensionality(int d)
         {
             outputDimensionality = d;
             Modified();
         }
 
-        public int GetOutputDimensionality()
-        {
-            return outputDimensionality;
-        }
-
-        /// <summary>Kept (1 linear, 0 nearest until set); sampling is nearest.</summary>
+        /// <summary>Sampling stays nearest.</summary>
         public void SetInterpolationModeToLinear()
         {
-            interpolationMode = 1;
             Modified();
-        }
-
-        public int GetInterpolationMode()
-        {
-            return interpolationMode;
         }
 
         public void SetBlendModeToMin()
@@ -77,32 +60,16 @@ namespace Kitware.VTK
             Modified();
         }
 
-        /// <summary>0 min, 1 max, 2 mean (until set).</summary>
-        public int GetBlendMode()
-        {
-            return blendMode;
-        }
-
         public void SetSlabThickness(double t)
         {
             slabThickness = t;
             Modified();
         }
 
-        public double GetSlabThickness()
-        {
-            return slabThickness;
-        }
-
         public void SetBackgroundLevel(double v)
         {
             backgroundLevel = v;
             Modified();
-        }
-
-        public double GetBackgroundLevel()
-        {
-            return backgroundLevel;
         }
 
         public vtkImageData GetOutput()

@@ -41,20 +41,10 @@ namespace Kitware.VTK
             Modified();
         }
 
-        public int GetReverseStencil()
-        {
-            return reverseStencil;
-        }
-
         public void SetBackgroundValue(double v)
         {
             backgroundValue = v;
             Modified();
-        }
-
-        public double GetBackgroundValue()
-        {
-            return backgroundValue;
         }
 
         public vtkImageData GetOutput()

@@ -1,6 +1,6 @@
 // Stand-in for Kitware's ActiViz .NET wrapper of VTK (a renderer, not rebuilt here): the window
 // interactor, the interactor styles with their default mouse behaviour, and the orientation
-// marker widget (state only).
+// marker widget (keeps nothing).
 using System;
 
 namespace Kitware.VTK
@@ -122,11 +122,6 @@ namespace Kitware.VTK
         public void SetInteractor(vtkRenderWindowInteractor iren)
         {
             Interactor = iren;
-        }
-
-        public vtkRenderWindowInteractor GetInteractor()
-        {
-            return Interactor;
         }
 
         /// <summary>The renderer of the window whose viewport holds (x, y); else its first.</summary>
@@ -297,11 +292,6 @@ namespace Kitware.VTK
             Modified();
         }
 
-        public int GetCurrentImageNumber()
-        {
-            return currentImageNumber;
-        }
-
         public override void OnLeftButtonDown()
         {
             StartState(DragState.WindowLevel);
@@ -358,15 +348,9 @@ namespace Kitware.VTK
         }
     }
 
-    /// <summary>Shows a marker prop in a corner viewport of the interactor's window: state only.</summary>
+    /// <summary>Shows a marker prop in a corner viewport of the interactor's window; keeps nothing.</summary>
     public class vtkOrientationMarkerWidget : vtkObject
     {
-        private vtkProp marker;
-        private vtkRenderWindowInteractor interactor;
-        private int enabled;
-        private int interactive = 1;
-        private double[] viewport = { 0, 0, 0.2, 0.2 };
-
         public static vtkOrientationMarkerWidget New()
         {
             return new vtkOrientationMarkerWidget();
@@ -374,35 +358,17 @@ namespace Kitware.VTK
 
         public void SetOrientationMarker(vtkProp prop)
         {
-            marker = prop;
             Modified();
-        }
-
-        public vtkProp GetOrientationMarker()
-        {
-            return marker;
         }
 
         public void SetInteractor(vtkRenderWindowInteractor iren)
         {
-            interactor = iren;
             Modified();
-        }
-
-        public vtkRenderWindowInteractor GetInteractor()
-        {
-            return interactor;
         }
 
         public void SetEnabled(int e)
         {
-            enabled = e;
             Modified();
-        }
-
-        public int GetEnabled()
-        {
-            return enabled;
         }
 
         public void EnabledOn()
@@ -417,24 +383,7 @@ namespace Kitware.VTK
 
         public void SetInteractive(int i)
         {
-            interactive = i;
             Modified();
-        }
-
-        public int GetInteractive()
-        {
-            return interactive;
-        }
-
-        public void SetViewport(double xmin, double ymin, double xmax, double ymax)
-        {
-            viewport = new[] { xmin, ymin, xmax, ymax };
-            Modified();
-        }
-
-        public double[] GetViewport()
-        {
-            return (double[])viewport.Clone();
         }
     }
 }

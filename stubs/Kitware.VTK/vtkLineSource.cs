@@ -42,11 +42,6 @@ namespace Kitware.VTK
             Modified();
         }
 
-        public int GetResolution()
-        {
-            return resolution;
-        }
-
         public void SetPoints(vtkPoints p)
         {
             points = p;
@@ -74,7 +69,7 @@ namespace Kitware.VTK
                     outPoints.InsertNextPoint(point1[0] + t * (point2[0] - point1[0]), point1[1] + t * (point2[1] - point1[1]), point1[2] + t * (point2[2] - point1[2]));
                 }
             }
-            SetOutput(outPoints, PolyLineSource.Line(outPoints.GetNumberOfPoints(), false), new vtkCellArray());
+            SetOutput(outPoints, PolyLineSource.Line(outPoints.GetNumberOfPoints()), new vtkCellArray());
         }
     }
 }

@@ -11,7 +11,6 @@ namespace Kitware.VTK
     {
         private double scaleFactor = 1;
         private double[] vector = { 0, 0, 1 };
-        private int extrusionType = 1;
 
         public static vtkLinearExtrusionFilter New()
         {
@@ -24,32 +23,15 @@ namespace Kitware.VTK
             Modified();
         }
 
-        public double GetScaleFactor()
-        {
-            return scaleFactor;
-        }
-
         public void SetVector(double x, double y, double z)
         {
             vector = new[] { x, y, z };
             Modified();
         }
 
-        public double[] GetVector()
-        {
-            return (double[])vector.Clone();
-        }
-
         public void SetExtrusionTypeToNormalExtrusion()
         {
-            extrusionType = 2;
             Modified();
-        }
-
-        /// <summary>1 vector extrusion (until set), 2 normal extrusion.</summary>
-        public int GetExtrusionType()
-        {
-            return extrusionType;
         }
 
         protected override void Execute()

@@ -17,17 +17,8 @@ namespace Kitware.VTK
 
     public class vtkMapper : vtkAbstractMapper3D
     {
-        private int colorMode;
-
-        /// <summary>0 default, 1 map scalars, 2 direct scalars.</summary>
-        public int GetColorMode()
-        {
-            return colorMode;
-        }
-
         public void SetColorModeToDefault()
         {
-            colorMode = 0;
             Modified();
         }
     }
@@ -56,7 +47,6 @@ namespace Kitware.VTK
     public class vtkGPUVolumeRayCastMapper : vtkAbstractVolumeMapper
     {
         private int blendMode;
-        private int useJittering;
 
         public static vtkGPUVolumeRayCastMapper New()
         {
@@ -83,13 +73,7 @@ namespace Kitware.VTK
 
         public void UseJitteringOn()
         {
-            useJittering = 1;
             Modified();
-        }
-
-        public int GetUseJittering()
-        {
-            return useJittering;
         }
     }
 
@@ -99,22 +83,13 @@ namespace Kitware.VTK
 
     public class vtkPolyDataMapper2D : vtkMapper2D
     {
-        private int colorMode;
-
         public static vtkPolyDataMapper2D New()
         {
             return new vtkPolyDataMapper2D();
         }
 
-        /// <summary>0 default, 1 map scalars, 2 direct scalars.</summary>
-        public int GetColorMode()
-        {
-            return colorMode;
-        }
-
         public void SetColorModeToDefault()
         {
-            colorMode = 0;
             Modified();
         }
 
@@ -162,7 +137,6 @@ namespace Kitware.VTK
     {
         private vtkRenderWindow input;
         private int components = 3;
-        private int readFrontBuffer = 1;
         private vtkImageData output = vtkImageData.New();
 
         public static vtkWindowToImageFilter New()
@@ -189,13 +163,7 @@ namespace Kitware.VTK
 
         public void SetReadFrontBuffer(int r)
         {
-            readFrontBuffer = r;
             Modified();
-        }
-
-        public int GetReadFrontBuffer()
-        {
-            return readFrontBuffer;
         }
 
         public vtkImageData GetOutput()

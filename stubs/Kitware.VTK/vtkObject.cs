@@ -35,15 +35,11 @@ namespace Kitware.VTK
 
         public vtkObject Caller { get; }
         public uint EventId { get; }
-        public IntPtr CallData { get { return IntPtr.Zero; } }
     }
 
     public class vtkObject : IDisposable
     {
         public delegate void vtkObjectEventHandler(vtkObject sender, vtkObjectEventArgs e);
-
-        private static ulong mtimeCounter;
-        private ulong mtime;
 
         public event vtkObjectEventHandler AnyEvt;
         public event vtkObjectEventHandler LeftButtonPressEvt;
@@ -56,19 +52,9 @@ namespace Kitware.VTK
         public event vtkObjectEventHandler MouseWheelForwardEvt;
         public event vtkObjectEventHandler MouseWheelBackwardEvt;
 
-        public vtkObject()
-        {
-            Modified();
-        }
-
+        /// <summary>Nothing reads a modified time, so none is kept.</summary>
         public virtual void Modified()
         {
-            mtime = ++mtimeCounter;
-        }
-
-        public virtual ulong GetMTime()
-        {
-            return mtime;
         }
 
         public virtual void Dispose()

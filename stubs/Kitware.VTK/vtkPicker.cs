@@ -9,12 +9,10 @@ namespace Kitware.VTK
     {
         private double[] pickPosition = { 0, 0, 0 };
         protected vtkProp3D prop;
-        private vtkRenderer renderer;
 
         /// <summary>Returns 1 when a prop was hit, 0 otherwise; z is not used.</summary>
         public virtual int Pick(double x, double y, double z, vtkRenderer ren)
         {
-            renderer = ren;
             prop = null;
             vtkCamera cam = ren.GetActiveCamera();
             double focalDepth = ren.WorldToDisplay(cam.GetFocalPoint())[2];
@@ -70,11 +68,6 @@ namespace Kitware.VTK
         public double[] GetPickPosition()
         {
             return (double[])pickPosition.Clone();
-        }
-
-        public vtkRenderer GetRenderer()
-        {
-            return renderer;
         }
     }
 

@@ -28,7 +28,6 @@ namespace Kitware.VTK
         private double[] outputOrigin = { 0, 0, 0 };
         private double[] outputSpacing = { 1, 1, 1 };
         private int[] outputWholeExtent = { 0, -1, 0, -1, 0, -1 };
-        private double tolerance = 1e-3;
 
         public static vtkPolyDataToImageStencil New()
         {
@@ -41,20 +40,10 @@ namespace Kitware.VTK
             Modified();
         }
 
-        public double[] GetOutputOrigin()
-        {
-            return (double[])outputOrigin.Clone();
-        }
-
         public void SetOutputSpacing(double x, double y, double z)
         {
             outputSpacing = new[] { x, y, z };
             Modified();
-        }
-
-        public double[] GetOutputSpacing()
-        {
-            return (double[])outputSpacing.Clone();
         }
 
         public void SetOutputWholeExtent(int x0, int x1, int y0, int y1, int z0, int z1)
@@ -63,20 +52,9 @@ namespace Kitware.VTK
             Modified();
         }
 
-        public int[] GetOutputWholeExtent()
-        {
-            return (int[])outputWholeExtent.Clone();
-        }
-
         public void SetTolerance(double t)
         {
-            tolerance = t;
             Modified();
-        }
-
-        public double GetTolerance()
-        {
-            return tolerance;
         }
 
         public vtkImageStencilData GetOutput()

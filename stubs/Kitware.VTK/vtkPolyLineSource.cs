@@ -5,7 +5,6 @@ namespace Kitware.VTK
     public class vtkPolyLineSource : vtkPolyDataAlgorithm
     {
         private vtkPoints points = vtkPoints.New();
-        private int closed;
 
         public static vtkPolyLineSource New()
         {
@@ -41,38 +40,25 @@ namespace Kitware.VTK
             return points;
         }
 
-        public void SetClosed(int c)
-        {
-            closed = c;
-            Modified();
-        }
-
-        public int GetClosed()
-        {
-            return closed;
-        }
-
         protected override void Execute()
         {
             vtkPoints outPoints = vtkPoints.New();
             outPoints.DeepCopy(points);
-            SetOutput(outPoints, PolyLineSource.Line(outPoints.GetNumberOfPoints(), closed != 0), new vtkCellArray());
+            SetOutput(outPoints, PolyLineSource.Line(outPoints.GetNumberOfPoints()), new vtkCellArray());
         }
     }
 
     internal static class PolyLineSource
     {
-        /// <summary>One cell through points 0..n-1, back to 0 when closed.</summary>
-        internal static vtkCellArray Line(long n, bool closed)
+        /// <summary>One cell through points 0..n-1.</summary>
+        internal static vtkCellArray Line(long n)
         {
             vtkCellArray cells = new vtkCellArray();
             if (n == 0)
                 return cells;
-            cells.InsertNextCell((int)n + (closed ? 1 : 0));
+            cells.InsertNextCell((int)n);
             for (long i = 0; i < n; i++)
                 cells.InsertCellPoint(i);
-            if (closed)
-                cells.InsertCellPoint(0);
             return cells;
         }
     }

@@ -49,7 +49,6 @@ namespace Kitware.VTK
         private double[] origin = { 0, 0, 0 };
         private double[] scale = { 1, 1, 1 };
         private double[,] rotation = { { 1, 0, 0 }, { 0, 1, 0 }, { 0, 0, 1 } };
-        private vtkLinearTransform userTransform;
 
         public void SetPosition(double x, double y, double z)
         {
@@ -89,11 +88,6 @@ namespace Kitware.VTK
             SetScale(s, s, s);
         }
 
-        public double[] GetScale()
-        {
-            return (double[])scale.Clone();
-        }
-
         /// <summary>Turns the prop about its own z axis (through its origin), right-handed.</summary>
         public void RotateZ(double angle)
         {
@@ -121,13 +115,7 @@ namespace Kitware.VTK
 
         public void SetUserTransform(vtkLinearTransform transform)
         {
-            userTransform = transform;
             Modified();
-        }
-
-        public vtkLinearTransform GetUserTransform()
-        {
-            return userTransform;
         }
 
         /// <summary>Bounds of the input before the prop's own placement; null when it has none.</summary>
@@ -249,11 +237,6 @@ namespace Kitware.VTK
         {
             displayExtent = new[] { x0, x1, y0, y1, z0, z1 };
             Modified();
-        }
-
-        public int[] GetDisplayExtent()
-        {
-            return (int[])displayExtent.Clone();
         }
 
         /// <summary>Shows the whole xy extent of the input at slice z.</summary>

@@ -1,14 +1,10 @@
 // Stand-in for Kitware's ActiViz .NET wrapper of VTK (a renderer, not rebuilt here): surface,
-// 2D, image, volume and text properties. They keep what they are given.
+// 2D, image, volume and text properties. They keep what is read back from them.
 namespace Kitware.VTK
 {
     public class vtkProperty : vtkObject
     {
         private double[] color = { 1, 1, 1 };
-        private double opacity = 1;
-        private double lineWidth = 1;
-        private double pointSize = 1;
-        private int representation = 2;
 
         public static vtkProperty New()
         {
@@ -33,52 +29,26 @@ namespace Kitware.VTK
 
         public void SetOpacity(double o)
         {
-            opacity = o;
             Modified();
-        }
-
-        public double GetOpacity()
-        {
-            return opacity;
         }
 
         public void SetLineWidth(double w)
         {
-            lineWidth = w;
             Modified();
-        }
-
-        public double GetLineWidth()
-        {
-            return lineWidth;
         }
 
         public void SetPointSize(double s)
         {
-            pointSize = s;
             Modified();
-        }
-
-        public double GetPointSize()
-        {
-            return pointSize;
-        }
-
-        /// <summary>0 points, 1 wireframe, 2 surface.</summary>
-        public int GetRepresentation()
-        {
-            return representation;
         }
 
         public void SetRepresentationToPoints()
         {
-            representation = 0;
             Modified();
         }
 
         public void SetRepresentationToSurface()
         {
-            representation = 2;
             Modified();
         }
     }
@@ -86,8 +56,6 @@ namespace Kitware.VTK
     public class vtkProperty2D : vtkObject
     {
         private double[] color = { 1, 1, 1 };
-        private double opacity = 1;
-        private double lineWidth = 1;
 
         public static vtkProperty2D New()
         {
@@ -112,24 +80,12 @@ namespace Kitware.VTK
 
         public void SetOpacity(double o)
         {
-            opacity = o;
             Modified();
-        }
-
-        public double GetOpacity()
-        {
-            return opacity;
         }
 
         public void SetLineWidth(double w)
         {
-            lineWidth = w;
             Modified();
-        }
-
-        public double GetLineWidth()
-        {
-            return lineWidth;
         }
     }
 
@@ -137,7 +93,6 @@ namespace Kitware.VTK
     {
         private double colorWindow = 255;
         private double colorLevel = 127.5;
-        private double opacity = 1;
         private vtkScalarsToColors lookupTable;
 
         public static vtkImageProperty New()
@@ -169,13 +124,7 @@ namespace Kitware.VTK
 
         public void SetOpacity(double o)
         {
-            opacity = o;
             Modified();
-        }
-
-        public double GetOpacity()
-        {
-            return opacity;
         }
 
         public void SetLookupTable(vtkScalarsToColors lut)
@@ -194,13 +143,10 @@ namespace Kitware.VTK
     {
         private vtkColorTransferFunction color;
         private vtkPiecewiseFunction scalarOpacity;
-        private int shade;
         private double ambient = 0.1;
         private double diffuse = 0.7;
         private double specular = 0.2;
         private double specularPower = 10;
-        private int interpolationType;
-        private double scalarOpacityUnitDistance = 1;
 
         public static vtkVolumeProperty New()
         {
@@ -231,13 +177,7 @@ namespace Kitware.VTK
 
         public void SetShade(int s)
         {
-            shade = s;
             Modified();
-        }
-
-        public int GetShade()
-        {
-            return shade;
         }
 
         public void SetAmbient(double a)
@@ -284,39 +224,21 @@ namespace Kitware.VTK
             return specularPower;
         }
 
-        /// <summary>0 nearest, 1 linear.</summary>
-        public int GetInterpolationType()
-        {
-            return interpolationType;
-        }
-
         public void SetInterpolationTypeToLinear()
         {
-            interpolationType = 1;
             Modified();
         }
 
         public void SetScalarOpacityUnitDistance(double d)
         {
-            scalarOpacityUnitDistance = d;
             Modified();
-        }
-
-        public double GetScalarOpacityUnitDistance()
-        {
-            return scalarOpacityUnitDistance;
         }
     }
 
     public class vtkTextProperty : vtkObject
     {
         private double[] color = { 1, 1, 1 };
-        private double opacity = 1;
         private int fontSize = 12;
-        private int fontFamily;
-        private string fontFile;
-        private int justification;
-        private int verticalJustification;
 
         public static vtkTextProperty New()
         {
@@ -341,13 +263,7 @@ namespace Kitware.VTK
 
         public void SetOpacity(double o)
         {
-            opacity = o;
             Modified();
-        }
-
-        public double GetOpacity()
-        {
-            return opacity;
         }
 
         public void SetFontSize(int s)
@@ -364,13 +280,7 @@ namespace Kitware.VTK
         /// <summary>0 Arial, 1 Courier, 2 Times, 4 a font file.</summary>
         public void SetFontFamily(int f)
         {
-            fontFamily = f;
             Modified();
-        }
-
-        public int GetFontFamily()
-        {
-            return fontFamily;
         }
 
         public void SetFontFamilyToTimes()
@@ -380,48 +290,26 @@ namespace Kitware.VTK
 
         public void SetFontFile(string file)
         {
-            fontFile = file;
             Modified();
-        }
-
-        public string GetFontFile()
-        {
-            return fontFile;
-        }
-
-        /// <summary>0 left, 1 centered, 2 right.</summary>
-        public int GetJustification()
-        {
-            return justification;
         }
 
         public void SetJustificationToLeft()
         {
-            justification = 0;
             Modified();
         }
 
         public void SetJustificationToRight()
         {
-            justification = 2;
             Modified();
-        }
-
-        /// <summary>0 bottom, 1 centered, 2 top.</summary>
-        public int GetVerticalJustification()
-        {
-            return verticalJustification;
         }
 
         public void SetVerticalJustificationToBottom()
         {
-            verticalJustification = 0;
             Modified();
         }
 
         public void SetVerticalJustificationToTop()
         {
-            verticalJustification = 2;
             Modified();
         }
     }

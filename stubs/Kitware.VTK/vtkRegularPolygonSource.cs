@@ -21,31 +21,16 @@ namespace Kitware.VTK
             Modified();
         }
 
-        public int GetNumberOfSides()
-        {
-            return numberOfSides;
-        }
-
         public void SetRadius(double r)
         {
             radius = r;
             Modified();
         }
 
-        public double GetRadius()
-        {
-            return radius;
-        }
-
         public void SetCenter(double x, double y, double z)
         {
             center = new[] { x, y, z };
             Modified();
-        }
-
-        public double[] GetCenter()
-        {
-            return (double[])center.Clone();
         }
 
         protected override void Execute()

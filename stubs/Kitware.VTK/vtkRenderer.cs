@@ -74,16 +74,6 @@ namespace Kitware.VTK
             Modified();
         }
 
-        public void SetViewport(double[] v)
-        {
-            SetViewport(v[0], v[1], v[2], v[3]);
-        }
-
-        public double[] GetViewport()
-        {
-            return (double[])viewport.Clone();
-        }
-
         /// <summary>The window this viewport draws into; its size sets the pixel size.</summary>
         internal virtual vtkRenderWindow Window
         {

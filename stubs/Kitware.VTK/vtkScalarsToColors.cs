@@ -4,7 +4,5 @@ namespace Kitware.VTK
 {
     public abstract class vtkScalarsToColors : vtkObject
     {
-        /// <summary>The RGB colour (0..1) that v maps to.</summary>
-        public abstract double[] GetColor(double v);
     }
 }

@@ -21,20 +21,10 @@ namespace Kitware.VTK
             Modified();
         }
 
-        public double GetRadius()
-        {
-            return radius;
-        }
-
         public void SetCenter(double x, double y, double z)
         {
             center = new[] { x, y, z };
             Modified();
-        }
-
-        public double[] GetCenter()
-        {
-            return (double[])center.Clone();
         }
 
         /// <summary>Points: north pole, south pole, then rings; triangles join them.</summary>

@@ -1,11 +1,9 @@
-// Stand-in for Kitware's ActiViz .NET wrapper of VTK (a renderer, not rebuilt here): keeps its
-// text; the output has no glyph geometry.
+// Stand-in for Kitware's ActiViz .NET wrapper of VTK (a renderer, not rebuilt here): the output
+// has no glyph geometry, and the text is not kept.
 namespace Kitware.VTK
 {
     public class vtkVectorText : vtkPolyDataAlgorithm
     {
-        private string text;
-
         public static vtkVectorText New()
         {
             return new vtkVectorText();
@@ -13,13 +11,7 @@ namespace Kitware.VTK
 
         public void SetText(string t)
         {
-            text = t;
             Modified();
-        }
-
-        public string GetText()
-        {
-            return text;
         }
     }
 }
