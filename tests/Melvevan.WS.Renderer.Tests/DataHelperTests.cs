@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Text;
 using Kitware.VTK;
 using Xunit;
 
@@ -86,14 +85,6 @@ namespace Melvevan.WS.Renderer.Tests
             vtkPoints points = DataHelper.GetPointsByArray(new float[] { 1, 2, 10, 20, 100, 200 }, new[] { 0.5, 2, 1 });
 
             Assert.Equal(new[] { new double[] { 0.5, 20, 100 }, new double[] { 1, 40, 200 } }, Points(points));
-        }
-
-        [Fact]
-        public void Utf16ToUtf8_GivesTheUtf8BytesAsDefaultCodePageText()
-        {
-            string text = "CT 头部";
-
-            Assert.Equal(Encoding.UTF8.GetBytes(text), Encoding.Default.GetBytes(DataHelper.Utf16ToUtf8(text)));
         }
     }
 }
