@@ -121,11 +121,12 @@ namespace Melvevan.WS.Renderer
         }
 
         /// <summary>
-        /// Each actor clears itself before the list is emptied. m_CobbAngle and pickedAngle are not
-        /// reset here.
+        /// Each actor clears itself before the list is emptied.
         /// </summary>
         public void Clear()
         {
+            m_CobbAngle = null;
+            pickedAngle = null;
             int count = angleList.Count();
             for (int i = 0; i < count; i++)
             {
@@ -283,14 +284,13 @@ namespace Melvevan.WS.Renderer
                     if (pickedAngle.GetPointState() == 1)  //移动point1
                     {
                         pickedAngle.SetPoint1(pickPos[0], pickPos[1], pointHeight);
-                        // Moving point1 or the centre refreshes the saved point before point3 is
-                        // recalculated; moving point2 reuses the value already saved.
                         point = pickedAngle.GetCenterPoint1AndPointCenter();
                         pickedAngle.CalculateAndSetPoint3(point);
                     }
                     if (pickedAngle.GetPointState() == 2)//移动point2
                     {
                         pickedAngle.SetPoint2(pickPos[0], pickPos[1], pointHeight);
+                        point = pickedAngle.GetCenterPoint1AndPointCenter();
                         pickedAngle.CalculateAndSetPoint3(point);
                     }
                     if (pickedAngle.GetPointState() == 4) //移动中心点

@@ -351,6 +351,10 @@ namespace Melvevan.WS.Renderer
             if (propPicker.Pick(EventPosition_X, EventPosition_Y, 0, windowRenderer) == 0)
             {
                 // The cursor has left every prop, so the hover selection is dropped.
+                if (pickedAngle != null)
+                {
+                    pickedAngle.SetPickable(1);
+                }
                 pickedAngle = null;
                 return;
             }

@@ -212,11 +212,11 @@ namespace Melvevan.WS.Renderer
       var res = this.propPicker.Pick(x, y, 0.0, this.windowRenderer);
       if (res == 0)
       {
-        // When the cursor leaves every prop the drag is dropped, but pickability is left as it was
-        // until the next release.
+        // When the cursor leaves every prop the drag is dropped and the marker made pickable again.
         if (pickedActor != null)
         {
           this.pickedActor.SetColor(this.defaultColor);
+          this.pickedActor.SetPickable(1);
           this.pickedActor = null;
         }
 

@@ -407,6 +407,7 @@ namespace Melvevan.WS.Renderer
                 position[0] - lastWorldPos[0],
                 position[1] - lastWorldPos[1],
                 this.actorHeight);
+            this.ComputeInfoText(this.pickedPolygon);
             this.windowInteractor.Render();
             return;
           }

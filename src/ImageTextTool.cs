@@ -163,6 +163,7 @@ namespace Melvevan.WS.Renderer
                 if(pickedActor != null)
                 {
                     pickedActor.SetColor(defaultColor);
+                    pickedActor.SetPickable(1);
                     pickedActor = null;
                 }
                 return;

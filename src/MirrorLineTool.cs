@@ -330,8 +330,13 @@ namespace Melvevan.WS.Renderer
                 //当鼠标左键放开绘制了过短的线段时，清除之前的镜像线操作
                 if (dis < 3)
                 {
-                    // References and lists are cleared, but the actors added to the renderer are
-                    // not removed here.
+                    windowRenderer.RemoveActor(MirrorLine.GetMirrorLineActor());
+                    windowRenderer.RemoveActor(MirrorLine.GetPoint1());
+                    windowRenderer.RemoveActor(MirrorLine.GetPoint2());
+                    windowRenderer.RemoveActor(BackMirrorLine.GetMirrorLineActor());
+                    windowRenderer.RemoveActor(BackMirrorLine.GetPoint1());
+                    windowRenderer.RemoveActor(BackMirrorLine.GetPoint2());
+                    PickMirrorLine = null;
                     MirrorLine = null;
                     BackMirrorLine = null;
                     MirrorLineList.Clear();

@@ -132,6 +132,52 @@ namespace Melvevan.WS.Renderer.Tests
         }
 
         [Fact]
+        public void RectangleAndPolygonMovedWhole_AreRelabelledFromThePixelsUnderThem()
+        {
+            DisplayView2D view = View();
+            RectangleTool rectangle = Wire(new RectangleTool(), view);
+            vtkRenderWindowInteractor iren = view.GetInteractor();
+            ViewHost.Drag(iren, ViewHost.ToDisplay(view, 4.9, 4.9), ViewHost.ToDisplay(view, 14.9, 14.9));
+
+            // Pressed inside, each follows the pointer 20 mm right, from the 100s onto the 0s.
+            ViewHost.Drag(iren, ViewHost.ToDisplay(view, 9.9, 9.9), ViewHost.ToDisplay(view, 29.9, 9.9));
+            Assert.StartsWith("Mean:0,SD:0", rectangle.Last.GetTextActor().GetTextActor().GetInput());
+
+            view = View();
+            ImagePolygonTool polygon = Wire(new ImagePolygonTool(), view);
+            iren = view.GetInteractor();
+            ViewHost.Press(iren, ViewHost.ToDisplay(view, 4.9, 4.9));
+            ViewHost.Move(iren, ViewHost.ToDisplay(view, 14.9, 4.9));
+            ViewHost.Move(iren, ViewHost.ToDisplay(view, 14.9, 14.9));
+            ViewHost.Release(iren, ViewHost.ToDisplay(view, 14.9, 14.9));
+
+            ViewHost.Drag(iren, ViewHost.ToDisplay(view, 12.9, 9.9), ViewHost.ToDisplay(view, 32.9, 9.9));
+            PolygonToolActor moved = Assert.Single(polygon.GetToolsBySlice(view.GetSliceNumber()));
+            Assert.StartsWith("Mean:0,SD:0", moved.GetTextActor().GetTextActor().GetInput());
+        }
+
+        [Fact]
+        public void MirrorLineDraggedTooShort_LeavesTheViewAndANewOneCanBeDrawn()
+        {
+            DisplayView2D view = View();
+            MirrorLineTool tool = Wire(new MirrorLineTool(), view);
+            int[] points = null;
+            tool.UpdateLinePoints = p => points = (int[])p.Clone();
+            vtkRenderWindowInteractor iren = view.GetInteractor();
+            int props = view.GetRenderer().GetViewProps().GetNumberOfItems();
+            int[] end = ViewHost.ToDisplay(view, 30.1, 20.1);
+            ViewHost.Drag(iren, ViewHost.ToDisplay(view, 5.1, 5.1), end);
+
+            // Hovered, the line shows its end points; the end dragged next to the start leaves it too short.
+            ViewHost.Move(iren, end);
+            ViewHost.Drag(iren, end, ViewHost.ToDisplay(view, 6.1, 6.1));
+            Assert.Equal(props, view.GetRenderer().GetViewProps().GetNumberOfItems());
+
+            ViewHost.Drag(iren, ViewHost.ToDisplay(view, 10.1, 5.1), ViewHost.ToDisplay(view, 30.1, 30.1));
+            Assert.Equal(new[] { 10, 5, 30, 30 }, points);
+        }
+
+        [Fact]
         public void PressOutsideTheImage_DrawsNothing()
         {
             DisplayView2D view = View();

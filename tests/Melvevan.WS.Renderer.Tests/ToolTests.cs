@@ -144,6 +144,73 @@ namespace Melvevan.WS.Renderer.Tests
         }
 
         [Fact]
+        public void ItemDraggedOffTheImage_IsPickedAgainByAPressOnIt()
+        {
+            // Each tool with the clicks that draw its item; the first lies on the item.
+            var cases = new (ImageToolBase2D, double[][])[]
+            {
+                (new ImageAngleTool(), new[] { new[] { 14.0, 4 }, new[] { 4.0, 4 }, new[] { 14.0, 14 } }),
+                (new ImageTextTool(), new[] { new[] { 4.0, 4 } }),
+                (new ImagePixelTool(), new[] { new[] { 6.0, 3 } }),
+            };
+            foreach (var (tool, clicks) in cases)
+            {
+                DisplayView2D view = Show(tool);
+                int[] on = ViewHost.ToDisplay(view, clicks[0][0], clicks[0][1]);
+                Answering("new", true, () =>
+                {
+                    Click(view, clicks);
+                    ViewHost.Drag(view.GetInteractor(), on, ViewHost.ToDisplay(view, -3, 3));
+                    int props = view.GetRenderer().GetViewProps().GetNumberOfItems();
+
+                    ViewHost.Press(view.GetInteractor(), on);
+
+                    Assert.Equal(props, view.GetRenderer().GetViewProps().GetNumberOfItems());
+                });
+            }
+        }
+
+        [Fact]
+        public void CobbAngle_DraggingPoint2_PutsTheDottedLineAtPoint1MirroredThroughItsOwnArm()
+        {
+            CobbAngleTool tool = new CobbAngleTool();
+            DisplayView2D view = Show(tool);
+            Click(view, new[] { 14.0, 4 }, new[] { 4.0, 4 }, new[] { 4.0, 14 });
+            Click(view, new[] { 18.0, 12 }, new[] { 12.0, 12 }, new[] { 12.0, 18 });
+            int[] point2 = ViewHost.ToDisplay(view, 4, 14);
+
+            ViewHost.Move(view.GetInteractor(), point2);
+            ViewHost.Drag(view.GetInteractor(), point2, ViewHost.ToDisplay(view, 4, 10));
+
+            // The first angle's dotted line runs from point 1 (14, 4) to point 3: the midpoint of
+            // point 1 and the centre, (9, 4), doubled less point 2. It is the first actor drawn as points.
+            vtkPropCollection props = view.GetRenderer().GetViewProps();
+            vtkActor dotted = Enumerable.Range(0, props.GetNumberOfItems()).Select(i => props.GetItemAsObject(i))
+                .OfType<vtkActor>().First(a => a.GetProperty().GetRepresentation() == 0);
+            Assert.Equal(new[] { 14.0, 14, -2, 4 }, dotted.GetBounds().Take(4).Select(v => Math.Round(v)));
+        }
+
+        [Fact]
+        public void CobbAngle_ClearWhileDrawingOrHovering_LeavesTheToolUsable()
+        {
+            CobbAngleTool tool = new CobbAngleTool();
+            DisplayView2D view = Show(tool);
+            vtkRenderWindowInteractor iren = view.GetInteractor();
+            // Cleared after the first press of a drawing, then moved.
+            ViewHost.Press(iren, ViewHost.ToDisplay(view, 14, 4));
+            tool.Clear();
+            ViewHost.Move(iren, ViewHost.ToDisplay(view, 4, 4));
+
+            // Cleared while a drawn angle is hovered, then pressed and released beside the image.
+            Click(view, new[] { 14.0, 4 }, new[] { 4.0, 4 }, new[] { 4.0, 14 });
+            ViewHost.Move(iren, ViewHost.ToDisplay(view, 9, 4));
+            tool.Clear();
+            Click(view, new[] { -3.0, 3 });
+
+            Assert.Empty(tool.GetToolsBySlice(view.GetSliceNumber()));
+        }
+
+        [Fact]
         public void ResetVisibleBySlice_HidesTheItemsOfAnotherSlice()
         {
             ImageAngleTool tool = new ImageAngleTool();
