@@ -5,6 +5,7 @@ namespace Kitware.VTK
     public class vtkProperty : vtkObject
     {
         private double[] color = { 1, 1, 1 };
+        private int representation = 2;
 
         public static vtkProperty New()
         {
@@ -42,13 +43,20 @@ namespace Kitware.VTK
             Modified();
         }
 
+        public int GetRepresentation()
+        {
+            return representation;
+        }
+
         public void SetRepresentationToPoints()
         {
+            representation = 0;
             Modified();
         }
 
         public void SetRepresentationToSurface()
         {
+            representation = 2;
             Modified();
         }
     }
