@@ -36,6 +36,9 @@ namespace Kitware.VTK
                         if (input.GetScalarComponentAsDouble(x, y, z, 0) <= value)
                             continue;
                         int[] voxel = { x, y, z };
+                        double[] centre = new double[3];
+                        for (int k = 0; k < 3; k++)
+                            centre[k] = origin[k] + voxel[k] * spacing[k];
                         for (int axis = 0; axis < 3; axis++)
                             for (int side = -1; side <= 1; side += 2)
                             {
@@ -46,9 +49,7 @@ namespace Kitware.VTK
                                     continue;
                                 // The face's centre is half a spacing from the voxel's centre; its
                                 // corners are half a spacing off along the two other axes.
-                                double[] c = new double[3];
-                                for (int k = 0; k < 3; k++)
-                                    c[k] = origin[k] + voxel[k] * spacing[k];
+                                double[] c = (double[])centre.Clone();
                                 c[axis] += side * spacing[axis] / 2;
                                 int u = (axis + 1) % 3, w = (axis + 2) % 3;
                                 List<long> face = new List<long>();
