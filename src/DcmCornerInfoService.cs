@@ -54,7 +54,7 @@ namespace Melvevan.WS.Renderer
 
                         if (nDateTime.HasValue)
                         {
-                            propertyValue = nDateTime.Value.ToString(timeFormat);
+                            propertyValue = nDateTime.Value.ToString(timeFormat, System.Globalization.CultureInfo.InvariantCulture);
                         }
                     }
                     if (IsDisplayParamName)
@@ -150,8 +150,7 @@ namespace Melvevan.WS.Renderer
                             //图像数
                             int.TryParse(GetCornerParamWinShowStr("ImageCount", DcmParam, false, "\r\n"), out nImageCount);
                             // For series 3, image 5 of 120 this builds "3 5/120\r\n". When the
-                            // count is 0, it gives "3 5" with no line break, and the next item
-                            // continues on the same line.
+                            // count is 0, it gives "3 5\r\n".
                             if (nImageCount != 0)
                             {
                                 sb.Append(GetCornerParamWinShowStr("ImageNumber", DcmParam, false, "/"));
@@ -159,7 +158,7 @@ namespace Melvevan.WS.Renderer
                             }
                             else
                             {
-                                sb.Append(GetCornerParamWinShowStr("ImageNumber", DcmParam, false, ""));
+                                sb.Append(GetCornerParamWinShowStr("ImageNumber", DcmParam, false, "\r\n"));
                             }
 
                             if (!string.IsNullOrWhiteSpace(sb.ToString()))

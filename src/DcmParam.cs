@@ -53,7 +53,7 @@ namespace Melvevan.WS.Renderer
 			Photometric = InstitutionName = dataset.GetSingleValueOrDefault<string>(DicomTag.PhotometricInterpretation, "").TrimEnd('\0');
 			BitsAllocated = dataset.GetSingleValueOrDefault<ushort>(DicomTag.BitsAllocated, 16);
 			BitsStored = dataset.GetSingleValueOrDefault<ushort>(DicomTag.BitsStored, 16);
-			HighBit = dataset.GetSingleValueOrDefault<ushort>(DicomTag.HighBit, 5);
+			HighBit = dataset.GetSingleValueOrDefault<ushort>(DicomTag.HighBit, 15);
 			PixelRepresentation = dataset.GetSingleValueOrDefault<ushort>(DicomTag.PixelRepresentation, 1);
 
 

@@ -526,7 +526,7 @@ namespace Melvevan.WS.Renderer
                 while (imagesCount * SamplesPerPixel > 4095)
                 {
                     imagesCount = imagesCount - 4095 / SamplesPerPixel;
-                    dicomData = new short[Width * Height * 4095];
+                    dicomData = new short[width * height * 4095];
                     Parallel.For(0, 4095 / SamplesPerPixel, i =>
                     {
                         var array = DicomDataHelper.UpdateDicomData(dicomList[i + index],
@@ -539,7 +539,7 @@ namespace Melvevan.WS.Renderer
                     index += 4095 / SamplesPerPixel;
                 }
 
-                dicomData = new short[Width * Height * imagesCount];
+                dicomData = new short[width * height * imagesCount];
                 Parallel.For(0, imagesCount, i =>
                 {
                     var array = DicomDataHelper.UpdateDicomData(dicomList[i + index],

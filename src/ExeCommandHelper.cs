@@ -8,6 +8,7 @@ namespace Melvevan.WS.Renderer
         /// <summary>
         /// Runs commandtext through cmd.exe. It is passed both as the arguments and again on
         /// standard input, followed by "exit" so the shell ends and ReadToEnd can return.
+        /// Returns null when the command can't be run.
         /// </summary>
         public static string ExeCommand(string commandtext)
         {
@@ -23,19 +24,18 @@ namespace Melvevan.WS.Renderer
             try
             {
                 p.Start();//启动程序
+                p.BeginErrorReadLine();//读走标准错误输出，以免其管道写满后程序阻塞
                 p.StandardInput.WriteLine(commandtext);//向cmd窗口发送输入信息
                 p.StandardInput.WriteLine("exit");
-                // Only standard output is read; standard error is redirected but never drained, so
-                // heavy error output can block the child process.
+                // Standard error is drained in the background and dropped; standard output is returned.
                 output = p.StandardOutput.ReadToEnd();//获取cmd窗口的输出信息
                 p.WaitForExit();//等待完成
                 p.Close();
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                // On failure the exception message is returned in place of the output, so callers
-                // can't tell the two apart.
-                output = e.Message;
+                // On failure null is returned, so callers can tell it from any output.
+                output = null;
             }
             return output;
         }

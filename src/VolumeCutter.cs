@@ -240,7 +240,7 @@ namespace Melvevan.WS.Renderer
       {
         return;
       }
-      // Swaps the reference only; the mapper keeps its current input until the next SetInputData.
+      // The recorder has already set img on the mapper, so later cuts write into the shown data.
       imagedata = img;
     }
 
@@ -387,9 +387,8 @@ namespace Melvevan.WS.Renderer
       vtkPolyDataToImageStencil polyDataToImage = vtkPolyDataToImageStencil.New();
       polyDataToImage.SetTolerance(0);
       polyDataToImage.SetInputData(appendPolyData.GetOutput());
-      // Origin is fixed at 0,0,0 while spacing and extent come from the image, so the stencil
-      // lines up only with volumes whose origin is zero.
-      polyDataToImage.SetOutputOrigin(0, 0, 0);
+      // Origin, spacing and extent come from the image, so the stencil lines up with its voxels.
+      polyDataToImage.SetOutputOrigin(imagedata.GetOrigin()[0], imagedata.GetOrigin()[1], imagedata.GetOrigin()[2]);
       polyDataToImage.SetOutputSpacing(imagedata.GetSpacing()[0], imagedata.GetSpacing()[1], imagedata.GetSpacing()[2]);
       polyDataToImage.SetOutputWholeExtent(imagedata.GetExtent()[0], imagedata.GetExtent()[1], imagedata.GetExtent()[2], imagedata.GetExtent()[3], imagedata.GetExtent()[4], imagedata.GetExtent()[5]);
       polyDataToImage.Update();

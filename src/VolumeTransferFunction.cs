@@ -236,8 +236,8 @@ namespace Melvevan.WS.Renderer
             this.m_Diffuse = 0.7;
             this.m_Specular = 1;
             this.m_SpecularPower = 64;
-            this.m_Window = t_windowCenter;
-            this.m_Level = t_windowWidth;
+            this.m_Window = t_windowWidth;
+            this.m_Level = t_windowCenter;
             this.m_Shade = true;
         }
     }

@@ -256,10 +256,8 @@ namespace Melvevan.WS.Renderer
                     AddColorPoint(72.29489135742188, 0.000000, 0.000000, 0.00000);
                     AddColorPoint(164.57276916503906, 1.000000, 0.000000, 0.00000);
                     AddColorPoint(262.6788330078125, 1.000000, 0.000000, 0.00000);
-                    // This point reuses the value 164.57 from two lines above with a yellow color,
-                    // and it is appended after the 262.68 point, so the list is not sorted by
-                    // value at this point.
-                    AddColorPoint(164.57276916503906, 1.000000, 0.99920654296875, 0.00000);
+                    // Yellow replaces the red at 262.68, giving the black-red-yellow-white ramp.
+                    AddColorPoint(262.6788330078125, 1.000000, 0.99920654296875, 0.00000);
                     AddColorPoint(333.1015319824219, 1.000000, 1.000000, 1.00000);
 
                     AddOpacityPoint(-713.843994140625, 0.00000);

@@ -189,6 +189,22 @@ namespace Melvevan.WS.Renderer.Tests
         }
 
         [Fact]
+        public void Create3dDiocmData_OverFourThousandSlicesOfAnotherSize_FillsTheirOwnVolume()
+        {
+            string path = Path.GetTempFileName();
+            DicomTestFiles.Write(path, Slice(1, 2, 1, 0), DicomTestFiles.Bytes(1, 2));
+            var data3D = new DicomData3D();
+            data3D.InitByDatasetList(new List<DicomDataset> { DicomFile.Open(path).Dataset });
+            File.Delete(path);
+
+            data3D.Create3dDiocmData(Enumerable.Repeat(EvenSlice("HFS"), 4096).ToList());
+
+            vtkImageData volume = data3D.DicomDataList[1];
+            Assert.Equal(new[] { 4, 2, 4096 }, volume.GetDimensions());
+            Assert.Equal(new short[] { 5, 6, 7, 8, 1, 2, 3, 4 }, DataHelper.GetShortArray(volume).Skip(8 * 4095));
+        }
+
+        [Fact]
         public void DicomDataHelper_DecubitusSliceTurnsRowsIntoColumns()
         {
             short[] bottomUp = DicomDataHelper.UpdateDicomData(EvenSlice("HFDL"), 4, 2, 1, 16, 1, 1, 0, "CT");
@@ -198,6 +214,8 @@ namespace Melvevan.WS.Renderer.Tests
             // 2 wide and 4 high: the file's row 0 (1..4) is column 0, its row 1 (5..8) column 1.
             Assert.Equal(new short[] { 5, 6, 7, 8, 1, 2, 3, 4 }, bottomUp);
             Assert.Equal(new short[] { 1, 5, 2, 6, 3, 7, 4, 8 }, turned);
+            // Colour: turned half way, the two pixels of three samples trade places whole.
+            Assert.Equal(new short[] { 4, 5, 6, 1, 2, 3 }, DicomDataHelper.FlipDicomData(new short[] { 1, 2, 3, 4, 5, 6 }, 2, 1, 3, "HFP"));
         }
     }
 }

@@ -73,6 +73,18 @@ namespace Melvevan.WS.Renderer.Tests
         }
 
         [Fact]
+        public void Cut_OnAVolumeAwayFromTheOrigin_CutsTheVoxelsUnderTheOutline()
+        {
+            shown.SetOrigin(2, 0, 0);
+
+            // World x 4.5..8.5 is voxel x 3..6 now.
+            Cut(4.5, 8.5, 2.5, 5.5);
+
+            Assert.Equal(120, Changed());
+            Assert.Equal(-1000, shown.GetScalarComponentAsDouble(3, 0, 3, 0));
+        }
+
+        [Fact]
         public void Cut_KeepInside_SetsTheVoxelsOutsideToTheLowest()
         {
             tool.SetCutMode(1);
