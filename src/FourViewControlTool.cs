@@ -1167,8 +1167,8 @@ namespace Melvevan.WS.Renderer
 
             crossLineXZ.SetPosition(pos[0], pos[1], 1.0);
             vCrossLineXZ.SetPosition(pos[0], pos[1], 1.0);
-            // The horizontal axis is mirrored Y, as elsewhere: dims[1] less the index along Y.
-            var valueX = imageData.GetDimensions()[1] - (int) (Math.Floor(pos[0] / imageData.GetSpacing()[1]));
+            // The horizontal axis is mirrored Y, flipped like Z below: dims[1] − 1 less the index.
+            var valueX = imageData.GetDimensions()[1] - 1 - (int) (Math.Floor(pos[0] / imageData.GetSpacing()[1]));
             var valueY = (int) (Math.Floor(pos[1] / imageData.GetSpacing()[2]));
             valueY = imageData.GetDimensions()[2] - 1 - valueY;
             yzView.SetSliceNumber(valueX);
@@ -1415,10 +1415,10 @@ namespace Melvevan.WS.Renderer
 
             if (-180 <= -angle && -angle < -135)
             {
-                xyView.SetOriText(2, "F");
-                xyView.SetOriText(0, "H");
-                yzView.SetOriText(2, "P");
-                yzView.SetOriText(0, "A");
+                xyView.SetOriText(2, "P");
+                xyView.SetOriText(0, "A");
+                yzView.SetOriText(2, "F");
+                yzView.SetOriText(0, "H");
             }
 
             if (-135 <= -angle && -angle < -45)
@@ -1977,10 +1977,11 @@ namespace Melvevan.WS.Renderer
         {
             var xyPos = xyInteractor.GetEventPosition();
             // Leaves at once when the cursor is not over a pickable prop, so neither the crosshair
-            // nor the pixel readout change then.
+            // nor the pixel readout change then. The style still gets the move.
             int pick = m_Picker.Pick(xyPos[0], xyPos[1], 0, xyRenderer);
             if (pick == 0)
             {
+                ((vtkInteractorStyleTrackballCamera) xyInteractor.GetInteractorStyle()).OnMouseMove();
                 return;
             }
 
@@ -2149,6 +2150,7 @@ namespace Melvevan.WS.Renderer
             var pick = m_Picker.Pick(xyPos[0], xyPos[1], 0, xzRenderer);
             if (pick == 0)
             {
+                ((vtkInteractorStyleImage) xzInteractor.GetInteractorStyle()).OnMouseMove();
                 return;
             }
 
@@ -2301,6 +2303,7 @@ namespace Melvevan.WS.Renderer
             int pick = m_Picker.Pick(xyPos[0], xyPos[1], 0, yzRenderer);
             if (pick == 0)
             {
+                ((vtkInteractorStyleImage) yzInteractor.GetInteractorStyle()).OnMouseMove();
                 return;
             }
 
@@ -2500,13 +2503,13 @@ namespace Melvevan.WS.Renderer
             xzView.PreSlice();
             double x = xzView.GetSliceNumber() * imageData.GetSpacing()[0];
             double[] xzPos = crossLineXZ.GetCenterActor().GetPosition();
-            // The XZ horizontal coordinate is mirrored back into a Y position, using (dims −
-            // 1)·spacing as the far end.
+            // The XZ horizontal coordinate is mirrored back into a Y position, using dims·spacing
+            // as the far end, as the centre drag does.
             crossLineXY.SetPosition(x,
-                (imageData.GetDimensions()[1] - 1) * imageData.GetSpacing()[1] -
+                imageData.GetDimensions()[1] * imageData.GetSpacing()[1] -
                 xzPos[0], 1.0);
             vCrossLineXY.SetPosition(x,
-                (imageData.GetDimensions()[1] - 1) * imageData.GetSpacing()[1] -
+                imageData.GetDimensions()[1] * imageData.GetSpacing()[1] -
                 xzPos[0], 1.0);
             crossLineYZ.SetPosition(x, xzPos[1], 1.0);
             vCrossLineYZ.SetPosition(x, xzPos[1], 1.0);
@@ -2522,10 +2525,10 @@ namespace Melvevan.WS.Renderer
             double x = xzView.GetSliceNumber() * imageData.GetSpacing()[0];
             double[] xzPos = crossLineXZ.GetCenterActor().GetPosition();
             crossLineXY.SetPosition(x,
-                (imageData.GetDimensions()[1] - 1) * imageData.GetSpacing()[1] -
+                imageData.GetDimensions()[1] * imageData.GetSpacing()[1] -
                 xzPos[0], 1.0);
             vCrossLineXY.SetPosition(x,
-                (imageData.GetDimensions()[1] - 1) * imageData.GetSpacing()[1] -
+                imageData.GetDimensions()[1] * imageData.GetSpacing()[1] -
                 xzPos[0], 1.0);
             crossLineYZ.SetPosition(x, xzPos[1], 1.0);
             vCrossLineYZ.SetPosition(x, xzPos[1], 1.0);
@@ -2541,8 +2544,8 @@ namespace Melvevan.WS.Renderer
             // slice.
             yzView.NextSlice();
             // YZ slice to the mirrored XZ horizontal coordinate. Example: 512 rows, spacing 0.5,
-            // slice 10 give (512 − 10 − 1)·0.5 = 250.5.
-            double x = (imageData.GetDimensions()[1] - yzView.GetSliceNumber() - 1) * imageData.GetSpacing()[1];
+            // slice 10 give (512 − 10)·0.5 = 251.
+            double x = (imageData.GetDimensions()[1] - yzView.GetSliceNumber()) * imageData.GetSpacing()[1];
             double[] yzPos = crossLineYZ.GetCenterActor().GetPosition();
             crossLineXZ.SetPosition(x, yzPos[1], 1.0);
             vCrossLineXZ.SetPosition(x, yzPos[1], 1.0);
@@ -2557,7 +2560,7 @@ namespace Melvevan.WS.Renderer
         private void YZ_MoveBackwardEvt(vtkObject sender, vtkObjectEventArgs e)
         {
             yzView.PreSlice();
-            double x = (imageData.GetDimensions()[1] - yzView.GetSliceNumber() - 1) * imageData.GetSpacing()[1];
+            double x = (imageData.GetDimensions()[1] - yzView.GetSliceNumber()) * imageData.GetSpacing()[1];
             double[] yzPos = crossLineYZ.GetCenterActor().GetPosition();
             crossLineXZ.SetPosition(x, yzPos[1], 1.0);
             vCrossLineXZ.SetPosition(x, yzPos[1], 1.0);

@@ -70,12 +70,12 @@ namespace Melvevan.WS.Renderer.Tests
         [Fact]
         public void CentreDragInXZ_TakesTheYZSliceFromTheMirroredYAxis()
         {
-            // X and Y differ: the XZ view's horizontal axis is Y mirrored, 120 - 20.3 = 99.7 → slice 100.
+            // X and Y differ: the XZ view's horizontal axis is Y mirrored, 120 - 20.3 = 99.7 → slice 99.
             Setup(80, 120, 50);
 
             ViewHost.Drag(xz.GetInteractor(), ViewHost.ToDisplay(xz, 40, 25), ViewHost.ToDisplay(xz, 20.3, 30.3));
 
-            Assert.Equal(100, yz.GetSliceNumber());
+            Assert.Equal(99, yz.GetSliceNumber());
             Assert.Equal(19, xy.GetSliceNumber());
         }
 
@@ -119,6 +119,21 @@ namespace Melvevan.WS.Renderer.Tests
 
             Assert.Equal(new[] { "P", "A", "L", "R" },
                 new[] { xz.GetOriText(3), xz.GetOriText(1), yz.GetOriText(3), yz.GetOriText(1) });
+        }
+
+        [Fact]
+        public void TurningTheXZArmTo140Degrees_UpdatesTheOrientationLetters()
+        {
+            Setup(100, 100, 50);
+            xy.OrientationTextOn();
+            yz.OrientationTextOn();
+            double a = 140 * Math.PI / 180;
+            int[] to = ViewHost.ToDisplay(xz, 50 + 20 * Math.Cos(a), 25 + 20 * Math.Sin(a));
+
+            ViewHost.Drag(xz.GetInteractor(), ViewHost.ToDisplay(xz, 70, 25), to);
+
+            Assert.Equal(new[] { "P", "A", "F", "H" },
+                new[] { xy.GetOriText(2), xy.GetOriText(0), yz.GetOriText(2), yz.GetOriText(0) });
         }
     }
 }
