@@ -68,9 +68,9 @@ namespace Melvevan.WS.Renderer
                     vtkPolyDataToImageStencil pd2ImageStencil = vtkPolyDataToImageStencil.New();
                     pd2ImageStencil.SetTolerance(0.0);
                     pd2ImageStencil.SetInputData(pd);
-                    pd2ImageStencil.SetOutputOrigin(0.0, 0.0, 0.0);
-                    // Each stencil uses the original image's spacing and extent so the mask lines
-                    // up voxel for voxel with the volume.
+                    pd2ImageStencil.SetOutputOrigin(imageData.GetOrigin()[0], imageData.GetOrigin()[1], imageData.GetOrigin()[2]);
+                    // Each stencil uses the original image's origin, spacing and extent so the mask
+                    // lines up voxel for voxel with the volume.
                     pd2ImageStencil.SetOutputSpacing(imageData.GetSpacing()[0], imageData.GetSpacing()[1], imageData.GetSpacing()[2]);
                     pd2ImageStencil.SetOutputWholeExtent(imageData.GetExtent()[0], imageData.GetExtent()[1], imageData.GetExtent()[2]
                         , imageData.GetExtent()[3], imageData.GetExtent()[4], imageData.GetExtent()[5]);
@@ -109,7 +109,7 @@ namespace Melvevan.WS.Renderer
                 vtkPolyDataToImageStencil pd2ImageStencil = vtkPolyDataToImageStencil.New();
                 pd2ImageStencil.SetTolerance(0.0);
                 pd2ImageStencil.SetInputData(pd);
-                pd2ImageStencil.SetOutputOrigin(0.0, 0.0, 0.0);
+                pd2ImageStencil.SetOutputOrigin(imageData.GetOrigin()[0], imageData.GetOrigin()[1], imageData.GetOrigin()[2]);
                 pd2ImageStencil.SetOutputSpacing(imageData.GetSpacing()[0], imageData.GetSpacing()[1], imageData.GetSpacing()[2]);
                 pd2ImageStencil.SetOutputWholeExtent(imageData.GetExtent()[0], imageData.GetExtent()[1], imageData.GetExtent()[2]
                     , imageData.GetExtent()[3], imageData.GetExtent()[4], imageData.GetExtent()[5]);
@@ -152,7 +152,7 @@ namespace Melvevan.WS.Renderer
                     vtkPolyDataToImageStencil pd2ImageStencil = vtkPolyDataToImageStencil.New();
                     pd2ImageStencil.SetTolerance(0.0);
                     pd2ImageStencil.SetInputData(pd);
-                    pd2ImageStencil.SetOutputOrigin(0.0, 0.0, 0.0);
+                    pd2ImageStencil.SetOutputOrigin(imageData.GetOrigin()[0], imageData.GetOrigin()[1], imageData.GetOrigin()[2]);
                     pd2ImageStencil.SetOutputSpacing(imageData.GetSpacing()[0], imageData.GetSpacing()[1], imageData.GetSpacing()[2]);
                     pd2ImageStencil.SetOutputWholeExtent(imageData.GetExtent()[0], imageData.GetExtent()[1], imageData.GetExtent()[2]
                         , imageData.GetExtent()[3], imageData.GetExtent()[4], imageData.GetExtent()[5]);

@@ -76,12 +76,15 @@ namespace Melvevan.WS.Renderer.Tests
         public void Cut_OnAVolumeAwayFromTheOrigin_CutsTheVoxelsUnderTheOutline()
         {
             shown.SetOrigin(2, 0, 0);
+            original.SetOrigin(2, 0, 0);
 
-            // World x 4.5..8.5 is voxel x 3..6 now.
+            // World x 4.5..8.5 is voxel x 3..6 now, also when the recorder replays the cut.
             Cut(4.5, 8.5, 2.5, 5.5);
+            tool.Back();
+            tool.Redo();
 
             Assert.Equal(120, Changed());
-            Assert.Equal(-1000, shown.GetScalarComponentAsDouble(3, 0, 3, 0));
+            Assert.Equal(-1000, tool.GetCurrentData().GetScalarComponentAsDouble(3, 0, 3, 0));
         }
 
         [Fact]
