@@ -125,7 +125,7 @@ namespace Melvevan.WS.Renderer
             topLineActor.GetProperty().SetLineWidth(3);
             topLineActor.GetProperty().SetColor(0.5294117647058824, 0.807843137254902, 0.9803921568627451);
 
-            pointActor4.SetPosition(lowLeft[0], upRight[1], lowLeft[2] + 5);
+            pointActor4.SetPosition(lowLeft[0], upRight[1], lowLeft[2] + 1);
             pointActor1.GetProperty().SetColor(0.5294117647058824, 0.807843137254902, 0.9803921568627451);
             pointActor2.GetProperty().SetColor(0.5294117647058824, 0.807843137254902, 0.9803921568627451);
             pointActor3.GetProperty().SetColor(0.5294117647058824, 0.807843137254902, 0.9803921568627451);

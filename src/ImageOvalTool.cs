@@ -127,10 +127,10 @@ namespace Melvevan.WS.Renderer
             double[] spacing = this.imageActor.GetOutput().GetSpacing();
             // The byte mask matches the image in dimensions and spacing. With ReverseStencilOn,
             // voxels inside the oval polydata are set to 100, and that value marks the ROI.
-            vtkImageData data = DataHelper.CreateByteData(dimensions, spacing, true);
+            using vtkImageData data = DataHelper.CreateByteData(dimensions, spacing, true);
             actor.GetActorData().GetBounds();
             int[] extent = data.GetExtent();
-            vtkPolyDataToImageStencil stencil = vtkPolyDataToImageStencil.New();
+            using vtkPolyDataToImageStencil stencil = vtkPolyDataToImageStencil.New();
             stencil.SetInputData(actor.GetActorData());
             // The origin is fixed at 0, so the mask lines up with the image only when the image
             // origin is also 0.
@@ -138,7 +138,7 @@ namespace Melvevan.WS.Renderer
             stencil.SetOutputSpacing(spacing[0], spacing[1], spacing[2]);
             stencil.SetOutputWholeExtent(extent[0], extent[1], extent[2], extent[3], extent[4], extent[5]);
             stencil.Update();
-            vtkImageStencil stencil2 = vtkImageStencil.New();
+            using vtkImageStencil stencil2 = vtkImageStencil.New();
             stencil2.SetInputData(data);
             stencil2.SetStencilConnection(stencil.GetOutputPort());
             stencil2.ReverseStencilOn();
@@ -214,28 +214,26 @@ namespace Melvevan.WS.Renderer
         private vtkProp3D PickActor(int x, int y)
         {
             vtkProp3D world = null;
-            vtkPropPicker picker = vtkPropPicker.New();
+            using vtkPropPicker picker = vtkPropPicker.New();
             for (int i = 1; i < 10; i++)
             {
                 picker.Pick((double)x, (double)(y + i), 0.0, base.windowRenderer);
-                if (picker.GetProp3D() != this.dicomActor)
+                if (picker.GetProp3D() != null && picker.GetProp3D() != this.dicomActor)
                 {
-                    // A miss returns null, which differs from dicomActor, so null comes back at
-                    // the first offset and the search stops there.
                     return picker.GetProp3D();
                 }
                 picker.Pick((double)(x + i), (double)y, 0.0, base.windowRenderer);
-                if (picker.GetProp3D() != this.dicomActor)
+                if (picker.GetProp3D() != null && picker.GetProp3D() != this.dicomActor)
                 {
                     return picker.GetProp3D();
                 }
                 picker.Pick((double)x, (double)(y - i), 0.0, base.windowRenderer);
-                if (picker.GetProp3D() != this.dicomActor)
+                if (picker.GetProp3D() != null && picker.GetProp3D() != this.dicomActor)
                 {
                     return picker.GetProp3D();
                 }
                 picker.Pick((double)(x - i), (double)y, 0.0, base.windowRenderer);
-                if (picker.GetProp3D() != this.dicomActor)
+                if (picker.GetProp3D() != null && picker.GetProp3D() != this.dicomActor)
                 {
                     return picker.GetProp3D();
                 }
@@ -352,7 +350,7 @@ namespace Melvevan.WS.Renderer
                         // does nothing.
                         double num3 = this.windowInteractor.GetLastEventPosition()[0];
                         double num4 = this.windowInteractor.GetLastEventPosition()[1];
-                        vtkPropPicker picker = vtkPropPicker.New();
+                        using vtkPropPicker picker = vtkPropPicker.New();
                         if (picker.Pick(num3, num4, 0.0, base.windowRenderer) != 0)
                         {
                             double[] numArray2 = picker.GetPickPosition();

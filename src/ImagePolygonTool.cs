@@ -164,11 +164,11 @@ namespace Melvevan.WS.Renderer
       var spac = image.GetSpacing();
       // An empty byte image matching the slice's dimensions and spacing acts as the canvas that
       // the polygon stencil marks.
-      var imageData = DataHelper.CreateByteData(dims, spac, true);
+      using var imageData = DataHelper.CreateByteData(dims, spac, true);
       var bounds = actor.GetData().GetBounds();
 
       var extent = imageData.GetExtent();
-      vtkPolyDataToImageStencil polyDataToImageStencil = vtkPolyDataToImageStencil.New();
+      using vtkPolyDataToImageStencil polyDataToImageStencil = vtkPolyDataToImageStencil.New();
       polyDataToImageStencil.SetInputData(actor.GetData());
       // Origin 0 matches the world-to-pixel conversion used elsewhere; any other origin would move
       // the mask away from the pixels shown.
@@ -177,7 +177,7 @@ namespace Melvevan.WS.Renderer
       polyDataToImageStencil.SetOutputWholeExtent(extent[0], extent[1], extent[2], extent[3], extent[4], extent[5]);
       polyDataToImageStencil.Update();
 
-      vtkImageStencil imageStencil = vtkImageStencil.New();
+      using vtkImageStencil imageStencil = vtkImageStencil.New();
       imageStencil.SetInputData(imageData);
       imageStencil.SetStencilConnection(polyDataToImageStencil.GetOutputPort());
       // With the stencil reversed, only voxels inside the polygon take the background value 100,
@@ -241,32 +241,32 @@ namespace Melvevan.WS.Renderer
     private vtkProp3D PickActor(int x, int y)
     {
       vtkProp3D pActor = null;
-      vtkPropPicker picker = vtkPropPicker.New();
+      using vtkPropPicker picker = vtkPropPicker.New();
       // Pixels up to 9 steps away are probed in the order up, right, down, left at growing
       // distance; the first prop that is not the image is returned, which lets thin outlines be
       // hit.
       for (int i = 1; i < 10; i++)
       {
         picker.Pick(x, y + i, 0.0, this.windowRenderer);
-        if (picker.GetProp3D() != this.dicomActor)
+        if (picker.GetProp3D() != null && picker.GetProp3D() != this.dicomActor)
         {
           return picker.GetProp3D();
         }
 
         picker.Pick(x + i, y, 0.0, this.windowRenderer);
-        if (picker.GetProp3D() != this.dicomActor)
+        if (picker.GetProp3D() != null && picker.GetProp3D() != this.dicomActor)
         {
           return picker.GetProp3D();
         }
 
         picker.Pick(x, y - i, 0.0, this.windowRenderer);
-        if (picker.GetProp3D() != this.dicomActor)
+        if (picker.GetProp3D() != null && picker.GetProp3D() != this.dicomActor)
         {
           return picker.GetProp3D();
         }
 
         picker.Pick(x - i, y, 0.0, this.windowRenderer);
-        if (picker.GetProp3D() != this.dicomActor)
+        if (picker.GetProp3D() != null && picker.GetProp3D() != this.dicomActor)
         {
           return picker.GetProp3D();
         }
@@ -396,7 +396,7 @@ namespace Melvevan.WS.Renderer
         {
           // 记录上一次点的坐标
           var lastPos = this.windowInteractor.GetLastEventPosition();
-          vtkPropPicker lastPicker = vtkPropPicker.New();
+          using vtkPropPicker lastPicker = vtkPropPicker.New();
           // The move delta is measured in world units between the last and current event
           // positions; if the last position misses, the code falls through to the state checks
           // below.

@@ -143,19 +143,19 @@ namespace Melvevan.WS.Renderer
       var image = this.imageActor.GetOutput();
       var dims = image.GetDimensions();
       var spac = image.GetSpacing();
-      var imageData = DataHelper.CreateByteData(dims, spac, true);
+      using var imageData = DataHelper.CreateByteData(dims, spac, true);
       // The stencil steps match the polygon tool's mask; only the area differs, coming from the
       // rectangle itself.
       var bounds = actor.GetActorData().GetBounds();
       var extent = imageData.GetExtent();
-      vtkPolyDataToImageStencil polyDataToImageStencil = vtkPolyDataToImageStencil.New();
+      using vtkPolyDataToImageStencil polyDataToImageStencil = vtkPolyDataToImageStencil.New();
       polyDataToImageStencil.SetInputData(actor.GetActorData());
       polyDataToImageStencil.SetOutputOrigin(0, 0, 0);
       polyDataToImageStencil.SetOutputSpacing(spac[0], spac[1], spac[2]);
       polyDataToImageStencil.SetOutputWholeExtent(extent[0], extent[1], extent[2], extent[3], extent[4], extent[5]);
       polyDataToImageStencil.Update();
 
-      vtkImageStencil imageStencil = vtkImageStencil.New();
+      using vtkImageStencil imageStencil = vtkImageStencil.New();
       imageStencil.SetInputData(imageData);
       imageStencil.SetStencilConnection(polyDataToImageStencil.GetOutputPort());
       imageStencil.ReverseStencilOn();
@@ -240,29 +240,29 @@ namespace Melvevan.WS.Renderer
     private vtkProp3D PickActor(int x, int y)
     {
       vtkProp3D pActor = null;
-      vtkPropPicker picker = vtkPropPicker.New();
+      using vtkPropPicker picker = vtkPropPicker.New();
       for (int i = 1; i < 10; i++)
       {
         picker.Pick(x, y + i, 0.0, this.windowRenderer);
-        if (picker.GetProp3D() != this.dicomActor)
+        if (picker.GetProp3D() != null && picker.GetProp3D() != this.dicomActor)
         {
           return picker.GetProp3D();
         }
 
         picker.Pick(x + i, y, 0.0, this.windowRenderer);
-        if (picker.GetProp3D() != this.dicomActor)
+        if (picker.GetProp3D() != null && picker.GetProp3D() != this.dicomActor)
         {
           return picker.GetProp3D();
         }
 
         picker.Pick(x, y - i, 0.0, this.windowRenderer);
-        if (picker.GetProp3D() != this.dicomActor)
+        if (picker.GetProp3D() != null && picker.GetProp3D() != this.dicomActor)
         {
           return picker.GetProp3D();
         }
 
         picker.Pick(x - i, y, 0.0, this.windowRenderer);
-        if (picker.GetProp3D() != this.dicomActor)
+        if (picker.GetProp3D() != null && picker.GetProp3D() != this.dicomActor)
         {
           return picker.GetProp3D();
         }
@@ -432,7 +432,7 @@ namespace Melvevan.WS.Renderer
           if (this.pickedRect.GetPickState() == 2)
           {
             var lastPos = this.windowInteractor.GetLastEventPosition();
-            vtkPropPicker lastPicker = vtkPropPicker.New();
+            using vtkPropPicker lastPicker = vtkPropPicker.New();
             if (lastPicker.Pick(lastPos[0], lastPos[1], 0.0, this.windowRenderer) != 0)
             {
               var lastWorldPos = lastPicker.GetPickPosition();

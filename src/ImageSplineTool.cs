@@ -223,7 +223,7 @@ namespace Melvevan.WS.Renderer
                 {
                     int lastx = windowInteractor.GetLastEventPosition()[0];
                     int lasty = windowInteractor.GetLastEventPosition()[1];
-                    vtkPropPicker picker = vtkPropPicker.New();
+                    using vtkPropPicker picker = vtkPropPicker.New();
                     if ((picker as vtkAbstractPicker).Pick(lastx, lasty, 0, windowRenderer) != 0)
                     {
                         double[] p1 = (picker as vtkAbstractPicker).GetPickPosition();

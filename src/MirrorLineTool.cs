@@ -92,8 +92,17 @@ namespace Melvevan.WS.Renderer
             NewPoint[2] = (int)(point[2] * imageData.GetSpacing()[0]);
             NewPoint[3] = (int)(point[3] * imageData.GetSpacing()[1]);
 
-            // CreateMirrorLine replaces the current pair. Calling this again leaves the earlier
-            // actors in the renderer and in the lists.
+            // CreateMirrorLine replaces the current pair, so an earlier pair first leaves the
+            // renderer and the lists.
+            foreach (MirrorLineActor line in MirrorLineList.Concat(BackMirrorLineList))
+            {
+                windowRenderer.RemoveActor(line.GetMirrorLineActor());
+                windowRenderer.RemoveActor(line.GetPoint1());
+                windowRenderer.RemoveActor(line.GetPoint2());
+            }
+            MirrorLineList.Clear();
+            BackMirrorLineList.Clear();
+            PickMirrorLine = null;
             CreateMirrorLine();
             MirrorLine.SetPoint1(NewPoint[0], NewPoint[1], actorHeight);
             MirrorLine.SetPoint2(NewPoint[2], NewPoint[3], actorHeight);

@@ -523,7 +523,7 @@ namespace Melvevan.WS.Renderer
             for (int i = 1; i < 31; i++)
             {
                 double x = (r2 / 31) * i;
-                double y = Math.Sqrt(r1 * r1 - x * r1 / r2 * (x * r1 / r2));
+                double y = Math.Sqrt(r1 * r1 - r1 / 31 * i * (r1 / 31 * i));
                 points.InsertNextPoint(x, y, 0);
             }
             // Index 0 and index 124 are both the top vertex, so the polyline closes.

@@ -157,6 +157,7 @@ namespace Melvevan.WS.Renderer
                 p[1] = p[1] + y;
                 polygonSource.SetPoint(i, p[0], p[1], p[2]);
                 polygonPoints.SetPoint(i, p[0], p[1], p[2]);
+                m_PlygonpointsList[i] = new double[] { p[0], p[1] };
             }
             
             polygonActor.GetMapper().SetInputConnection(polygonSource.GetOutputPort());

@@ -91,6 +91,7 @@ namespace Melvevan.WS.Renderer
         {
             bool flag = false;
             pickedState = 0;
+            pointState = 0;
             pickedPoint = null;
             if (p == textActor.GetTextActor())
             {

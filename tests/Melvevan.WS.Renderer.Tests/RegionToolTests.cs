@@ -154,6 +154,8 @@ namespace Melvevan.WS.Renderer.Tests
             ViewHost.Drag(iren, ViewHost.ToDisplay(view, 12.9, 9.9), ViewHost.ToDisplay(view, 32.9, 9.9));
             PolygonToolActor moved = Assert.Single(polygon.GetToolsBySlice(view.GetSliceNumber()));
             Assert.StartsWith("Mean:0,SD:0", moved.GetTextActor().GetTextActor().GetInput());
+            // Its public x/y list follows the points too.
+            Assert.Equal(moved.GetPoints().GetPoint(0)[0], moved.m_PlygonpointsList[0][0]);
         }
 
         [Fact]
@@ -175,6 +177,19 @@ namespace Melvevan.WS.Renderer.Tests
 
             ViewHost.Drag(iren, ViewHost.ToDisplay(view, 10.1, 5.1), ViewHost.ToDisplay(view, 30.1, 30.1));
             Assert.Equal(new[] { 10, 5, 30, 30 }, points);
+        }
+
+        [Fact]
+        public void MirrorLineSetAgain_ReplacesTheEarlierLineInTheView()
+        {
+            DisplayView2D view = View();
+            MirrorLineTool tool = Wire(new MirrorLineTool(), view);
+            tool.SetImageData(view.GetImageActor(0).GetMaskReslice().GetOutput());
+            tool.InitMirrorLine(new double[] { 5, 5, 30, 20 });
+            int props = view.GetRenderer().GetViewProps().GetNumberOfItems();
+
+            tool.InitMirrorLine(new double[] { 10, 5, 30, 30 });
+            Assert.Equal(props, view.GetRenderer().GetViewProps().GetNumberOfItems());
         }
 
         [Fact]
