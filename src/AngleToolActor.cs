@@ -39,8 +39,7 @@ namespace Melvevan.WS.Renderer
         }
 
         /// <summary>
-        /// Does nothing until windowRenderer is set. The vertex marker is never added here, only
-        /// the two arm points.
+        /// Does nothing until windowRenderer is set.
         /// </summary>
         public void InitActor()
         {
@@ -48,6 +47,7 @@ namespace Melvevan.WS.Renderer
             {
                 return;
             }
+            windowRenderer.AddActor(centerPoint.GetActor());
             windowRenderer.AddActor(controlPoint1.GetActor());
             windowRenderer.AddActor(controlPoint2.GetActor());
             windowRenderer.AddActor(angleActor);
@@ -57,6 +57,7 @@ namespace Melvevan.WS.Renderer
         }
         public void SetColor(double r, double g, double b)
         {
+            centerPoint.SetColor(r, g, b);
             controlPoint1.SetColor(r, g, b);
             controlPoint2.SetColor(r, g, b);
             angleActor.GetProperty().SetColor(r, g, b);
@@ -65,6 +66,7 @@ namespace Melvevan.WS.Renderer
         }
         public void SetColor(double[] c)
         {
+            centerPoint.SetColor(c[0], c[1], c[2]);
             controlPoint1.SetColor(c[0], c[1], c[2]);
             controlPoint2.SetColor(c[0], c[1], c[2]);
             angleActor.GetProperty().SetColor(c[0], c[1], c[2]);
@@ -205,6 +207,7 @@ namespace Melvevan.WS.Renderer
         /// </summary>
         public void Clear()
         {
+            windowRenderer.RemoveActor(centerPoint.GetActor());
             windowRenderer.RemoveActor(controlPoint1.GetActor());
             windowRenderer.RemoveActor(controlPoint2.GetActor());
             windowRenderer.RemoveActor(angleActor);

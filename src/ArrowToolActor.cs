@@ -105,8 +105,8 @@ namespace Melvevan.WS.Renderer
             double nxt, nyt;
             nxt = p2[0] - p1[0];
             nyt = p2[1] - p1[1];
-            // Normalize writes into the nx and ny fields; if the two points coincide the length is
-            // 0 and both become NaN.
+            // Normalize writes into the nx and ny fields; if the two points coincide both become 0,
+            // so the head strokes shrink to point 1.
             Normalize(nxt, nyt);
             nx *= 6;
             ny *= 6;
@@ -225,6 +225,8 @@ namespace Melvevan.WS.Renderer
         private void Normalize(double x, double y)
         {
             double d = Math.Sqrt(x * x + y * y);
+            if (d == 0)
+                d = 1;
             nx = x / d;
             ny = y / d;
         }

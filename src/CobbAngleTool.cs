@@ -317,6 +317,7 @@ namespace Melvevan.WS.Renderer
 
                         pickedAngle.MoveActor(pickPos[0] - lastPickPos[0], pickPos[1] - lastPickPos[1], actorHeight);
                     }
+                    picker1.Dispose();
                 }
                 else if (pickedAngle.GetPickState() == 3) //移动text
                 {

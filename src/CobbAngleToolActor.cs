@@ -67,13 +67,13 @@ namespace Melvevan.WS.Renderer
         }
 
         /// <summary>
-        /// Does nothing until windowRenderer is set. Only points 1 and 2 are added here; the center
-        /// point and point 3 are never added, so showing them has no effect unless they are added
-        /// elsewhere.
+        /// Does nothing until windowRenderer is set. The center point and points 1 and 2 are added
+        /// here; point 3 is never added, so showing it has no effect unless it is added elsewhere.
         /// </summary>
         public void InitActor()
         {
             if (windowRenderer == null) return;
+            windowRenderer.AddActor(centerPoint.GetActor());
             windowRenderer.AddActor(controlPoint1.GetActor());
             windowRenderer.AddActor(controlPoint2.GetActor());
 

@@ -153,7 +153,7 @@ namespace Melvevan.WS.Renderer
         private vtkProp3D PickActor(int x, int y)
         {
             vtkProp3D actor = null;
-            vtkPropPicker picker = vtkPropPicker.New();
+            using vtkPropPicker picker = vtkPropPicker.New();
             picker.Pick(x, y + 2, 0, windowRenderer);
             if (picker.GetProp3D() != dicomActor)
             {
@@ -431,6 +431,7 @@ namespace Melvevan.WS.Renderer
                                     double[] q =temPicker.GetPickPosition();
                                     pickedAngle.MoveActor(p[0] - q[0], p[1] - q[1], actorHeight);
                                 }
+                                temPicker.Dispose();
                                 windowInteractor.Render();
                             }
                             return;

@@ -38,7 +38,10 @@ namespace Melvevan.WS.Renderer
         public override void EnableOn()
         {
             //touch device is more likely to pick wrong point, so two times are needed
-            propPicker = vtkPropPicker.New();
+            if (propPicker == null)
+            {
+                propPicker = vtkPropPicker.New();
+            }
                 if (LeftHandler == null)
                 {
                     LeftHandler = new vtkObject.vtkObjectEventHandler(Arrow_LeftButtonPressEvt);
@@ -172,6 +175,7 @@ namespace Melvevan.WS.Renderer
         {
            
             int count = arrowList.Count();
+            bool found = false;
 
             for (int i = 0; i < count; i++)
             {
@@ -181,10 +185,10 @@ namespace Melvevan.WS.Renderer
                         continue;
 
                     m.SetPointVisible(0);
-                    if (m.IsNearPoint(x, y, z) == true)
+                    if (!found && m.IsNearPoint(x, y, z) == true)
                     {
                         m.SetPointVisible(1);
-                        break;
+                        found = true;
                     }
                
             }
@@ -200,7 +204,7 @@ namespace Melvevan.WS.Renderer
         {
             
             vtkProp3D actor = null;
-            vtkPropPicker picker = vtkPropPicker.New();
+            using vtkPropPicker picker = vtkPropPicker.New();
             for (int i = 1; i < 10; i++)
             {
                 picker.Pick(x, y + i, 0, windowRenderer);
@@ -392,7 +396,7 @@ namespace Melvevan.WS.Renderer
             {
 
                 //new
-                newActor.SetSharftPoint2(p[0], p[1], actorHeight);
+                newActor.SetSharftPoint2(p[0], p[1], pointHeight);
                 newActor.SetColor(selectedColor);
                 newActor.UpdateArrow();
                 newActor.SetVisible(1);
@@ -434,6 +438,7 @@ namespace Melvevan.WS.Renderer
                             // build up step by step. The z change is always 0.
                             pickedActor.MoveArrow(p[0] - q[0], p[1] - q[1], 0);
                         }
+                        temPicker.Dispose();
 
                         windowInteractor.Render();
                         return;

@@ -138,12 +138,13 @@ namespace Melvevan.WS.Renderer
         }
 
         /// <summary>
-        /// Shows handles only on the first visible line near the cursor. Lines after it keep
-        /// whatever state they had before.
+        /// Shows handles only on the first visible line near the cursor and hides them on every
+        /// other visible line.
         /// </summary>
         private void ScanPointVisible(double x, double y, double z)
         {
             int count = lineList.Count();
+            bool found = false;
 
             for (int i = 0; i < count; i++)
             {
@@ -151,10 +152,10 @@ namespace Melvevan.WS.Renderer
                 if (actorOne.GetVisible() != 0)
                 {
                     actorOne.SetPointVisible(0);
-                    if (actorOne.IsNearPoint(x, y, z))
+                    if (!found && actorOne.IsNearPoint(x, y, z))
                     {
                         actorOne.SetPointVisible(1);
-                        break;
+                        found = true;
                     }
                 }
             }
@@ -169,7 +170,7 @@ namespace Melvevan.WS.Renderer
         {
             vtkProp3D ret = null;
 
-            vtkPropPicker propPicker = vtkPropPicker.New();
+            using vtkPropPicker propPicker = vtkPropPicker.New();
 
             for (int i = 1; i < 10; i++)
             {
@@ -296,8 +297,7 @@ namespace Melvevan.WS.Renderer
 
             if (newLine != null)                    //正在画线时
             {
-                // The moving end uses actorHeight, while the press used pointHeight for both ends.
-                newLine.SetPoint2(point[0], point[1], actorHeight);
+                newLine.SetPoint2(point[0], point[1], pointHeight);
                 newLine.SetColor(selectedColor);
                 newLine.UpdateActor();
                 string inforText = newLine.GetLength().ToString("0.0") + "mm";
@@ -339,6 +339,7 @@ namespace Melvevan.WS.Renderer
                         double[] point2 = propPicker2.GetPickPosition();
                         pickedLine.MoveActor(point[0] - point2[0], point[1] - point2[1], 0);
                     }
+                    propPicker2.Dispose();
                     windowInteractor.Render();
                     return;
                 }

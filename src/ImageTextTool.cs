@@ -65,8 +65,8 @@ namespace Melvevan.WS.Renderer
         private void CreateText()
         {
             newActor = new TextToolActor();
-            // The actor is added to the list and renderer before the dialog, so it stays even when
-            // the dialog is cancelled or the text is blank.
+            // The actor is added to the list and renderer before the dialog, and taken out again
+            // when the dialog is cancelled or the text is blank.
             textList.Add(newActor);
             newActor.SetSliceNumber(imageActor.GetSliceNumber());
             windowRenderer.AddActor(newActor.GetTextActor());
@@ -76,7 +76,11 @@ namespace Melvevan.WS.Renderer
             {
                 string textString = txtBox.textBoxText.Text;
                 if (string.IsNullOrWhiteSpace(textString))
+                {
+                    textList.Remove(newActor);
+                    windowRenderer.RemoveActor(newActor.GetTextActor());
                     return;
+                }
                 // Odd-length text gets one '_' added, then anything past 15 characters is cut off;
                 // for example 16 characters stay 16 and become 15, and 3 characters become 4.
                 if (textString.Length % 2 != 0)
@@ -84,6 +88,11 @@ namespace Melvevan.WS.Renderer
                 if (textString.Length > 15)
                     textString = textString.Substring(0, 15);
                 newActor.SetText(DataHelper.Utf16ToUtf8(textString));
+            }
+            else
+            {
+                textList.Remove(newActor);
+                windowRenderer.RemoveActor(newActor.GetTextActor());
             }
         }
 

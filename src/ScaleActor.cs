@@ -42,8 +42,8 @@ namespace Melvevan.WS.Renderer
             pointHeight = tempPointHeight;
             //竖线
             vtkLineSource lineSource = vtkLineSource.New();
-            lineSource.SetPoint1(0, 50, pointHeight);
-            lineSource.SetPoint2(0, -50, pointHeight);
+            lineSource.SetPoint1(0, 50, 0);
+            lineSource.SetPoint2(0, -50, 0);
             vtkPolyDataMapper lineMapper = vtkPolyDataMapper.New();
             lineMapper.SetInputConnection(lineSource.GetOutputPort());
             SideScaleActor.SetMapper(lineMapper);

@@ -109,21 +109,14 @@ namespace Melvevan.WS.Renderer
             return actorState;
         }
         /// <summary>
-        /// Offsets the label bounds by its position and tests strictly inside, so a point on the
-        /// edge does not count.
+        /// Tests the point against the label's world bounds, edges included, so a label flat in
+        /// depth can still be hit.
         /// </summary>
         public bool PickText(double x, double y, double z)
         {
             var result = false;
             double[] a1 = textActor.GetTextActor().GetBounds();
-            double[] t1 = textActor.GetPosition();
-            a1[0] += t1[0];
-            a1[1] += t1[0];
-            a1[2] += t1[1];
-            a1[3] += t1[1];
-            a1[4] += t1[2];
-            a1[5] += t1[2];
-            if (x > a1[0] && x < a1[1] && y > a1[2] && y < a1[3] && z > a1[4] && z < a1[5])
+            if (x >= a1[0] && x <= a1[1] && y >= a1[2] && y <= a1[3] && z >= a1[4] && z <= a1[5])
             {
                 result = true;
             }

@@ -145,6 +145,9 @@ namespace Melvevan.WS.Renderer.Tests
             // The image spans x 0..7.5 and y 0..3.5: the ruler's x is 2 * 4 + 50, its y the centre row's 2.
             Assert.Equal(1, ruler.GetVisibility());
             Assert.Equal(new[] { 58, 2, 0.5 * 8 + 5 }, ruler.GetPosition());
+            // The line and its ticks lie in that one plane.
+            Assert.Equal(9, ruler.GetBounds()[4]);
+            Assert.Equal(9, ((vtkActor)actors.GetItemAsObject(1)).GetBounds()[4]);
         }
     }
 }

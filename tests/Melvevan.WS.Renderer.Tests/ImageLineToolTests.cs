@@ -30,6 +30,14 @@ namespace Melvevan.WS.Renderer.Tests
         }
 
         [Fact]
+        public void Drag_PutsBothEndHandlesAtOneHeight()
+        {
+            DrawLine(out DisplayView2D view);
+
+            Assert.Equal(new[] { 5.0, 5 }, ToolTests.RaisedActorHeights(view));
+        }
+
+        [Fact]
         public void DraggingAnEndPoint_RelabelsTheLineWithItsNewLength()
         {
             ImageLineTool tool = DrawLine(out DisplayView2D view);

@@ -35,6 +35,13 @@ namespace Melvevan.WS.Renderer.Tests
             return labels;
         }
 
+        /// <summary>The heights of the plain actors placed off z = 0: the end markers of lines and arrows.</summary>
+        internal static IEnumerable<double> RaisedActorHeights(DisplayViewBase view)
+        {
+            vtkActorCollection actors = view.GetRenderer().GetActors();
+            return Enumerable.Range(0, actors.GetNumberOfItems()).Select(i => ((vtkActor)actors.GetItemAsObject(i)).GetPosition()[2]).Where(z => z != 0);
+        }
+
         /// <summary>Presses and releases at each world point in turn, moving there first.</summary>
         private static void Click(DisplayView2D view, params double[][] points)
         {
@@ -76,6 +83,16 @@ namespace Melvevan.WS.Renderer.Tests
         }
 
         [Fact]
+        public void PickText_AtTheLabelsWorldPoint_HitsIt()
+        {
+            AngleToolActor angle = new AngleToolActor();
+            angle.SetTextPosition(4, 4, 3);
+
+            Assert.True(angle.PickText(4, 4, 3));
+            Assert.False(angle.PickText(8, 4, 3));
+        }
+
+        [Fact]
         public void CobbAngle_ThreeClicks_LabelsTheAngleAtTheSecondPoint()
         {
             CobbAngleTool tool = new CobbAngleTool();
@@ -96,6 +113,17 @@ namespace Melvevan.WS.Renderer.Tests
             Answering("abc", true, () => ViewHost.Drag(view.GetInteractor(), ViewHost.ToDisplay(view, 4, 4), ViewHost.ToDisplay(view, 14, 10)));
 
             Assert.Equal(new[] { "abc_" }, Labels(view));
+        }
+
+        [Fact]
+        public void Arrow_Drag_PutsBothEndMarkersAtOneHeight()
+        {
+            ImageArrowTool tool = new ImageArrowTool();
+            DisplayView2D view = Show(tool);
+
+            Answering("abc", true, () => ViewHost.Drag(view.GetInteractor(), ViewHost.ToDisplay(view, 4, 4), ViewHost.ToDisplay(view, 14, 10)));
+
+            Assert.Equal(new[] { 5.0, 5 }, RaisedActorHeights(view));
         }
 
         [Fact]
@@ -188,6 +216,28 @@ namespace Melvevan.WS.Renderer.Tests
             vtkActor dotted = Enumerable.Range(0, props.GetNumberOfItems()).Select(i => props.GetItemAsObject(i))
                 .OfType<vtkActor>().First(a => a.GetProperty().GetRepresentation() == 0);
             Assert.Equal(new[] { 14.0, 14, -2, 4 }, dotted.GetBounds().Take(4).Select(v => Math.Round(v)));
+        }
+
+        [Fact]
+        public void DraggingTheVertex_MovesItAndRelabelsTheAngle()
+        {
+            // Arms to (14, 4) and point 2; the vertex moves from (4, 4) to (4, 9) (to a pixel's rounding).
+            var cases = new (ImageToolBase2D, double[], double)[]
+            {
+                (new ImageAngleTool(), new[] { 14.0, 14 }, 53.1),
+                (new CobbAngleTool(), new[] { 4.0, 14 }, 116.6),
+            };
+            foreach (var (tool, point2, angle) in cases)
+            {
+                DisplayView2D view = Show(tool);
+                Click(view, new[] { 14.0, 4 }, new[] { 4.0, 4 }, point2);
+                int[] vertex = ViewHost.ToDisplay(view, 4, 4);
+
+                ViewHost.Move(view.GetInteractor(), vertex);
+                ViewHost.Drag(view.GetInteractor(), vertex, ViewHost.ToDisplay(view, 4, 9));
+
+                Assert.Equal(angle, double.Parse(Assert.Single(Labels(view))), 0);
+            }
         }
 
         [Fact]
