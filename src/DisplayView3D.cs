@@ -67,11 +67,18 @@ public class DisplayView3D : DisplayViewBase
         // Parallel projection keeps scale the same at every depth, so the preset views and the
         // Zoom(1.25) in SetCameraPos give a predictable size.
         windowRenderer.GetActiveCamera().SetParallelProjection(1);
+        // Each handler is removed before it is added, so a second Init leaves it subscribed once.
+        viewWindow.GetInteractor().LeftButtonPressEvt -= ViewWindow_LeftButtonPressEvt;
         viewWindow.GetInteractor().LeftButtonPressEvt += ViewWindow_LeftButtonPressEvt;
+        windowInteractor.LeftButtonReleaseEvt -= ViewWindow_LeftButtonReleaseEvt;
         windowInteractor.LeftButtonReleaseEvt += ViewWindow_LeftButtonReleaseEvt;
+        viewWindow.GetInteractor().RightButtonPressEvt -= ViewWindow_RightButtonPressEvt;
         viewWindow.GetInteractor().RightButtonPressEvt += ViewWindow_RightButtonPressEvt;
+        viewWindow.GetInteractor().MouseWheelForwardEvt -= ViewWindow_MouseWheelForwardEvt;
         viewWindow.GetInteractor().MouseWheelForwardEvt += ViewWindow_MouseWheelForwardEvt;
+        viewWindow.GetInteractor().MouseWheelBackwardEvt -= ViewWindow_MouseWheelBackwardEvt;
         viewWindow.GetInteractor().MouseWheelBackwardEvt += ViewWindow_MouseWheelBackwardEvt;
+        viewWindow.GetInteractor().MiddleButtonPressEvt -= ViewWindow_MiddleButtonPressEvt;
         viewWindow.GetInteractor().MiddleButtonPressEvt += ViewWindow_MiddleButtonPressEvt;
     }
 

@@ -396,9 +396,9 @@ namespace Melvevan.WS.Renderer
                 imgActor.GetProperty().SetColorWindow(95);
 
                 // Pages hold 30 slices. Slices start at (nPageNum-1)*30, so page 2 starts at slice
-                // 30. If the extent ends at or before that start, the page is left without an
-                // image actor and without masks.
-                if ((dim[5] - 1) <= (nPageNum - 1) * 30) // 序列沒有到某個位置不顯示，不讓排序改變最後一張空白黑圖
+                // 30. A viewport whose slice lies past the last slice of the extent is left without
+                // an image actor and without masks.
+                if (i + (nPageNum - 1) * 30 > dim[5]) // 序列沒有到某個位置不顯示，不讓排序改變最後一張空白黑圖
                 {
                     // imgActor is set to null here, and the AddActor call after this branch then
                     // receives null for this viewport.

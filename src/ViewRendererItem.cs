@@ -53,7 +53,7 @@ namespace Melvevan.WS.Renderer
         }
         public vtkImageData GetVtkImageData()
         {
-            Console.WriteLine(this.imageActor.GetMapper().GetInput().GetDimensions()[2]);
+            Console.WriteLine(this.imageActor.GetMapper().GetInput()?.GetDimensions()[2]);
             return imageData;
         }
         double[] cameraPosition = new double[3];//相机坐标
@@ -569,6 +569,7 @@ namespace Melvevan.WS.Renderer
             int[] range = (imageData.GetExtent());
             double[] size = (imageData.GetBounds());
             imageActor.SetDisplayExtent(range[0], range[1], range[2], range[3], range[4], range[5]);
+            imageActor.SetZSlice(sliceNumber);
             imageActor.Update();
             windowRenderer.ResetCamera(size[0], size[1], size[2], size[3], size[4], size[5]);
             windowRenderer.GetActiveCamera().SetParallelProjection(1);
@@ -651,7 +652,10 @@ namespace Melvevan.WS.Renderer
             this.currentWL = 0;
 
             if (borderActor != null)
+            {
                 windowRenderer.RemoveActor(borderActor);
+                borderActor = null;
+            }
 
             // Only the text is cleared here; the objects stay assigned.
             if (inforText != null)

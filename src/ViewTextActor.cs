@@ -80,6 +80,9 @@ namespace Melvevan.WS.Renderer
       upLeftText.SetPosition(15, frameHeight - 10);
       upRightText.SetPosition(frameWidth - 15, frameHeight - 10);
 
+      // Mid mode hangs the upper-left text from its bottom; in the corner it hangs from the top.
+      ((vtkTextMapper)upLeftText.GetMapper()).GetTextProperty().SetVerticalJustificationToTop();
+
       CaculateCornerInfoSizePadding();
     }
 
@@ -181,8 +184,8 @@ namespace Melvevan.WS.Renderer
       // Top and bottom slots are anchored at half the width; left and right slots at half the
       // height.
       upRightText.SetPosition(frameWidth / 2, frameHeight - paddingY);
-      lowLeftText.SetPosition(frameWidth / 2, paddingX);
-      upLeftText.SetPosition(paddingY, frameHeight / 2);
+      lowLeftText.SetPosition(frameWidth / 2, paddingY);
+      upLeftText.SetPosition(paddingX, frameHeight / 2);
       lowRightText.SetPosition(frameWidth - paddingX, frameHeight / 2);
 
       ((vtkTextMapper)upLeftText.GetMapper()).GetTextProperty().SetVerticalJustificationToBottom();

@@ -134,7 +134,8 @@ namespace Melvevan.WS.Renderer
 
         /// <summary>
         /// Dragging only starts if color mode is on at press time. Turning ColorOff during a drag
-        /// does not stop it until the button is released.
+        /// does not stop it until the button is released. With color mode off the style's own
+        /// left-button handling runs, so the camera rotates.
         /// </summary>
         private void View_LeftButtonPressEvt(vtkObject sender, vtkObjectEventArgs e)
         {
@@ -142,11 +143,16 @@ namespace Melvevan.WS.Renderer
             {
                 isMove = true;
             }
+            else
+            {
+                styleCamera.OnLeftButtonDown();
+            }
         }
 
         private void View_LeftButtonReleaseEvt(vtkObject sender, vtkObjectEventArgs e)
         {
             isMove = false;
+            styleCamera.OnLeftButtonUp();
         }
 
         /// <summary>

@@ -247,6 +247,7 @@ namespace Kitware.VTK
     {
         private double[] color = { 1, 1, 1 };
         private int fontSize = 12;
+        private int verticalJustification;
 
         public static vtkTextProperty New()
         {
@@ -313,12 +314,20 @@ namespace Kitware.VTK
 
         public void SetVerticalJustificationToBottom()
         {
+            verticalJustification = 0;
             Modified();
         }
 
         public void SetVerticalJustificationToTop()
         {
+            verticalJustification = 2;
             Modified();
+        }
+
+        /// <summary>0 bottom (the default), 2 top.</summary>
+        public int GetVerticalJustification()
+        {
+            return verticalJustification;
         }
     }
 }

@@ -58,6 +58,23 @@ namespace Melvevan.WS.Renderer.Tests
         }
 
         [Fact]
+        public void InitTwice_SingleClickIsNoDoubleClickButTwoClicksAre()
+        {
+            DisplayView3D view = Show();
+            view.Init();
+            int doubleClicks = 0;
+            view.DoubleClickAction = w => doubleClicks++;
+            int[] p = { 100, 100 };
+
+            ViewHost.Press(view.GetInteractor(), p);
+            ViewHost.Release(view.GetInteractor(), p);
+            Assert.Equal(0, doubleClicks);
+            ViewHost.Press(view.GetInteractor(), p);
+            ViewHost.Release(view.GetInteractor(), p);
+            Assert.Equal(1, doubleClicks);
+        }
+
+        [Fact]
         public void Preset_OnTheViewsTransferFunction_ReachesTheProperty()
         {
             DisplayView3D view = Show();
@@ -92,14 +109,16 @@ namespace Melvevan.WS.Renderer.Tests
         }
 
         [Fact]
-        public void VolumeViewControl_ColourOff_DragLeavesWindowLevel()
+        public void VolumeViewControl_ColourOff_DragRotatesAndLeavesWindowLevel()
         {
             DisplayView3D view = Show();
             Control(view);
+            double[] direction = view.GetRenderer().GetActiveCamera().GetDirectionOfProjection();
 
             ViewHost.Drag(view.GetInteractor(), new[] { 100, 100 }, new[] { 150, 80 });
 
             Assert.Equal(0.5, view.GetVolumeProperty().GetScalarOpacity().GetValue(500), 9);
+            Assert.NotEqual(direction, view.GetRenderer().GetActiveCamera().GetDirectionOfProjection());
         }
     }
 }

@@ -1,4 +1,5 @@
 using System.Drawing;
+using System.Linq;
 using Kitware.VTK;
 using Xunit;
 
@@ -48,6 +49,23 @@ namespace Melvevan.WS.Renderer.Tests
             Assert.Equal(new double[] { 10, 148 }, view.Readout.GetPosition());
         }
 
+        [Fact]
+        public void CornerText_AfterMidModeAndBackToCorner_UpperLeftHangsFromTheTop()
+        {
+            DisplayView2D view = ViewHost.Show2D(Volume());
+            view.InforTextOn();
+            ViewTextActor text = view.GetCornerInforActor();
+            text.SetUpLeftText("P123");
+
+            text.SetPosToMid();
+            text.SetPosToCorner();
+
+            vtkPropCollection props = view.GetRenderer().GetViewProps();
+            vtkTextMapper upLeft = Enumerable.Range(0, props.GetNumberOfItems()).Select(i => props.GetItemAsObject(i)).OfType<vtkActor2D>()
+                .Select(a => a.GetMapper()).OfType<vtkTextMapper>().Single(m => m.GetInput() == "P123");
+            Assert.Equal(2, upLeft.GetTextProperty().GetVerticalJustification()); // top
+        }
+
         [Theory]
         [InlineData(0, 1)]
         [InlineData(1, -1)]
@@ -60,6 +78,19 @@ namespace Melvevan.WS.Renderer.Tests
 
             double[] direction = view.GetRenderer().GetActiveCamera().GetDirectionOfProjection();
             Assert.Equal(new[] { 0, y, 0 }, direction, new Close());
+        }
+
+        [Fact]
+        public void CameraPreset_FrontOfDataAwayFromTheOrigin_LooksAlongPlusY()
+        {
+            // The x centre -997.5 lies below the z minimum minus 100; only the y bounds place the camera.
+            vtkImageData volume = Volume();
+            volume.SetOrigin(-1000, 0, 0);
+            DisplayView3D view = ViewHost.Show3D(volume, Melvevan.WS.Service.VrtLutVtk.Mip);
+
+            view.SetCameraPos(0);
+
+            Assert.Equal(new[] { 0, 1.0, 0 }, view.GetRenderer().GetActiveCamera().GetDirectionOfProjection(), new Close());
         }
 
         [Fact]

@@ -39,7 +39,7 @@ namespace Melvevan.WS.Renderer.Tests
         }
 
         [Fact]
-        public void FilmPages_NineSlicesOnATwoByTwoFilm_GiveThreePages_PageOneContinuesTheSeries_ZoomActsOnce()
+        public void FilmPages_NineSlicesOnATwoByTwoFilm_GiveThreePages_PageOneContinuesTheSeries_ZoomAndRollActOnce()
         {
             List<ImageData> series = ThreeSeries();
             vtkCamera camera = vtkCamera.New();
@@ -49,10 +49,12 @@ namespace Melvevan.WS.Renderer.Tests
             film.ShowImage(1);
             double scale = camera.GetParallelScale();
             film.Zoom(2);
+            film.Roll(90);
 
             Assert.Equal(3, film.GetPageCount());
             Assert.Equal(new[] { (1, 1), (2, 0), (2, 1), (2, 2) }, Shown(film.GetRenderList(), series));
             Assert.Equal(scale / 2, camera.GetParallelScale(), 6);
+            Assert.Equal(90, camera.GetRoll(), 6);
         }
 
         [Fact]
@@ -113,6 +115,18 @@ namespace Melvevan.WS.Renderer.Tests
         }
 
         [Fact]
+        public void BorderOn_AfterClear_ShowsTheBorderAgain()
+        {
+            ViewRendererItem item = new ViewRendererItem();
+            item.BorderOn();
+
+            item.Clear();
+            item.BorderOn();
+
+            Assert.Equal(1, item.GetRenderer().HasViewProp(item.GetBorderActor()));
+        }
+
+        [Fact]
         public void DeletedItem_TakesNoSlot_AndTheNextSliceMovesIntoIt()
         {
             List<ImageData> series = ThreeSeries();
@@ -145,6 +159,26 @@ namespace Melvevan.WS.Renderer.Tests
             // The image spans x 0..7.5 and y 0..3.5: the ruler's x is 2 * 4 + 50, its y the centre row's 2.
             Assert.Equal(1, ruler.GetVisibility());
             Assert.Equal(new[] { 58, 2, 0.5 * 8 + 5 }, ruler.GetPosition());
+        }
+
+        [Fact]
+        public void Item_BeforeShowImage_GivesItsDataAndBuildsTheRuler_ResetCameraKeepsTheSlice()
+        {
+            RenderWindowControl control = new RenderWindowControl { Size = new Size(200, 200) };
+            ViewRendererItem item = new ViewRendererItem();
+            control.RenderWindow.AddRenderer(item.GetRenderer());
+            vtkImageData data = ViewHost.Volume(16, 8, 10, new[] { 0.5, 0.5, 0.5 }, (x, y, z) => 0);
+            item.SetImageData(data);
+            item.SetSliceNumber(4);
+            item.SetShowFilmImage(new ShowFilmImage());
+
+            Assert.Same(data, item.GetVtkImageData());
+            item.SideRulerOn();
+            Assert.NotEqual(0, item.GetRenderer().GetActors().GetNumberOfItems());
+
+            item.ShowImage();
+            item.ResetCamera();
+            Assert.Equal(4, item.GetImageActor().GetZSlice());
         }
     }
 }
