@@ -278,7 +278,7 @@ namespace Melvevan.WS.Renderer
                 pointState = 0;
                 ispicked = true;
             }
-            // Compared as object because the label actor is not a vtkProp3D.
+            // The label actor is a vtkProp3D too, so a press on the label matches here.
             if ((object)p == (object)textActor.GetTextActor())
             {
                 pickedState = 3;
