@@ -208,15 +208,14 @@ namespace Melvevan.WS.Renderer
                         sb.Append(GetCornerParamWinShowStr("ma", DcmParam, true, ""));
 
                         // Axial-type series get the rotation time on the same line, for example
-                        // "mA 200, 0.5s/r". Scout gets only a line break. Other types get neither,
-                        // so the next item joins this line.
+                        // "mA 200, 0.5s/r". Scout and other types get only a line break.
                         if (IsNotSocutSerieTypeInCT(DcmParam.ScanSeriesType))
                         {
                             sb.Append(", ");
                             sb.Append(GetCornerParamWinShowStr("RevolutionTime", DcmParam, false, "") + "s/r");
                             sb.Append("\r\n");
                         }
-                        else if (DcmParam.ScanSeriesType == SeriesTypes.Scout.ToString())
+                        else
                         {
                             sb.Append("\r\n");
                         }

@@ -32,6 +32,7 @@ namespace Melvevan.WS.Renderer.Tests
                 (DicomTag.XRayTubeCurrent, "IS", "200"),
                 (DicomTag.WindowWidth, "DS", "400"),
                 (DicomTag.WindowCenter, "DS", "40"),
+                (DicomTag.StudyDescription, "LO", "Head"),
             });
             DicomTestFiles.Write(Path.Combine(folder, "1.dcm"), elements, DicomTestFiles.Bytes(1, 2, 3, 4));
 
@@ -47,6 +48,9 @@ namespace Melvevan.WS.Renderer.Tests
             Assert.Contains("mA 200", model.GetLBInfo());
             Assert.Contains("Matrix 2", model.GetLBInfo());
             Assert.Contains("W/L: 400 40", model.GetRBInfo());
+            // Without a scan type the mA item still ends its line.
+            model.DicomParas.ScanSeriesType = "";
+            Assert.Equal("120 KV\r\nmA 200\r\nHead", model.GetLBInfo());
         }
 
         [Fact]
