@@ -94,15 +94,7 @@ namespace Melvevan.WS.Renderer
 
             // CreateMirrorLine replaces the current pair, so an earlier pair first leaves the
             // renderer and the lists.
-            foreach (MirrorLineActor line in MirrorLineList.Concat(BackMirrorLineList))
-            {
-                windowRenderer.RemoveActor(line.GetMirrorLineActor());
-                windowRenderer.RemoveActor(line.GetPoint1());
-                windowRenderer.RemoveActor(line.GetPoint2());
-            }
-            MirrorLineList.Clear();
-            BackMirrorLineList.Clear();
-            PickMirrorLine = null;
+            Clear();
             CreateMirrorLine();
             MirrorLine.SetPoint1(NewPoint[0], NewPoint[1], actorHeight);
             MirrorLine.SetPoint2(NewPoint[2], NewPoint[3], actorHeight);
@@ -144,8 +136,22 @@ namespace Melvevan.WS.Renderer
             windowRenderer.AddActor(BackMirrorLine.GetPoint2());
         }
 
+        /// <summary>
+        /// Takes the line pair out of the renderer and the lists and drops the picked line.
+        /// </summary>
         private void Clear()
         {
+            foreach (MirrorLineActor line in MirrorLineList.Concat(BackMirrorLineList))
+            {
+                windowRenderer.RemoveActor(line.GetMirrorLineActor());
+                windowRenderer.RemoveActor(line.GetPoint1());
+                windowRenderer.RemoveActor(line.GetPoint2());
+            }
+            MirrorLineList.Clear();
+            BackMirrorLineList.Clear();
+            PickMirrorLine = null;
+            MirrorLine = null;
+            BackMirrorLine = null;
         }
 
         //根据选取取的对象确定哪个线段实例
@@ -339,17 +345,7 @@ namespace Melvevan.WS.Renderer
                 //当鼠标左键放开绘制了过短的线段时，清除之前的镜像线操作
                 if (dis < 3)
                 {
-                    windowRenderer.RemoveActor(MirrorLine.GetMirrorLineActor());
-                    windowRenderer.RemoveActor(MirrorLine.GetPoint1());
-                    windowRenderer.RemoveActor(MirrorLine.GetPoint2());
-                    windowRenderer.RemoveActor(BackMirrorLine.GetMirrorLineActor());
-                    windowRenderer.RemoveActor(BackMirrorLine.GetPoint1());
-                    windowRenderer.RemoveActor(BackMirrorLine.GetPoint2());
-                    PickMirrorLine = null;
-                    MirrorLine = null;
-                    BackMirrorLine = null;
-                    MirrorLineList.Clear();
-                    BackMirrorLineList.Clear();
+                    Clear();
                     return;
                 }
 
