@@ -309,7 +309,7 @@ namespace Melvevan.WS.Renderer
                 {
                     // Picks again at the previous mouse position, so the drag offset is given in
                     // world coordinates, not pixels.
-                    vtkPropPicker picker1 = vtkPropPicker.New();
+                    using vtkPropPicker picker1 = vtkPropPicker.New();
                     int[] lastMousePos = windowInteractor.GetLastEventPosition();
                     if (picker1.Pick(lastMousePos[0], lastMousePos[1], 0, windowRenderer) != 0)
                     {
@@ -317,7 +317,6 @@ namespace Melvevan.WS.Renderer
 
                         pickedAngle.MoveActor(pickPos[0] - lastPickPos[0], pickPos[1] - lastPickPos[1], actorHeight);
                     }
-                    picker1.Dispose();
                 }
                 else if (pickedAngle.GetPickState() == 3) //移动text
                 {

@@ -422,7 +422,7 @@ namespace Melvevan.WS.Renderer
                         // at (12,5) after (10,5) shifts the angle by (2,0).
                         case 2://translate actor
                             {
-                                vtkPropPicker temPicker = vtkPropPicker.New();
+                                using vtkPropPicker temPicker = vtkPropPicker.New();
                                 int[] pos =windowInteractor.GetLastEventPosition();
                                 int LastX = pos[0];
                                 int LastY = pos[1];
@@ -431,7 +431,6 @@ namespace Melvevan.WS.Renderer
                                     double[] q =temPicker.GetPickPosition();
                                     pickedAngle.MoveActor(p[0] - q[0], p[1] - q[1], actorHeight);
                                 }
-                                temPicker.Dispose();
                                 windowInteractor.Render();
                             }
                             return;

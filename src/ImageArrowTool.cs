@@ -430,7 +430,7 @@ namespace Melvevan.WS.Renderer
                         int LastX =windowInteractor.GetLastEventPosition()[0];
                         int LastY = windowInteractor.GetLastEventPosition()[1];
 
-                        vtkPropPicker temPicker = vtkPropPicker.New();
+                        using vtkPropPicker temPicker = vtkPropPicker.New();
                         if (temPicker.Pick(LastX, LastY, 0, windowRenderer) != 0)
                         {
                             double[] q = temPicker.GetPickPosition();
@@ -438,7 +438,6 @@ namespace Melvevan.WS.Renderer
                             // build up step by step. The z change is always 0.
                             pickedActor.MoveArrow(p[0] - q[0], p[1] - q[1], 0);
                         }
-                        temPicker.Dispose();
 
                         windowInteractor.Render();
                         return;

@@ -333,13 +333,12 @@ namespace Melvevan.WS.Renderer
                     int[] lastEventPos = windowInteractor.GetLastEventPosition();
                     int lx = lastEventPos[0];
                     int ly = lastEventPos[1];
-                    vtkPropPicker propPicker2 = vtkPropPicker.New();
+                    using vtkPropPicker propPicker2 = vtkPropPicker.New();
                     if (propPicker2.Pick(lx, ly, 0, windowRenderer) != 0)
                     {
                         double[] point2 = propPicker2.GetPickPosition();
                         pickedLine.MoveActor(point[0] - point2[0], point[1] - point2[1], 0);
                     }
-                    propPicker2.Dispose();
                     windowInteractor.Render();
                     return;
                 }
