@@ -1656,16 +1656,16 @@ namespace Melvevan.WS.Renderer
             double[] viewUpVector = {0, 1, 0};
 
             //角度制，求弧度制时要用到
-            double flags = d; // Angle;
+            double angle = d; // Angle;
             //旋转系数
-            double cosf = Math.Round(Math.Sin(1 * flags * (Math.PI / 180)), 5);
-            double sinf = Math.Round(Math.Cos(1 * flags * (Math.PI / 180)), 5);
+            double sinAngle = Math.Round(Math.Sin(1 * angle * (Math.PI / 180)), 5);
+            double cosAngle = Math.Round(Math.Cos(1 * angle * (Math.PI / 180)), 5);
             //旋转后的方向
-            double xAxisX = sinf * viewRightVector[0] - cosf * viewRightVector[1];
-            double xAxisY = cosf * viewRightVector[0] + sinf * viewRightVector[1];
+            double xAxisX = cosAngle * viewRightVector[0] - sinAngle * viewRightVector[1];
+            double xAxisY = sinAngle * viewRightVector[0] + cosAngle * viewRightVector[1];
 
-            double yAxisX = sinf * viewUpVector[0] - cosf * viewUpVector[1];
-            double yAxisY = cosf * viewUpVector[0] + sinf * viewUpVector[1];
+            double yAxisX = cosAngle * viewUpVector[0] - sinAngle * viewUpVector[1];
+            double yAxisY = sinAngle * viewUpVector[0] + cosAngle * viewUpVector[1];
 
             xzView.SetReslicePlaneZ(xAxisX, xAxisY, viewRightVector[2]);
             // The XZ view takes the negated up vector as its X axis, so its in-plane direction is
@@ -1690,16 +1690,16 @@ namespace Melvevan.WS.Renderer
             double[] viewRightVector = {1, 0, 0};
             double[] viewUpVector = {0, -1, 0};
             //角度制，求弧度制时要用到
-            double flags = d; //Angle;
+            double angle = d; //Angle;
             //旋转系数
-            double cosf = Math.Round(Math.Sin(1 * flags * (Math.PI / 180)), 5);
-            double sinf = Math.Round(Math.Cos(1 * flags * (Math.PI / 180)), 5);
+            double sinAngle = Math.Round(Math.Sin(1 * angle * (Math.PI / 180)), 5);
+            double cosAngle = Math.Round(Math.Cos(1 * angle * (Math.PI / 180)), 5);
             //旋转后的方向
-            double xAxisX = sinf * viewRightVector[0] - cosf * viewRightVector[1];
-            double xAxisY = cosf * viewRightVector[0] + sinf * viewRightVector[1];
+            double xAxisX = cosAngle * viewRightVector[0] - sinAngle * viewRightVector[1];
+            double xAxisY = sinAngle * viewRightVector[0] + cosAngle * viewRightVector[1];
 
-            double yAxisX = sinf * viewUpVector[0] - cosf * viewUpVector[1];
-            double yAxisY = cosf * viewUpVector[0] + sinf * viewUpVector[1];
+            double yAxisX = cosAngle * viewUpVector[0] - sinAngle * viewUpVector[1];
+            double yAxisY = sinAngle * viewUpVector[0] + cosAngle * viewUpVector[1];
 
             xyView.SetReslicePlaneY(viewRightVector[2], xAxisX, xAxisY);
             xyView.SetReslicePlaneZ(viewUpVector[2], yAxisX, yAxisY);
@@ -1726,16 +1726,16 @@ namespace Melvevan.WS.Renderer
             double[] viewRightVector = {1, 0, 0};
             double[] viewUpVector = {0, -1, 0};
             //角度制，求弧度制时要用到
-            double flags = d; //Angle;
+            double angle = d; //Angle;
             //旋转系数
-            double cosf = Math.Round(Math.Sin(1 * flags * (Math.PI / 180)), 5);
-            double sinf = Math.Round(Math.Cos(1 * flags * (Math.PI / 180)), 5);
+            double sinAngle = Math.Round(Math.Sin(1 * angle * (Math.PI / 180)), 5);
+            double cosAngle = Math.Round(Math.Cos(1 * angle * (Math.PI / 180)), 5);
             //旋转后的方向
-            double xAxisX = sinf * viewRightVector[0] - cosf * viewRightVector[1];
-            double xAxisY = cosf * viewRightVector[0] + sinf * viewRightVector[1];
+            double xAxisX = cosAngle * viewRightVector[0] - sinAngle * viewRightVector[1];
+            double xAxisY = sinAngle * viewRightVector[0] + cosAngle * viewRightVector[1];
 
-            double yAxisX = sinf * viewUpVector[0] - cosf * viewUpVector[1];
-            double yAxisY = cosf * viewUpVector[0] + sinf * viewUpVector[1];
+            double yAxisX = cosAngle * viewUpVector[0] - sinAngle * viewUpVector[1];
+            double yAxisY = sinAngle * viewUpVector[0] + cosAngle * viewUpVector[1];
 
             xyView.SetReslicePlaneX(xAxisX, viewRightVector[2], xAxisY);
             xyView.SetReslicePlaneY(0, 1, 0);
