@@ -765,24 +765,24 @@ namespace Melvevan.WS.Renderer
             // give floor(10.1) = 10.
             valueX = (x - imageData.GetOrigin()[0]) / imageData.GetSpacing()[0] + 0.5;
             valueY = (imageData.GetDimensions()[1] - 1) * imageData.GetSpacing()[1] + imageData.GetOrigin()[1] - y;
-            var valueY1 = valueY / imageData.GetSpacing()[1];
+            var exactIndexY = valueY / imageData.GetSpacing()[1];
             valueZ = (z - imageData.GetOrigin()[2]) / imageData.GetSpacing()[2] + 0.5;
             // This flip uses dims[2] with no −1, unlike the Y flip above, so it measures from one
             // spacing past the last slice.
-            var valueZ1 = imageData.GetDimensions()[2] * imageData.GetSpacing()[2] + imageData.GetOrigin()[2] - z;
+            var flippedZ = imageData.GetDimensions()[2] * imageData.GetSpacing()[2] + imageData.GetOrigin()[2] - z;
 
-            var valueX1 = (int) Math.Floor(valueX);
-            var valueY2 = (int) Math.Round(valueY1);
-            var valueZ2 = (int) Math.Floor(valueZ);
-            yzView.SetSliceNumber(valueY2);
-            xzView.SetSliceNumber(valueX1);
-            xyView.SetSliceNumber(valueZ2);
+            var indexX = (int) Math.Floor(valueX);
+            var indexY = (int) Math.Round(exactIndexY);
+            var indexZ = (int) Math.Floor(valueZ);
+            yzView.SetSliceNumber(indexY);
+            xzView.SetSliceNumber(indexX);
+            xyView.SetSliceNumber(indexZ);
             crossLineXY.SetPosition(x, valueY, 1.0);
             vCrossLineXY.SetPosition(x, valueY, 1.0);
-            crossLineXZ.SetPosition(y, valueZ1, 1.0);
-            crossLineYZ.SetPosition(x, valueZ1, 1.0);
-            vCrossLineXZ.SetPosition(y, valueZ1, 1.0);
-            vCrossLineYZ.SetPosition(x, valueZ1, 1.0);
+            crossLineXZ.SetPosition(y, flippedZ, 1.0);
+            crossLineYZ.SetPosition(x, flippedZ, 1.0);
+            vCrossLineXZ.SetPosition(y, flippedZ, 1.0);
+            vCrossLineYZ.SetPosition(x, flippedZ, 1.0);
             yzView.Show();
             xzView.Show();
             xyView.Show();
@@ -800,21 +800,21 @@ namespace Melvevan.WS.Renderer
             valueX = (x - imageData.GetOrigin()[0]) / imageData.GetSpacing()[0] + 0.5;
             valueY = (y - imageData.GetOrigin()[1]) / imageData.GetSpacing()[1] + 0.5;
             valueZ = (z - imageData.GetOrigin()[2]) / imageData.GetSpacing()[2] + 0.5;
-            var valueY1 = imageData.GetDimensions()[1] * imageData.GetSpacing()[1] + imageData.GetOrigin()[1] - y;
-            var valueZ1 = imageData.GetDimensions()[2] * imageData.GetSpacing()[2] + imageData.GetOrigin()[2] - z;
+            var flippedY = imageData.GetDimensions()[1] * imageData.GetSpacing()[1] + imageData.GetOrigin()[1] - y;
+            var flippedZ = imageData.GetDimensions()[2] * imageData.GetSpacing()[2] + imageData.GetOrigin()[2] - z;
 
-            var valueX1 = (int) Math.Floor(valueX);
-            var valueY2 = (int) Math.Floor(valueY);
-            var valueZ2 = (int) Math.Floor(valueZ);
-            yzView.SetSliceNumber(valueY2);
-            xzView.SetSliceNumber(valueX1);
-            xyView.SetSliceNumber(valueZ2);
-            crossLineXY.SetPosition(x, valueY1, 1.0);
-            vCrossLineXY.SetPosition(x, valueY1, 1.0);
-            crossLineXZ.SetPosition(y, valueZ1, 1.0);
-            vCrossLineXZ.SetPosition(y, valueZ1, 1.0);
-            crossLineYZ.SetPosition(x, valueZ1, 1.0);
-            vCrossLineYZ.SetPosition(x, valueZ1, 1.0);
+            var indexX = (int) Math.Floor(valueX);
+            var indexY = (int) Math.Floor(valueY);
+            var indexZ = (int) Math.Floor(valueZ);
+            yzView.SetSliceNumber(indexY);
+            xzView.SetSliceNumber(indexX);
+            xyView.SetSliceNumber(indexZ);
+            crossLineXY.SetPosition(x, flippedY, 1.0);
+            vCrossLineXY.SetPosition(x, flippedY, 1.0);
+            crossLineXZ.SetPosition(y, flippedZ, 1.0);
+            vCrossLineXZ.SetPosition(y, flippedZ, 1.0);
+            crossLineYZ.SetPosition(x, flippedZ, 1.0);
+            vCrossLineYZ.SetPosition(x, flippedZ, 1.0);
             yzView.Show();
             xzView.Show();
             xyView.Show();
