@@ -1146,15 +1146,15 @@ namespace Melvevan.WS.Renderer
             UpdateScrollBarValue?.Invoke();
 
             //YZ视图
-            var value2 = (imageData.GetDimensions()[2] - xyView.GetSliceNumber()) * imageData.GetSpacing()[2];
+            var xySlicePos = (imageData.GetDimensions()[2] - xyView.GetSliceNumber()) * imageData.GetSpacing()[2];
 
             // The XZ view's horizontal axis is Y, mirrored across the full Y extent
             // (dims·spacing).
-            crossLineXZ.SetPosition(imageData.GetDimensions()[1] * imageData.GetSpacing()[1] - pos[1], value2, 1.0);
-            crossLineYZ.SetPosition(pos[0], value2, 1.0);
+            crossLineXZ.SetPosition(imageData.GetDimensions()[1] * imageData.GetSpacing()[1] - pos[1], xySlicePos, 1.0);
+            crossLineYZ.SetPosition(pos[0], xySlicePos, 1.0);
 
-            vCrossLineXZ.SetPosition(imageData.GetDimensions()[1] * imageData.GetSpacing()[1] - pos[1], value2, 1.0);
-            vCrossLineYZ.SetPosition(pos[0], value2, 1.0);
+            vCrossLineXZ.SetPosition(imageData.GetDimensions()[1] * imageData.GetSpacing()[1] - pos[1], xySlicePos, 1.0);
+            vCrossLineYZ.SetPosition(pos[0], xySlicePos, 1.0);
         }
 
         //联动XZ视图
@@ -1176,15 +1176,15 @@ namespace Melvevan.WS.Renderer
             UpdateScrollBarValue?.Invoke();
 
             //XY,YZ视图
-            var value2 = xzView.GetSliceNumber() * (imageData.GetSpacing()[0]);
+            var xzSlicePos = xzView.GetSliceNumber() * (imageData.GetSpacing()[0]);
 
-            crossLineXY.SetPosition(value2,
+            crossLineXY.SetPosition(xzSlicePos,
                 imageData.GetSpacing()[1] * imageData.GetDimensions()[1] - pos[0], 1.0);
-            crossLineYZ.SetPosition(value2, pos[1], 1.0);
+            crossLineYZ.SetPosition(xzSlicePos, pos[1], 1.0);
 
-            vCrossLineXY.SetPosition(value2,
+            vCrossLineXY.SetPosition(xzSlicePos,
                 imageData.GetSpacing()[1] * imageData.GetDimensions()[1] - pos[0], 1.0);
-            vCrossLineYZ.SetPosition(value2, pos[1], 1.0);
+            vCrossLineYZ.SetPosition(xzSlicePos, pos[1], 1.0);
         }
 
         //联动YZ视图
@@ -1208,14 +1208,14 @@ namespace Melvevan.WS.Renderer
                 UpdateScrollBarValue?.Invoke();
 
                 //XY,XZ视图
-                var value2 = yzView.GetSliceNumber() * imageData.GetSpacing()[1];
+                var yzSlicePos = yzView.GetSliceNumber() * imageData.GetSpacing()[1];
                 // YZ slice index back to a coordinate along the mirrored horizontal axis of the XZ
                 // view: Y extent minus slice·spacing.
-                var value3 = imageData.GetSpacing()[1] * imageData.GetDimensions()[1] - value2;
-                crossLineXZ.SetPosition(value3, pos[1], 1.0);
-                vCrossLineXZ.SetPosition(value3, pos[1], 1.0);
-                crossLineXY.SetPosition(pos[0], value2, 1.0);
-                vCrossLineXY.SetPosition(pos[0], value2, 1.0);
+                var mirroredYzSlicePos = imageData.GetSpacing()[1] * imageData.GetDimensions()[1] - yzSlicePos;
+                crossLineXZ.SetPosition(mirroredYzSlicePos, pos[1], 1.0);
+                vCrossLineXZ.SetPosition(mirroredYzSlicePos, pos[1], 1.0);
+                crossLineXY.SetPosition(pos[0], yzSlicePos, 1.0);
+                vCrossLineXY.SetPosition(pos[0], yzSlicePos, 1.0);
             }
 
             xyInteractor.Render();
@@ -2000,9 +2000,9 @@ namespace Melvevan.WS.Renderer
                 var valueY = (int) (Math.Floor(pos[1] / imageData.GetSpacing()[1]));
                 yzView.SetSliceNumber(valueY);
                 UpdateScrollBarValue?.Invoke();
-                var value2 = xyView.GetSliceNumber() * imageData.GetSpacing()[2];
-                crossLineXZ.SetPosition(pos[1], value2, 1.0);
-                vCrossLineXZ.SetPosition(pos[1], value2, 1.0);
+                var xySlicePos = xyView.GetSliceNumber() * imageData.GetSpacing()[2];
+                crossLineXZ.SetPosition(pos[1], xySlicePos, 1.0);
+                vCrossLineXZ.SetPosition(pos[1], xySlicePos, 1.0);
             }
 
             if (crossLineXY.GetMoveState() == 2)
@@ -2015,9 +2015,9 @@ namespace Melvevan.WS.Renderer
                 var valueX = (int) (Math.Floor(pos[0] / imageData.GetSpacing()[0]));
                 xzView.SetSliceNumber(valueX);
                 UpdateScrollBarValue?.Invoke();
-                var value2 = xyView.GetSliceNumber() * imageData.GetSpacing()[2];
-                crossLineYZ.SetPosition(pos[0], value2, 1.0);
-                vCrossLineYZ.SetPosition(pos[0], value2, 1.0);
+                var xySlicePos = xyView.GetSliceNumber() * imageData.GetSpacing()[2];
+                crossLineYZ.SetPosition(pos[0], xySlicePos, 1.0);
+                vCrossLineYZ.SetPosition(pos[0], xySlicePos, 1.0);
             }
 
             if (crossLineXY.GetMoveState() == 3)
@@ -2189,9 +2189,9 @@ namespace Melvevan.WS.Renderer
                 valueY = imageData.GetDimensions()[2] - 1 - valueY;
                 xyView.SetSliceNumber(valueY);
                 UpdateScrollBarValue?.Invoke();
-                double value = xzView.GetSliceNumber() * imageData.GetSpacing()[0];
-                crossLineYZ.SetPosition(value, pos[1], 1.0);
-                vCrossLineYZ.SetPosition(value, pos[1], 1.0);
+                double xzSlicePos = xzView.GetSliceNumber() * imageData.GetSpacing()[0];
+                crossLineYZ.SetPosition(xzSlicePos, pos[1], 1.0);
+                vCrossLineYZ.SetPosition(xzSlicePos, pos[1], 1.0);
             }
 
             if (crossLineXZ.GetMoveState() == 2)
@@ -2203,10 +2203,10 @@ namespace Melvevan.WS.Renderer
                 var valueX = (int) (Math.Floor(pos[0] / imageData.GetSpacing()[0]));
                 yzView.SetSliceNumber(valueX);
                 UpdateScrollBarValue?.Invoke();
-                double value = xzView.GetSliceNumber() * imageData.GetSpacing()[0];
+                double xzSlicePos = xzView.GetSliceNumber() * imageData.GetSpacing()[0];
                 // The XZ horizontal coordinate pos[0] is used as the Y position of the XY line.
-                crossLineXY.SetPosition(value, pos[0], 1.0);
-                vCrossLineXY.SetPosition(value, pos[0], 1.0);
+                crossLineXY.SetPosition(xzSlicePos, pos[0], 1.0);
+                vCrossLineXY.SetPosition(xzSlicePos, pos[0], 1.0);
             }
 
             if (crossLineXZ.GetMoveState() == 3)
@@ -2336,9 +2336,9 @@ namespace Melvevan.WS.Renderer
                 valueY = imageData.GetDimensions()[2] - 1 - valueY;
                 xyView.SetSliceNumber(valueY);
                 UpdateScrollBarValue?.Invoke();
-                double value = yzView.GetSliceNumber() * imageData.GetSpacing()[1];
-                crossLineXZ.SetPosition(value, pos[1], 1.0);
-                vCrossLineXZ.SetPosition(value, pos[1], 1.0);
+                double yzSlicePos = yzView.GetSliceNumber() * imageData.GetSpacing()[1];
+                crossLineXZ.SetPosition(yzSlicePos, pos[1], 1.0);
+                vCrossLineXZ.SetPosition(yzSlicePos, pos[1], 1.0);
             }
 
             if (crossLineYZ.GetMoveState() == 2)
@@ -2349,9 +2349,9 @@ namespace Melvevan.WS.Renderer
                 var valueX = (int) (Math.Floor(pos[0] / imageData.GetSpacing()[0]));
                 xzView.SetSliceNumber(valueX);
                 UpdateScrollBarValue?.Invoke();
-                double value = yzView.GetSliceNumber() * imageData.GetSpacing()[1];
-                crossLineXY.SetPosition(pos[0], value, 1.0);
-                vCrossLineXY.SetPosition(pos[0], value, 1.0);
+                double yzSlicePos = yzView.GetSliceNumber() * imageData.GetSpacing()[1];
+                crossLineXY.SetPosition(pos[0], yzSlicePos, 1.0);
+                vCrossLineXY.SetPosition(pos[0], yzSlicePos, 1.0);
             }
 
             if (crossLineYZ.GetMoveState() == 3)
