@@ -2080,9 +2080,9 @@ namespace Melvevan.WS.Renderer
             {
                 if (isZoom)
                 {
-                    double tScale = xyRenderer.GetActiveCamera().GetParallelScale();
-                    yzRenderer.GetActiveCamera().SetParallelScale(tScale);
-                    xzRenderer.GetActiveCamera().SetParallelScale(tScale);
+                    double scale = xyRenderer.GetActiveCamera().GetParallelScale();
+                    yzRenderer.GetActiveCamera().SetParallelScale(scale);
+                    xzRenderer.GetActiveCamera().SetParallelScale(scale);
                 }
                 else if (isMove)
                 {
@@ -2238,9 +2238,9 @@ namespace Melvevan.WS.Renderer
             {
                 if (isZoom)
                 {
-                    double tScale = xzRenderer.GetActiveCamera().GetParallelScale();
-                    yzRenderer.GetActiveCamera().SetParallelScale(tScale);
-                    xyRenderer.GetActiveCamera().SetParallelScale(tScale);
+                    double scale = xzRenderer.GetActiveCamera().GetParallelScale();
+                    yzRenderer.GetActiveCamera().SetParallelScale(scale);
+                    xyRenderer.GetActiveCamera().SetParallelScale(scale);
                 }
                 else if (isMove)
                 {
@@ -2384,9 +2384,9 @@ namespace Melvevan.WS.Renderer
             {
                 if (isZoom)
                 {
-                    double tScale = yzRenderer.GetActiveCamera().GetParallelScale();
-                    xyRenderer.GetActiveCamera().SetParallelScale(tScale);
-                    xzRenderer.GetActiveCamera().SetParallelScale(tScale);
+                    double scale = yzRenderer.GetActiveCamera().GetParallelScale();
+                    xyRenderer.GetActiveCamera().SetParallelScale(scale);
+                    xzRenderer.GetActiveCamera().SetParallelScale(scale);
                 }
                 else if (isMove)
                 {
@@ -2689,8 +2689,8 @@ namespace Melvevan.WS.Renderer
         /// </summary>
         private void Volume_LeftButtonPressEvt(vtkObject sender, vtkObjectEventArgs e)
         {
-            var ds = volumeView.GetInteractor().GetEventPosition();
-            volumePicker.Pick(ds[0], ds[1], 0, volumeView.GetRenderer());
+            var xyPos = volumeView.GetInteractor().GetEventPosition();
+            volumePicker.Pick(xyPos[0], xyPos[1], 0, volumeView.GetRenderer());
             if (volumePicker.GetVolume() != null)
             {
                 var pos = volumePicker.GetPickPosition();
