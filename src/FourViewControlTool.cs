@@ -1985,14 +1985,14 @@ namespace Melvevan.WS.Renderer
                 return;
             }
 
-            bool flag = false;
+            bool handled = false;
             double[] pos = m_Picker.GetPickPosition();
             // States 1 and 2 slide a single line. The horizontal line moves along Y and sets the
             // YZ slice; the vertical line moves along X and sets the XZ slice. States 3–5 are set
             // by the press handler.
             if (crossLineXY.GetMoveState() == 1)
             {
-                flag = true;
+                handled = true;
                 var position = crossLineXY.GetHorizontalLine1().GetPosition();
                 crossLineXY.SetPosition(position[0], pos[1], 1.0);
                 vCrossLineXY.SetPosition(position[0], pos[1], 1.0);
@@ -2007,7 +2007,7 @@ namespace Melvevan.WS.Renderer
 
             if (crossLineXY.GetMoveState() == 2)
             {
-                flag = true;
+                handled = true;
                 var position = crossLineXY.GetVerticalLine1().GetPosition();
                 crossLineXY.SetPosition(pos[0], position[1], 1.0);
                 vCrossLineXY.SetPosition(pos[0], position[1], 1.0);
@@ -2022,26 +2022,26 @@ namespace Melvevan.WS.Renderer
 
             if (crossLineXY.GetMoveState() == 3)
             {
-                flag = true;
+                handled = true;
                 UpdateLinePosXY();
             }
 
             if (crossLineXY.GetMoveState() == 4)
             {
                 RotateLineXYH();
-                flag = true;
+                handled = true;
             }
 
             if (crossLineXY.GetMoveState() == 5)
             {
                 RotateLineXYV();
-                flag = true;
+                handled = true;
             }
 
             // With no crosshair action, the move goes on to the style's default handling. The cast
             // here is to the trackball-camera style, while the other handlers cast to the image
             // style.
-            if (!flag)
+            if (!handled)
             {
                 vtkInteractorStyleTrackballCamera xyStyle =
                     (vtkInteractorStyleTrackballCamera) xyInteractor.GetInteractorStyle();
@@ -2323,8 +2323,8 @@ namespace Melvevan.WS.Renderer
             // only one of them can be active.
             if (crossLineYZ.GetMoveState() == 0)
             {
-                vtkInteractorStyleImage xyStyle = (vtkInteractorStyleImage) yzInteractor.GetInteractorStyle();
-                xyStyle.OnMouseMove();
+                vtkInteractorStyleImage yzStyle = (vtkInteractorStyleImage) yzInteractor.GetInteractorStyle();
+                yzStyle.OnMouseMove();
             }
 
             if (crossLineYZ.GetMoveState() == 1)
