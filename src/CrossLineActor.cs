@@ -108,17 +108,17 @@ namespace Melvevan.WS.Renderer
             vertMapper2.SetInputData(vertSource2.GetOutput());
             verticalLine2.SetMapper(vertMapper2);
 
-            var sphereSource = vtkRegularPolygonSource.New();
-            sphereSource.SetNumberOfSides(36);
-            sphereSource.SetRadius(10);
-            sphereSource.Update();
+            var discSource = vtkRegularPolygonSource.New();
+            discSource.SetNumberOfSides(36);
+            discSource.SetRadius(10);
+            discSource.Update();
 
-            var sphereMapper = vtkPolyDataMapper.New();
-            sphereMapper.SetInputData(sphereSource.GetOutput());
-            sphereMapper.Update();
+            var discMapper = vtkPolyDataMapper.New();
+            discMapper.SetInputData(discSource.GetOutput());
+            discMapper.Update();
 
 
-            centerActor.SetMapper(sphereMapper);
+            centerActor.SetMapper(discMapper);
             // An opacity of 0.01 keeps the disc pickable while it stays practically invisible.
             centerActor.GetProperty().SetOpacity(0.01);
             horizontalLine1.GetProperty().SetLineWidth(lineWidth);
