@@ -210,31 +210,31 @@ namespace Melvevan.WS.Renderer
         /// </summary>
         public void SetPlaneX(double x, double y, double z)
         {
-            double[] tempd = new double[] { x, y, z };
-            tempd = VectorHelper.Normalize3D(tempd);
-            resliceAxes.SetElement(0, 0, tempd[0]);
-            resliceAxes.SetElement(1, 0, tempd[1]);
-            resliceAxes.SetElement(2, 0, tempd[2]);
+            double[] direction = new double[] { x, y, z };
+            direction = VectorHelper.Normalize3D(direction);
+            resliceAxes.SetElement(0, 0, direction[0]);
+            resliceAxes.SetElement(1, 0, direction[1]);
+            resliceAxes.SetElement(2, 0, direction[2]);
             resliceAxes.SetElement(3, 0, 0);
         }
 
         public void SetPlaneY(double x, double y, double z)
         {
-            double[] tempd = new double[] { x, y, z };
-            tempd = VectorHelper.Normalize3D(tempd);
-            resliceAxes.SetElement(0, 1, tempd[0]);
-            resliceAxes.SetElement(1, 1, tempd[1]);
-            resliceAxes.SetElement(2, 1, tempd[2]);
+            double[] direction = new double[] { x, y, z };
+            direction = VectorHelper.Normalize3D(direction);
+            resliceAxes.SetElement(0, 1, direction[0]);
+            resliceAxes.SetElement(1, 1, direction[1]);
+            resliceAxes.SetElement(2, 1, direction[2]);
             resliceAxes.SetElement(3, 1, 0);
         }
 
         public void SetPlaneZ(double x, double y, double z)
         {
-            double[] tempd = new double[] { x, y, z };
-            tempd = VectorHelper.Normalize3D(tempd);
-            resliceAxes.SetElement(0, 2, tempd[0]);
-            resliceAxes.SetElement(1, 2, tempd[1]);
-            resliceAxes.SetElement(2, 2, tempd[2]);
+            double[] direction = new double[] { x, y, z };
+            direction = VectorHelper.Normalize3D(direction);
+            resliceAxes.SetElement(0, 2, direction[0]);
+            resliceAxes.SetElement(1, 2, direction[1]);
+            resliceAxes.SetElement(2, 2, direction[2]);
             resliceAxes.SetElement(3, 2, 0);
         }
 
