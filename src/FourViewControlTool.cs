@@ -765,24 +765,24 @@ namespace Melvevan.WS.Renderer
             // give floor(10.1) = 10.
             valueX = (x - imageData.GetOrigin()[0]) / imageData.GetSpacing()[0] + 0.5;
             valueY = (imageData.GetDimensions()[1] - 1) * imageData.GetSpacing()[1] + imageData.GetOrigin()[1] - y;
-            var valueY1 = valueY / imageData.GetSpacing()[1];
+            var exactIndexY = valueY / imageData.GetSpacing()[1];
             valueZ = (z - imageData.GetOrigin()[2]) / imageData.GetSpacing()[2] + 0.5;
             // This flip uses dims[2] with no −1, unlike the Y flip above, so it measures from one
             // spacing past the last slice.
-            var valueZ1 = imageData.GetDimensions()[2] * imageData.GetSpacing()[2] + imageData.GetOrigin()[2] - z;
+            var flippedZ = imageData.GetDimensions()[2] * imageData.GetSpacing()[2] + imageData.GetOrigin()[2] - z;
 
-            var valueX1 = (int) Math.Floor(valueX);
-            var valueY2 = (int) Math.Round(valueY1);
-            var valueZ2 = (int) Math.Floor(valueZ);
-            yzView.SetSliceNumber(valueY2);
-            xzView.SetSliceNumber(valueX1);
-            xyView.SetSliceNumber(valueZ2);
+            var indexX = (int) Math.Floor(valueX);
+            var indexY = (int) Math.Round(exactIndexY);
+            var indexZ = (int) Math.Floor(valueZ);
+            yzView.SetSliceNumber(indexY);
+            xzView.SetSliceNumber(indexX);
+            xyView.SetSliceNumber(indexZ);
             crossLineXY.SetPosition(x, valueY, 1.0);
             vCrossLineXY.SetPosition(x, valueY, 1.0);
-            crossLineXZ.SetPosition(y, valueZ1, 1.0);
-            crossLineYZ.SetPosition(x, valueZ1, 1.0);
-            vCrossLineXZ.SetPosition(y, valueZ1, 1.0);
-            vCrossLineYZ.SetPosition(x, valueZ1, 1.0);
+            crossLineXZ.SetPosition(y, flippedZ, 1.0);
+            crossLineYZ.SetPosition(x, flippedZ, 1.0);
+            vCrossLineXZ.SetPosition(y, flippedZ, 1.0);
+            vCrossLineYZ.SetPosition(x, flippedZ, 1.0);
             yzView.Show();
             xzView.Show();
             xyView.Show();
@@ -800,21 +800,21 @@ namespace Melvevan.WS.Renderer
             valueX = (x - imageData.GetOrigin()[0]) / imageData.GetSpacing()[0] + 0.5;
             valueY = (y - imageData.GetOrigin()[1]) / imageData.GetSpacing()[1] + 0.5;
             valueZ = (z - imageData.GetOrigin()[2]) / imageData.GetSpacing()[2] + 0.5;
-            var valueY1 = imageData.GetDimensions()[1] * imageData.GetSpacing()[1] + imageData.GetOrigin()[1] - y;
-            var valueZ1 = imageData.GetDimensions()[2] * imageData.GetSpacing()[2] + imageData.GetOrigin()[2] - z;
+            var flippedY = imageData.GetDimensions()[1] * imageData.GetSpacing()[1] + imageData.GetOrigin()[1] - y;
+            var flippedZ = imageData.GetDimensions()[2] * imageData.GetSpacing()[2] + imageData.GetOrigin()[2] - z;
 
-            var valueX1 = (int) Math.Floor(valueX);
-            var valueY2 = (int) Math.Floor(valueY);
-            var valueZ2 = (int) Math.Floor(valueZ);
-            yzView.SetSliceNumber(valueY2);
-            xzView.SetSliceNumber(valueX1);
-            xyView.SetSliceNumber(valueZ2);
-            crossLineXY.SetPosition(x, valueY1, 1.0);
-            vCrossLineXY.SetPosition(x, valueY1, 1.0);
-            crossLineXZ.SetPosition(y, valueZ1, 1.0);
-            vCrossLineXZ.SetPosition(y, valueZ1, 1.0);
-            crossLineYZ.SetPosition(x, valueZ1, 1.0);
-            vCrossLineYZ.SetPosition(x, valueZ1, 1.0);
+            var indexX = (int) Math.Floor(valueX);
+            var indexY = (int) Math.Floor(valueY);
+            var indexZ = (int) Math.Floor(valueZ);
+            yzView.SetSliceNumber(indexY);
+            xzView.SetSliceNumber(indexX);
+            xyView.SetSliceNumber(indexZ);
+            crossLineXY.SetPosition(x, flippedY, 1.0);
+            vCrossLineXY.SetPosition(x, flippedY, 1.0);
+            crossLineXZ.SetPosition(y, flippedZ, 1.0);
+            vCrossLineXZ.SetPosition(y, flippedZ, 1.0);
+            crossLineYZ.SetPosition(x, flippedZ, 1.0);
+            vCrossLineYZ.SetPosition(x, flippedZ, 1.0);
             yzView.Show();
             xzView.Show();
             xyView.Show();
@@ -1146,15 +1146,15 @@ namespace Melvevan.WS.Renderer
             UpdateScrollBarValue?.Invoke();
 
             //YZ视图
-            var value2 = (imageData.GetDimensions()[2] - xyView.GetSliceNumber()) * imageData.GetSpacing()[2];
+            var xySlicePos = (imageData.GetDimensions()[2] - xyView.GetSliceNumber()) * imageData.GetSpacing()[2];
 
             // The XZ view's horizontal axis is Y, mirrored across the full Y extent
             // (dims·spacing).
-            crossLineXZ.SetPosition(imageData.GetDimensions()[1] * imageData.GetSpacing()[1] - pos[1], value2, 1.0);
-            crossLineYZ.SetPosition(pos[0], value2, 1.0);
+            crossLineXZ.SetPosition(imageData.GetDimensions()[1] * imageData.GetSpacing()[1] - pos[1], xySlicePos, 1.0);
+            crossLineYZ.SetPosition(pos[0], xySlicePos, 1.0);
 
-            vCrossLineXZ.SetPosition(imageData.GetDimensions()[1] * imageData.GetSpacing()[1] - pos[1], value2, 1.0);
-            vCrossLineYZ.SetPosition(pos[0], value2, 1.0);
+            vCrossLineXZ.SetPosition(imageData.GetDimensions()[1] * imageData.GetSpacing()[1] - pos[1], xySlicePos, 1.0);
+            vCrossLineYZ.SetPosition(pos[0], xySlicePos, 1.0);
         }
 
         //联动XZ视图
@@ -1176,15 +1176,15 @@ namespace Melvevan.WS.Renderer
             UpdateScrollBarValue?.Invoke();
 
             //XY,YZ视图
-            var value2 = xzView.GetSliceNumber() * (imageData.GetSpacing()[0]);
+            var xzSlicePos = xzView.GetSliceNumber() * (imageData.GetSpacing()[0]);
 
-            crossLineXY.SetPosition(value2,
+            crossLineXY.SetPosition(xzSlicePos,
                 imageData.GetSpacing()[1] * imageData.GetDimensions()[1] - pos[0], 1.0);
-            crossLineYZ.SetPosition(value2, pos[1], 1.0);
+            crossLineYZ.SetPosition(xzSlicePos, pos[1], 1.0);
 
-            vCrossLineXY.SetPosition(value2,
+            vCrossLineXY.SetPosition(xzSlicePos,
                 imageData.GetSpacing()[1] * imageData.GetDimensions()[1] - pos[0], 1.0);
-            vCrossLineYZ.SetPosition(value2, pos[1], 1.0);
+            vCrossLineYZ.SetPosition(xzSlicePos, pos[1], 1.0);
         }
 
         //联动YZ视图
@@ -1208,14 +1208,14 @@ namespace Melvevan.WS.Renderer
                 UpdateScrollBarValue?.Invoke();
 
                 //XY,XZ视图
-                var value2 = yzView.GetSliceNumber() * imageData.GetSpacing()[1];
+                var yzSlicePos = yzView.GetSliceNumber() * imageData.GetSpacing()[1];
                 // YZ slice index back to a coordinate along the mirrored horizontal axis of the XZ
                 // view: Y extent minus slice·spacing.
-                var value3 = imageData.GetSpacing()[1] * imageData.GetDimensions()[1] - value2;
-                crossLineXZ.SetPosition(value3, pos[1], 1.0);
-                vCrossLineXZ.SetPosition(value3, pos[1], 1.0);
-                crossLineXY.SetPosition(pos[0], value2, 1.0);
-                vCrossLineXY.SetPosition(pos[0], value2, 1.0);
+                var mirroredYzSlicePos = imageData.GetSpacing()[1] * imageData.GetDimensions()[1] - yzSlicePos;
+                crossLineXZ.SetPosition(mirroredYzSlicePos, pos[1], 1.0);
+                vCrossLineXZ.SetPosition(mirroredYzSlicePos, pos[1], 1.0);
+                crossLineXY.SetPosition(pos[0], yzSlicePos, 1.0);
+                vCrossLineXY.SetPosition(pos[0], yzSlicePos, 1.0);
             }
 
             xyInteractor.Render();
@@ -1656,16 +1656,16 @@ namespace Melvevan.WS.Renderer
             double[] viewUpVector = {0, 1, 0};
 
             //角度制，求弧度制时要用到
-            double flags = d; // Angle;
+            double angle = d; // Angle;
             //旋转系数
-            double cosf = Math.Round(Math.Sin(1 * flags * (Math.PI / 180)), 5);
-            double sinf = Math.Round(Math.Cos(1 * flags * (Math.PI / 180)), 5);
+            double sinAngle = Math.Round(Math.Sin(1 * angle * (Math.PI / 180)), 5);
+            double cosAngle = Math.Round(Math.Cos(1 * angle * (Math.PI / 180)), 5);
             //旋转后的方向
-            double xAxisX = sinf * viewRightVector[0] - cosf * viewRightVector[1];
-            double xAxisY = cosf * viewRightVector[0] + sinf * viewRightVector[1];
+            double xAxisX = cosAngle * viewRightVector[0] - sinAngle * viewRightVector[1];
+            double xAxisY = sinAngle * viewRightVector[0] + cosAngle * viewRightVector[1];
 
-            double yAxisX = sinf * viewUpVector[0] - cosf * viewUpVector[1];
-            double yAxisY = cosf * viewUpVector[0] + sinf * viewUpVector[1];
+            double yAxisX = cosAngle * viewUpVector[0] - sinAngle * viewUpVector[1];
+            double yAxisY = sinAngle * viewUpVector[0] + cosAngle * viewUpVector[1];
 
             xzView.SetReslicePlaneZ(xAxisX, xAxisY, viewRightVector[2]);
             // The XZ view takes the negated up vector as its X axis, so its in-plane direction is
@@ -1690,16 +1690,16 @@ namespace Melvevan.WS.Renderer
             double[] viewRightVector = {1, 0, 0};
             double[] viewUpVector = {0, -1, 0};
             //角度制，求弧度制时要用到
-            double flags = d; //Angle;
+            double angle = d; //Angle;
             //旋转系数
-            double cosf = Math.Round(Math.Sin(1 * flags * (Math.PI / 180)), 5);
-            double sinf = Math.Round(Math.Cos(1 * flags * (Math.PI / 180)), 5);
+            double sinAngle = Math.Round(Math.Sin(1 * angle * (Math.PI / 180)), 5);
+            double cosAngle = Math.Round(Math.Cos(1 * angle * (Math.PI / 180)), 5);
             //旋转后的方向
-            double xAxisX = sinf * viewRightVector[0] - cosf * viewRightVector[1];
-            double xAxisY = cosf * viewRightVector[0] + sinf * viewRightVector[1];
+            double xAxisX = cosAngle * viewRightVector[0] - sinAngle * viewRightVector[1];
+            double xAxisY = sinAngle * viewRightVector[0] + cosAngle * viewRightVector[1];
 
-            double yAxisX = sinf * viewUpVector[0] - cosf * viewUpVector[1];
-            double yAxisY = cosf * viewUpVector[0] + sinf * viewUpVector[1];
+            double yAxisX = cosAngle * viewUpVector[0] - sinAngle * viewUpVector[1];
+            double yAxisY = sinAngle * viewUpVector[0] + cosAngle * viewUpVector[1];
 
             xyView.SetReslicePlaneY(viewRightVector[2], xAxisX, xAxisY);
             xyView.SetReslicePlaneZ(viewUpVector[2], yAxisX, yAxisY);
@@ -1726,16 +1726,16 @@ namespace Melvevan.WS.Renderer
             double[] viewRightVector = {1, 0, 0};
             double[] viewUpVector = {0, -1, 0};
             //角度制，求弧度制时要用到
-            double flags = d; //Angle;
+            double angle = d; //Angle;
             //旋转系数
-            double cosf = Math.Round(Math.Sin(1 * flags * (Math.PI / 180)), 5);
-            double sinf = Math.Round(Math.Cos(1 * flags * (Math.PI / 180)), 5);
+            double sinAngle = Math.Round(Math.Sin(1 * angle * (Math.PI / 180)), 5);
+            double cosAngle = Math.Round(Math.Cos(1 * angle * (Math.PI / 180)), 5);
             //旋转后的方向
-            double xAxisX = sinf * viewRightVector[0] - cosf * viewRightVector[1];
-            double xAxisY = cosf * viewRightVector[0] + sinf * viewRightVector[1];
+            double xAxisX = cosAngle * viewRightVector[0] - sinAngle * viewRightVector[1];
+            double xAxisY = sinAngle * viewRightVector[0] + cosAngle * viewRightVector[1];
 
-            double yAxisX = sinf * viewUpVector[0] - cosf * viewUpVector[1];
-            double yAxisY = cosf * viewUpVector[0] + sinf * viewUpVector[1];
+            double yAxisX = cosAngle * viewUpVector[0] - sinAngle * viewUpVector[1];
+            double yAxisY = sinAngle * viewUpVector[0] + cosAngle * viewUpVector[1];
 
             xyView.SetReslicePlaneX(xAxisX, viewRightVector[2], xAxisY);
             xyView.SetReslicePlaneY(0, 1, 0);
@@ -1985,14 +1985,14 @@ namespace Melvevan.WS.Renderer
                 return;
             }
 
-            bool flag = false;
+            bool handled = false;
             double[] pos = m_Picker.GetPickPosition();
             // States 1 and 2 slide a single line. The horizontal line moves along Y and sets the
             // YZ slice; the vertical line moves along X and sets the XZ slice. States 3–5 are set
             // by the press handler.
             if (crossLineXY.GetMoveState() == 1)
             {
-                flag = true;
+                handled = true;
                 var position = crossLineXY.GetHorizontalLine1().GetPosition();
                 crossLineXY.SetPosition(position[0], pos[1], 1.0);
                 vCrossLineXY.SetPosition(position[0], pos[1], 1.0);
@@ -2000,14 +2000,14 @@ namespace Melvevan.WS.Renderer
                 var valueY = (int) (Math.Floor(pos[1] / imageData.GetSpacing()[1]));
                 yzView.SetSliceNumber(valueY);
                 UpdateScrollBarValue?.Invoke();
-                var value2 = xyView.GetSliceNumber() * imageData.GetSpacing()[2];
-                crossLineXZ.SetPosition(pos[1], value2, 1.0);
-                vCrossLineXZ.SetPosition(pos[1], value2, 1.0);
+                var xySlicePos = xyView.GetSliceNumber() * imageData.GetSpacing()[2];
+                crossLineXZ.SetPosition(pos[1], xySlicePos, 1.0);
+                vCrossLineXZ.SetPosition(pos[1], xySlicePos, 1.0);
             }
 
             if (crossLineXY.GetMoveState() == 2)
             {
-                flag = true;
+                handled = true;
                 var position = crossLineXY.GetVerticalLine1().GetPosition();
                 crossLineXY.SetPosition(pos[0], position[1], 1.0);
                 vCrossLineXY.SetPosition(pos[0], position[1], 1.0);
@@ -2015,33 +2015,33 @@ namespace Melvevan.WS.Renderer
                 var valueX = (int) (Math.Floor(pos[0] / imageData.GetSpacing()[0]));
                 xzView.SetSliceNumber(valueX);
                 UpdateScrollBarValue?.Invoke();
-                var value2 = xyView.GetSliceNumber() * imageData.GetSpacing()[2];
-                crossLineYZ.SetPosition(pos[0], value2, 1.0);
-                vCrossLineYZ.SetPosition(pos[0], value2, 1.0);
+                var xySlicePos = xyView.GetSliceNumber() * imageData.GetSpacing()[2];
+                crossLineYZ.SetPosition(pos[0], xySlicePos, 1.0);
+                vCrossLineYZ.SetPosition(pos[0], xySlicePos, 1.0);
             }
 
             if (crossLineXY.GetMoveState() == 3)
             {
-                flag = true;
+                handled = true;
                 UpdateLinePosXY();
             }
 
             if (crossLineXY.GetMoveState() == 4)
             {
                 RotateLineXYH();
-                flag = true;
+                handled = true;
             }
 
             if (crossLineXY.GetMoveState() == 5)
             {
                 RotateLineXYV();
-                flag = true;
+                handled = true;
             }
 
             // With no crosshair action, the move goes on to the style's default handling. The cast
             // here is to the trackball-camera style, while the other handlers cast to the image
             // style.
-            if (!flag)
+            if (!handled)
             {
                 vtkInteractorStyleTrackballCamera xyStyle =
                     (vtkInteractorStyleTrackballCamera) xyInteractor.GetInteractorStyle();
@@ -2080,9 +2080,9 @@ namespace Melvevan.WS.Renderer
             {
                 if (isZoom)
                 {
-                    double tScale = xyRenderer.GetActiveCamera().GetParallelScale();
-                    yzRenderer.GetActiveCamera().SetParallelScale(tScale);
-                    xzRenderer.GetActiveCamera().SetParallelScale(tScale);
+                    double scale = xyRenderer.GetActiveCamera().GetParallelScale();
+                    yzRenderer.GetActiveCamera().SetParallelScale(scale);
+                    xzRenderer.GetActiveCamera().SetParallelScale(scale);
                 }
                 else if (isMove)
                 {
@@ -2189,9 +2189,9 @@ namespace Melvevan.WS.Renderer
                 valueY = imageData.GetDimensions()[2] - 1 - valueY;
                 xyView.SetSliceNumber(valueY);
                 UpdateScrollBarValue?.Invoke();
-                double value = xzView.GetSliceNumber() * imageData.GetSpacing()[0];
-                crossLineYZ.SetPosition(value, pos[1], 1.0);
-                vCrossLineYZ.SetPosition(value, pos[1], 1.0);
+                double xzSlicePos = xzView.GetSliceNumber() * imageData.GetSpacing()[0];
+                crossLineYZ.SetPosition(xzSlicePos, pos[1], 1.0);
+                vCrossLineYZ.SetPosition(xzSlicePos, pos[1], 1.0);
             }
 
             if (crossLineXZ.GetMoveState() == 2)
@@ -2203,10 +2203,10 @@ namespace Melvevan.WS.Renderer
                 var valueX = (int) (Math.Floor(pos[0] / imageData.GetSpacing()[0]));
                 yzView.SetSliceNumber(valueX);
                 UpdateScrollBarValue?.Invoke();
-                double value = xzView.GetSliceNumber() * imageData.GetSpacing()[0];
+                double xzSlicePos = xzView.GetSliceNumber() * imageData.GetSpacing()[0];
                 // The XZ horizontal coordinate pos[0] is used as the Y position of the XY line.
-                crossLineXY.SetPosition(value, pos[0], 1.0);
-                vCrossLineXY.SetPosition(value, pos[0], 1.0);
+                crossLineXY.SetPosition(xzSlicePos, pos[0], 1.0);
+                vCrossLineXY.SetPosition(xzSlicePos, pos[0], 1.0);
             }
 
             if (crossLineXZ.GetMoveState() == 3)
@@ -2238,9 +2238,9 @@ namespace Melvevan.WS.Renderer
             {
                 if (isZoom)
                 {
-                    double tScale = xzRenderer.GetActiveCamera().GetParallelScale();
-                    yzRenderer.GetActiveCamera().SetParallelScale(tScale);
-                    xyRenderer.GetActiveCamera().SetParallelScale(tScale);
+                    double scale = xzRenderer.GetActiveCamera().GetParallelScale();
+                    yzRenderer.GetActiveCamera().SetParallelScale(scale);
+                    xyRenderer.GetActiveCamera().SetParallelScale(scale);
                 }
                 else if (isMove)
                 {
@@ -2323,8 +2323,8 @@ namespace Melvevan.WS.Renderer
             // only one of them can be active.
             if (crossLineYZ.GetMoveState() == 0)
             {
-                vtkInteractorStyleImage xyStyle = (vtkInteractorStyleImage) yzInteractor.GetInteractorStyle();
-                xyStyle.OnMouseMove();
+                vtkInteractorStyleImage yzStyle = (vtkInteractorStyleImage) yzInteractor.GetInteractorStyle();
+                yzStyle.OnMouseMove();
             }
 
             if (crossLineYZ.GetMoveState() == 1)
@@ -2336,9 +2336,9 @@ namespace Melvevan.WS.Renderer
                 valueY = imageData.GetDimensions()[2] - 1 - valueY;
                 xyView.SetSliceNumber(valueY);
                 UpdateScrollBarValue?.Invoke();
-                double value = yzView.GetSliceNumber() * imageData.GetSpacing()[1];
-                crossLineXZ.SetPosition(value, pos[1], 1.0);
-                vCrossLineXZ.SetPosition(value, pos[1], 1.0);
+                double yzSlicePos = yzView.GetSliceNumber() * imageData.GetSpacing()[1];
+                crossLineXZ.SetPosition(yzSlicePos, pos[1], 1.0);
+                vCrossLineXZ.SetPosition(yzSlicePos, pos[1], 1.0);
             }
 
             if (crossLineYZ.GetMoveState() == 2)
@@ -2349,9 +2349,9 @@ namespace Melvevan.WS.Renderer
                 var valueX = (int) (Math.Floor(pos[0] / imageData.GetSpacing()[0]));
                 xzView.SetSliceNumber(valueX);
                 UpdateScrollBarValue?.Invoke();
-                double value = yzView.GetSliceNumber() * imageData.GetSpacing()[1];
-                crossLineXY.SetPosition(pos[0], value, 1.0);
-                vCrossLineXY.SetPosition(pos[0], value, 1.0);
+                double yzSlicePos = yzView.GetSliceNumber() * imageData.GetSpacing()[1];
+                crossLineXY.SetPosition(pos[0], yzSlicePos, 1.0);
+                vCrossLineXY.SetPosition(pos[0], yzSlicePos, 1.0);
             }
 
             if (crossLineYZ.GetMoveState() == 3)
@@ -2384,9 +2384,9 @@ namespace Melvevan.WS.Renderer
             {
                 if (isZoom)
                 {
-                    double tScale = yzRenderer.GetActiveCamera().GetParallelScale();
-                    xyRenderer.GetActiveCamera().SetParallelScale(tScale);
-                    xzRenderer.GetActiveCamera().SetParallelScale(tScale);
+                    double scale = yzRenderer.GetActiveCamera().GetParallelScale();
+                    xyRenderer.GetActiveCamera().SetParallelScale(scale);
+                    xzRenderer.GetActiveCamera().SetParallelScale(scale);
                 }
                 else if (isMove)
                 {
@@ -2689,8 +2689,8 @@ namespace Melvevan.WS.Renderer
         /// </summary>
         private void Volume_LeftButtonPressEvt(vtkObject sender, vtkObjectEventArgs e)
         {
-            var ds = volumeView.GetInteractor().GetEventPosition();
-            volumePicker.Pick(ds[0], ds[1], 0, volumeView.GetRenderer());
+            var xyPos = volumeView.GetInteractor().GetEventPosition();
+            volumePicker.Pick(xyPos[0], xyPos[1], 0, volumeView.GetRenderer());
             if (volumePicker.GetVolume() != null)
             {
                 var pos = volumePicker.GetPickPosition();
