@@ -13,9 +13,9 @@ namespace Melvevan.WS.Renderer
 
         vtkRenderWindowInteractor renderWindowInteractor;
 
-        vtkObject.vtkObjectEventHandler LeftHandler;
-        vtkObject.vtkObjectEventHandler LeftReHandler;
-        vtkObject.vtkObjectEventHandler MouseMove;
+        vtkObject.vtkObjectEventHandler leftPressHandler;
+        vtkObject.vtkObjectEventHandler leftReleaseHandler;
+        vtkObject.vtkObjectEventHandler mouseMoveHandler;
 
         vtkInteractorStyleTrackballCamera styleCamera;
         vtkRenderer volumeRenderer;
@@ -39,20 +39,20 @@ namespace Melvevan.WS.Renderer
         /// </summary>
         public void EnableOn()
         {
-            if (LeftHandler == null)
+            if (leftPressHandler == null)
             {
-                LeftHandler = new vtkObject.vtkObjectEventHandler(Volume_LeftButtonPressEvt);
-                this.renderWindowInteractor.GetInteractorStyle().LeftButtonPressEvt += LeftHandler;
+                leftPressHandler = new vtkObject.vtkObjectEventHandler(Volume_LeftButtonPressEvt);
+                this.renderWindowInteractor.GetInteractorStyle().LeftButtonPressEvt += leftPressHandler;
             }
-            if (LeftReHandler == null)
+            if (leftReleaseHandler == null)
             {
-                LeftReHandler = new vtkObject.vtkObjectEventHandler(Volume_LeftButtonReleaseEvt);
-                this.renderWindowInteractor.GetInteractorStyle().LeftButtonReleaseEvt += LeftReHandler;
+                leftReleaseHandler = new vtkObject.vtkObjectEventHandler(Volume_LeftButtonReleaseEvt);
+                this.renderWindowInteractor.GetInteractorStyle().LeftButtonReleaseEvt += leftReleaseHandler;
             }
-            if (MouseMove == null)
+            if (mouseMoveHandler == null)
             {
-                MouseMove = new vtkObject.vtkObjectEventHandler(Volume_MouseMoveEvt);
-                this.renderWindowInteractor.GetInteractorStyle().MouseMoveEvt += MouseMove;
+                mouseMoveHandler = new vtkObject.vtkObjectEventHandler(Volume_MouseMoveEvt);
+                this.renderWindowInteractor.GetInteractorStyle().MouseMoveEvt += mouseMoveHandler;
             }
         }
 
@@ -62,20 +62,20 @@ namespace Melvevan.WS.Renderer
         /// </summary>
         public void EnableOff()
         {
-            if (LeftHandler != null)
+            if (leftPressHandler != null)
             {
-                this.renderWindowInteractor.GetInteractorStyle().LeftButtonPressEvt -= LeftHandler;
-                LeftHandler = null;
+                this.renderWindowInteractor.GetInteractorStyle().LeftButtonPressEvt -= leftPressHandler;
+                leftPressHandler = null;
             }
-            if (LeftReHandler != null)
+            if (leftReleaseHandler != null)
             {
-                this.renderWindowInteractor.GetInteractorStyle().LeftButtonReleaseEvt -= LeftReHandler;
-                LeftReHandler = null;
+                this.renderWindowInteractor.GetInteractorStyle().LeftButtonReleaseEvt -= leftReleaseHandler;
+                leftReleaseHandler = null;
             }
-            if (MouseMove != null)
+            if (mouseMoveHandler != null)
             {
-                this.renderWindowInteractor.GetInteractorStyle().MouseMoveEvt -= MouseMove;
-                MouseMove = null;
+                this.renderWindowInteractor.GetInteractorStyle().MouseMoveEvt -= mouseMoveHandler;
+                mouseMoveHandler = null;
             }
         }
 
