@@ -636,9 +636,9 @@ namespace Melvevan.WS.Renderer
                 // The cast assumes the interactor's current style derives from
                 // vtkInteractorStyleTrackballCamera; if it does not, or curPos was never set by a
                 // press, the exception is swallowed and no menu appears.
-                vtkInteractorStyleTrackballCamera tmp = (vtkInteractorStyleTrackballCamera)GetInteractor()
+                vtkInteractorStyleTrackballCamera styleCamera = (vtkInteractorStyleTrackballCamera)GetInteractor()
                     .GetInteractorStyle();
-                tmp.OnRightButtonUp();
+                styleCamera.OnRightButtonUp();
 
                 int[] pos = GetInteractor().GetEventPosition();
                 // The menu only opens when the pointer moved at most 5 pixels in each axis since
