@@ -42,20 +42,20 @@ namespace Melvevan.WS.Renderer
             maskColor[0] = r;
             maskColor[1] = g;
             maskColor[2] = b;
-            vtkLookupTable lut1 = new vtkLookupTable();
+            vtkLookupTable lut = new vtkLookupTable();
 
-            lut1.SetNumberOfColors(2);
+            lut.SetNumberOfColors(2);
             // Two colours spread over 0..3071 means the lower half of that range maps to entry 0
             // and the upper half to entry 1.
-            lut1.SetTableRange(0, 3071);
+            lut.SetTableRange(0, 3071);
             // Entry 0 has alpha 0, so values in the lower half of the range draw fully
             // transparent.
-            lut1.SetTableValue(0, 0, 0, 1, 0);
+            lut.SetTableValue(0, 0, 0, 1, 0);
             //custom set  and must set to > 0         
-            lut1.SetTableValue(1, r, g, b, a);
-            lut1.Build();
+            lut.SetTableValue(1, r, g, b, a);
+            lut.Build();
 
-            imageActor.GetProperty().SetLookupTable(lut1);
+            imageActor.GetProperty().SetLookupTable(lut);
 
         }
 
