@@ -504,10 +504,10 @@ public class DisplayViewBase
         // the new size.
         if (e.EventId == 99)
         {
-            int[] re_size = windowRenderer.GetSize();
+            int[] windsize = windowRenderer.GetSize();
             // 说明resize了
-            int width = re_size[0];
-            int height = re_size[1];
+            int width = windsize[0];
+            int height = windsize[1];
             oritationText?.SetPosToMid();
             inforText?.SetPosToCorner();
             ResetPixelPos();
