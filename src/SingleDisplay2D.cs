@@ -82,10 +82,9 @@ namespace Melvevan.WS.Renderer
             windowRenderer.ResetCamera(bounds[0], bounds[1], bounds[2],
                                        bounds[3], bounds[4], bounds[5]);
 
-            var ca = windowRenderer.GetActiveCamera();
             // Parallel projection keeps the on-screen scale uniform, so measured distances do not
             // depend on depth.
-            ca.SetParallelProjection(1);
+            windowRenderer.GetActiveCamera().SetParallelProjection(1);
             windowInteractor.Render();
         }
         /// <summary>
