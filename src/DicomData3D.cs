@@ -103,15 +103,15 @@ namespace Melvevan.WS.Renderer
             var dicomPixelData = DicomPixelData.Create(dicom).GetFrame(0);
 
             //dicom文件解码后，得到原始图像数据码流
-            byte[] dicomRawData2 = dicomPixelData.Data;
+            byte[] rawData = dicomPixelData.Data;
 
             int dec = _bitNum / 8;
 
             //翻转图片
-            byte[] dicomRawData = new byte[Width * Height * SamplesPerPixel * dec];
+            byte[] bottomUpData = new byte[Width * Height * SamplesPerPixel * dec];
             Parallel.For(0, Height, i =>
             {
-                Buffer.BlockCopy(dicomRawData2, i * Width * SamplesPerPixel * dec, dicomRawData,
+                Buffer.BlockCopy(rawData, i * Width * SamplesPerPixel * dec, bottomUpData,
                   (Height - i - 1) * Width * SamplesPerPixel * dec,
                   Width * SamplesPerPixel * dec);
             });
@@ -121,9 +121,9 @@ namespace Melvevan.WS.Renderer
             //SamplesPerPixel为3，或者位深为8，则数据不需要调整
             if (SamplesPerPixel == 3 || _bitNum == 8)
             {
-                Parallel.For(0, dicomRawData.Length, j =>
+                Parallel.For(0, bottomUpData.Length, j =>
                 {
-                    dicomData[j] = dicomRawData[j];
+                    dicomData[j] = bottomUpData[j];
                 });
             }
 
@@ -132,25 +132,25 @@ namespace Melvevan.WS.Renderer
                 //SamplesPerPixel为1，位深为16、12，则数据需特殊处理
                 if (_modality.ToUpper().Equals("PT"))
                 {
-                    var temp = new ushort[Width * Height * SamplesPerPixel];
-                    Buffer.BlockCopy(dicomRawData, 0, temp, 0, dicomRawData.Length);
-                    Parallel.For(0, temp.Length, j =>
+                    var unsignedData = new ushort[Width * Height * SamplesPerPixel];
+                    Buffer.BlockCopy(bottomUpData, 0, unsignedData, 0, bottomUpData.Length);
+                    Parallel.For(0, unsignedData.Length, j =>
                     {
-                        dicomData[j] = (short)(temp[j]);
+                        dicomData[j] = (short)(unsignedData[j]);
                     });
                 }
                 else if (_pixelRepresentation == 0)
                 {
-                    var temp = new ushort[Width * Height * SamplesPerPixel];
-                    Buffer.BlockCopy(dicomRawData, 0, temp, 0, dicomRawData.Length);
-                    Parallel.For(0, temp.Length, i =>
+                    var unsignedData = new ushort[Width * Height * SamplesPerPixel];
+                    Buffer.BlockCopy(bottomUpData, 0, unsignedData, 0, bottomUpData.Length);
+                    Parallel.For(0, unsignedData.Length, i =>
                     {
-                        dicomData[i] = (short)(temp[i] * _rescaleSlope + _rescaleIntercept);
+                        dicomData[i] = (short)(unsignedData[i] * _rescaleSlope + _rescaleIntercept);
                     });
                 }
                 else
                 {
-                    Buffer.BlockCopy(dicomRawData, 0, dicomData, 0, dicomRawData.Length);
+                    Buffer.BlockCopy(bottomUpData, 0, dicomData, 0, bottomUpData.Length);
                 }
             }
             else
@@ -219,13 +219,13 @@ namespace Melvevan.WS.Renderer
             var dicomPixelData = DicomPixelData.Create(dicom).GetFrame(0);
 
             //dicom文件解码后，得到原始图像数据码流
-            byte[] dicomRawData2 = dicomPixelData.Data;
+            byte[] rawData = dicomPixelData.Data;
 
             //翻转图片
-            byte[] dicomRawData = new byte[dicomRawData2.Length];
+            byte[] bottomUpData = new byte[rawData.Length];
             Parallel.For(0, height, i =>
             {
-                Buffer.BlockCopy(dicomRawData2, i * width * samplesPerPixel * dec, dicomRawData,
+                Buffer.BlockCopy(rawData, i * width * samplesPerPixel * dec, bottomUpData,
                     (height - i - 1) * width * samplesPerPixel * dec,
                     width * samplesPerPixel * dec);
             });
@@ -234,9 +234,9 @@ namespace Melvevan.WS.Renderer
             //SamplesPerPixel为3，或者位深为8，则数据不需要调整
             if (samplesPerPixel == 3 || _bitNum == 8)
             {
-                Parallel.For(0, dicomRawData.Length, j =>
+                Parallel.For(0, bottomUpData.Length, j =>
                 {
-                    dicomData[j] = dicomRawData[j];
+                    dicomData[j] = bottomUpData[j];
                 });
             }
             else if (_bitNum <= 16)
@@ -244,25 +244,25 @@ namespace Melvevan.WS.Renderer
                 //SamplesPerPixel为1，位深为16、12，则数据需特殊处理
                 if (_modality.ToUpper().Equals("PT"))
                 {
-                    var temp = new ushort[width * height * samplesPerPixel];
-                    Buffer.BlockCopy(dicomRawData, 0, temp, 0, dicomRawData.Length);
-                    Parallel.For(0, temp.Length, j =>
+                    var unsignedData = new ushort[width * height * samplesPerPixel];
+                    Buffer.BlockCopy(bottomUpData, 0, unsignedData, 0, bottomUpData.Length);
+                    Parallel.For(0, unsignedData.Length, j =>
                     {
-                        dicomData[j] = (short)(temp[j]);
+                        dicomData[j] = (short)(unsignedData[j]);
                     });
                 }
                 else if (_pixelRepresentation == 0)
                 {
-                    var temp = new ushort[width * height * samplesPerPixel];
-                    Buffer.BlockCopy(dicomRawData, 0, temp, 0, dicomRawData.Length);
-                    Parallel.For(0, temp.Length, i =>
+                    var unsignedData = new ushort[width * height * samplesPerPixel];
+                    Buffer.BlockCopy(bottomUpData, 0, unsignedData, 0, bottomUpData.Length);
+                    Parallel.For(0, unsignedData.Length, i =>
                     {
-                        dicomData[i] = (short)(temp[i] * _rescaleSlope + _rescaleIntercept);
+                        dicomData[i] = (short)(unsignedData[i] * _rescaleSlope + _rescaleIntercept);
                     });
                 }
                 else
                 {
-                    Buffer.BlockCopy(dicomRawData, 0, dicomData, 0, dicomRawData.Length);
+                    Buffer.BlockCopy(bottomUpData, 0, dicomData, 0, bottomUpData.Length);
                 }
             }
             else

@@ -19,20 +19,20 @@ namespace Melvevan.WS.Renderer
         public static short[] UpdateDicomData(DicomDataset dicom, int width, int height, int samplesPerPixel, int bitsAllocated, int pixelRepresentation, double rescaleSlope, double rescaleIntercept, string modality)
         {
             // 处理dicom数据
-            var temp = DicomPixelData.Create(dicom);
-            var dat = temp.GetFrame(0);
-            var rawData = dat.Data;
+            var pixelData = DicomPixelData.Create(dicom);
+            var frame = pixelData.GetFrame(0);
+            var rawData = frame.Data;
             int step = bitsAllocated / 8;
             // Throws before any copy when the frame holds fewer bytes than
             // width*height*samples*step, so BlockCopy never reads past the end of the frame.
-            var saveData = new byte[GetFrameLength(width, height, samplesPerPixel, step, rawData.Length)];
+            var bottomUpData = new byte[GetFrameLength(width, height, samplesPerPixel, step, rawData.Length)];
             // 行顺序
             Parallel.For(0, height, (i) =>
             {
                 // Each row goes to a different destination range, so the parallel copies never
                 // overlap. Example: width 512, 1 sample, 2 bytes, height 512: row 0 is written at
                 // byte 511*1024.
-                Buffer.BlockCopy(rawData, i * width * samplesPerPixel * step, saveData, (height - i - 1) * width * samplesPerPixel * step, width * samplesPerPixel * step);
+                Buffer.BlockCopy(rawData, i * width * samplesPerPixel * step, bottomUpData, (height - i - 1) * width * samplesPerPixel * step, width * samplesPerPixel * step);
             });
             // 实际数据
             var data = new short[width * height * samplesPerPixel];
@@ -40,11 +40,11 @@ namespace Melvevan.WS.Renderer
             if (samplesPerPixel == 3 || bitsAllocated == 8)
             {
                 // 直接转换
-                Parallel.For(0, saveData.Length, j =>
+                Parallel.For(0, bottomUpData.Length, j =>
                 {
                     // Colour or 8-bit data is widened byte for byte, so values stay in 0..255 and
                     // no rescale is applied.
-                    data[j] = saveData[j];
+                    data[j] = bottomUpData[j];
                 });
             }
             // 大于8位
@@ -54,12 +54,12 @@ namespace Melvevan.WS.Renderer
                 // values above 32767 come out negative.
                 if (modality.ToUpper().Equals("PT"))
                 {
-                    var temp1 = new ushort[width * height * samplesPerPixel];
-                    Buffer.BlockCopy(saveData, 0, temp1, 0, saveData.Length);
-                    Parallel.For(0, temp1.Length, j =>
+                    var unsignedData = new ushort[width * height * samplesPerPixel];
+                    Buffer.BlockCopy(bottomUpData, 0, unsignedData, 0, bottomUpData.Length);
+                    Parallel.For(0, unsignedData.Length, j =>
                     {
                         // The cast is unchecked: 40000 becomes -25536.
-                        data[j] = (short)(temp1[j]);
+                        data[j] = (short)(unsignedData[j]);
                     });
                 }
                 // 无符号数据
@@ -67,18 +67,18 @@ namespace Melvevan.WS.Renderer
                 {
                     // Buffer.BlockCopy reads the bytes in machine order, which is little-endian on
                     // the usual Windows targets.
-                    var temp1 = new ushort[width * height * samplesPerPixel];
-                    Buffer.BlockCopy(saveData, 0, temp1, 0, saveData.Length);
-                    Parallel.For(0, temp1.Length, i =>
+                    var unsignedData = new ushort[width * height * samplesPerPixel];
+                    Buffer.BlockCopy(bottomUpData, 0, unsignedData, 0, bottomUpData.Length);
+                    Parallel.For(0, unsignedData.Length, i =>
                     {
                         // 需要进行偏移
-                        data[i] = (short)(temp1[i] * rescaleSlope + rescaleIntercept);
+                        data[i] = (short)(unsignedData[i] * rescaleSlope + rescaleIntercept);
                     });
                 }
                 else
                 {
                     // 有符号数据
-                    Buffer.BlockCopy(saveData, 0, data, 0, saveData.Length);
+                    Buffer.BlockCopy(bottomUpData, 0, data, 0, bottomUpData.Length);
                 }
             }
             else

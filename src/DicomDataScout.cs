@@ -84,9 +84,9 @@ namespace Melvevan.WS.Renderer
         private void Create3dDiocmData(DicomDataset dataset)
         {
             // 处理dicom数据
-            var temp = DicomPixelData.Create(dataset, false);
-            var dat = temp.GetFrame(0);
-            var dicomRawData = dat.Data;
+            var pixelData = DicomPixelData.Create(dataset, false);
+            var frame = pixelData.GetFrame(0);
+            var dicomRawData = frame.Data;
             int step = _bitNum / 8;
             // Rejects zero or negative dimensions and frames shorter than the computed size before
             // any buffer is allocated or copied.
@@ -94,21 +94,21 @@ namespace Melvevan.WS.Renderer
 
             DicomData = new Int16[Width * Height * Layer * SamplesPerPixel];
             // 开辟空间作为缓存
-            var temp1 = new byte[Width * Height * SamplesPerPixel * step];
+            var bottomUpData = new byte[Width * Height * SamplesPerPixel * step];
             // 行顺序
             Parallel.For(0, Height, (i) =>
             {
                 // Row order is reversed here as well: file row i lands at row Height-1-i.
-                Buffer.BlockCopy(dicomRawData, i * Width * SamplesPerPixel * step, temp1, (Height - i - 1) * SamplesPerPixel * Width * step, Width * SamplesPerPixel * step);
+                Buffer.BlockCopy(dicomRawData, i * Width * SamplesPerPixel * step, bottomUpData, (Height - i - 1) * SamplesPerPixel * Width * step, Width * SamplesPerPixel * step);
             });
 
             var data = new short[Width * Height * SamplesPerPixel];
             if (SamplesPerPixel == 3 || _bitNum == 8)
             {
                 // 直接转换
-                Parallel.For(0, temp1.Length, j =>
+                Parallel.For(0, bottomUpData.Length, j =>
                 {
-                    data[j] = temp1[j];
+                    data[j] = bottomUpData[j];
                 });
             }
             else if (_bitNum <= 16)
@@ -116,28 +116,28 @@ namespace Melvevan.WS.Renderer
                 // PET的数据需要做偏移
                 if (_modality.ToUpper().Equals("PT"))
                 {
-                    var temp2 = new ushort[Width * Height * SamplesPerPixel];
-                    Buffer.BlockCopy(temp1, 0, temp2, 0, temp1.Length);
-                    Parallel.For(0, temp2.Length, j =>
+                    var unsignedData = new ushort[Width * Height * SamplesPerPixel];
+                    Buffer.BlockCopy(bottomUpData, 0, unsignedData, 0, bottomUpData.Length);
+                    Parallel.For(0, unsignedData.Length, j =>
                     {
                         // 需要进行偏移
-                        data[j] = (short)(temp2[j] - 32768);
+                        data[j] = (short)(unsignedData[j] - 32768);
                     });
                 }
                 else if (_pixelRepresentation == 0)
                 {
-                    var temp2 = new ushort[Width * Height * SamplesPerPixel];
-                    Buffer.BlockCopy(temp1, 0, temp2, 0, temp1.Length);
-                    Parallel.For(0, temp2.Length, i =>
+                    var unsignedData = new ushort[Width * Height * SamplesPerPixel];
+                    Buffer.BlockCopy(bottomUpData, 0, unsignedData, 0, bottomUpData.Length);
+                    Parallel.For(0, unsignedData.Length, i =>
                     {
                         // 需要进行偏移
-                        data[i] = (short)(temp2[i] * _rescaleSlope + _rescaleIntercept);
+                        data[i] = (short)(unsignedData[i] * _rescaleSlope + _rescaleIntercept);
                     });
                 }
                 else
                 {
                     // 有符号数据
-                    Buffer.BlockCopy(temp1, 0, data, 0, temp1.Length);
+                    Buffer.BlockCopy(bottomUpData, 0, data, 0, bottomUpData.Length);
                 }
             }
             else
