@@ -28,7 +28,7 @@ namespace Melvevan.WS.Renderer
         public int SamplesPerPixel = 1;
 
         private List<DicomDataset> datasetList = new List<DicomDataset>();
-        private List<List<DicomDataset>> datasetDic = new List<List<DicomDataset>>();
+        private List<List<DicomDataset>> datasetGroups = new List<List<DicomDataset>>();
         DcmParam dcmInfor;
         bool _disposed;
 
@@ -36,7 +36,7 @@ namespace Melvevan.WS.Renderer
         {
             DicomDatasetList(seriesPath, sortType);
             InitParas(datasetList);
-            datasetDic.ForEach(s => {
+            datasetGroups.ForEach(s => {
                 Create3dDiocmData(s);
             });
         }
@@ -44,7 +44,7 @@ namespace Melvevan.WS.Renderer
         public void InitByDatasetList(List<DicomDataset> dicomList)
         {
             datasetList.AddRange(SortDicomByZ(dicomList));
-            datasetDic.Add(datasetList);
+            datasetGroups.Add(datasetList);
             InitParas(datasetList);
             Create3dDiocmData(datasetList);
         }
@@ -369,7 +369,7 @@ namespace Melvevan.WS.Renderer
                 }
             }
 
-            datasetDic.Add(new List<DicomDataset>() { datasetList[0] });
+            datasetGroups.Add(new List<DicomDataset>() { datasetList[0] });
             for (int i = 1; i < datasetList.Count(); i++)
             {
                 int rows = datasetList[i - 1].GetSingleValueOrDefault(DicomTag.Rows, 1);
@@ -378,11 +378,11 @@ namespace Melvevan.WS.Renderer
                 int columnsNow = datasetList[i].GetSingleValueOrDefault(DicomTag.Columns, 1);
                 if (rows == rowsNow && columns == columnsNow)
                 {
-                    datasetDic.Last().Add(datasetList[i]);
+                    datasetGroups.Last().Add(datasetList[i]);
                 }
                 else
                 {
-                    datasetDic.Add(new List<DicomDataset>() { datasetList[i] });
+                    datasetGroups.Add(new List<DicomDataset>() { datasetList[i] });
                 }
 
             }
