@@ -68,14 +68,14 @@ namespace Melvevan.WS.Renderer
             }
             else
             {
-                dicomList[1].TryGetValues(DicomTag.ImagePositionPatient, out float[] _secondSliceOrigin);
-                if (_secondSliceOrigin == null || _secondSliceOrigin.Length < 3)
+                dicomList[1].TryGetValues(DicomTag.ImagePositionPatient, out float[] secondSliceOrigin);
+                if (secondSliceOrigin == null || secondSliceOrigin.Length < 3)
                 {
                     SpacingZ = 0.1f;
                 }
                 else
                 {
-                    SpacingZ = Math.Abs(_secondSliceOrigin[2] - firstZ);
+                    SpacingZ = Math.Abs(secondSliceOrigin[2] - firstZ);
                 }
 
             }
@@ -452,8 +452,8 @@ namespace Melvevan.WS.Renderer
             dicomItems.Sort(
                 (x, y) =>
                 {
-                    int A = x.GetSingleValueOrDefault(DicomTag.InstanceNumber, -1);
-                    if (A.CompareTo(-1) == 0)
+                    int xNumber = x.GetSingleValueOrDefault(DicomTag.InstanceNumber, -1);
+                    if (xNumber.CompareTo(-1) == 0)
                     {
                         if (!uselessDataset.Contains(x))
                         {
@@ -461,8 +461,8 @@ namespace Melvevan.WS.Renderer
                         }
                         return -1;
                     }
-                    int B = y.GetSingleValueOrDefault(DicomTag.InstanceNumber, -1);
-                    if (B.CompareTo(-1) == 0)
+                    int yNumber = y.GetSingleValueOrDefault(DicomTag.InstanceNumber, -1);
+                    if (yNumber.CompareTo(-1) == 0)
                     {
                         if (!uselessDataset.Contains(y))
                         {
@@ -470,7 +470,7 @@ namespace Melvevan.WS.Renderer
                         }
                         return 1;
                     }
-                    return A.CompareTo(B);
+                    return xNumber.CompareTo(yNumber);
                 }
             );
             uselessDataset.ForEach(s =>
@@ -505,9 +505,9 @@ namespace Melvevan.WS.Renderer
                 short[] dicomData = new short[width * height * imagesCount * samplesPerPixel];
                 Parallel.For(0, imagesCount, i =>
                 {
-                    var array = DicomDataHelper.UpdateDicomData(dicomList[i], width, height, samplesPerPixel,
+                    var sliceData = DicomDataHelper.UpdateDicomData(dicomList[i], width, height, samplesPerPixel,
                         bitsAllocated, pixelRepresentation, rescaleSlope, rescaleIntercept, modality);
-                    Buffer.BlockCopy(array, 0, dicomData, array.Length * i * 2, array.Length * 2);
+                    Buffer.BlockCopy(sliceData, 0, dicomData, sliceData.Length * i * 2, sliceData.Length * 2);
                 });
 
                 int[] newDim = new[] { width, height, imagesCount };
@@ -529,11 +529,11 @@ namespace Melvevan.WS.Renderer
                     dicomData = new short[width * height * 4095];
                     Parallel.For(0, 4095 / SamplesPerPixel, i =>
                     {
-                        var array = DicomDataHelper.UpdateDicomData(dicomList[i + index],
+                        var sliceData = DicomDataHelper.UpdateDicomData(dicomList[i + index],
                             width, height, samplesPerPixel, bitsAllocated,
                             pixelRepresentation, rescaleSlope,
                             rescaleIntercept, modality);
-                        Buffer.BlockCopy(array, 0, dicomData, array.Length * i * 2, array.Length * 2);
+                        Buffer.BlockCopy(sliceData, 0, dicomData, sliceData.Length * i * 2, sliceData.Length * 2);
                     });
                     dicomDataList.Add(dicomData);
                     index += 4095 / SamplesPerPixel;
@@ -542,11 +542,11 @@ namespace Melvevan.WS.Renderer
                 dicomData = new short[width * height * imagesCount];
                 Parallel.For(0, imagesCount, i =>
                 {
-                    var array = DicomDataHelper.UpdateDicomData(dicomList[i + index],
+                    var sliceData = DicomDataHelper.UpdateDicomData(dicomList[i + index],
                         width, height, samplesPerPixel, bitsAllocated,
                         pixelRepresentation, rescaleSlope,
                         rescaleIntercept, modality);
-                    Buffer.BlockCopy(array, 0, dicomData, array.Length * i * 2, array.Length * 2);
+                    Buffer.BlockCopy(sliceData, 0, dicomData, sliceData.Length * i * 2, sliceData.Length * 2);
                 });
 
                 dicomDataList.Add(dicomData);
