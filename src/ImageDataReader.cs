@@ -48,7 +48,7 @@ namespace Melvevan.WS.Renderer
             // comparison ignores case.
             var imagetype = dataset.GetValueOrDefault<string>(DicomTag.ImageType, 2, "");
             var samplePerPixel = dataset.GetSingleValueOrDefault<ushort>(DicomTag.SamplesPerPixel, 1);
-            ImageData tempImageData = new ImageData();
+            ImageData imageData = new ImageData();
             ImageDataInfor imageInfor = new ImageDataInfor();
             imageInfor.path = path;
             if (samplePerPixel == 3)
@@ -73,13 +73,13 @@ namespace Melvevan.WS.Renderer
                     {
                         img = DataHelper.ShortToImage(dicomData.DicomData, dim, spacing);
                     }
-                    tempImageData.AddImageData(img);
+                    imageData.AddImageData(img);
                     // Details are taken from the first file only.
                     if (imageInfor.dcmInfor == null)
                     {
                         imageInfor.dcmInfor = dicomData.GetDcmInfor();
                     }
-                    tempImageData.SetDicomList(dicomData.GetDicomList());
+                    imageData.SetDicomList(dicomData.GetDicomList());
                     dicomData.Dispose();
                 }
             }
@@ -93,32 +93,32 @@ namespace Melvevan.WS.Renderer
                     int[] dim = new int[] { dicomData.Width, dicomData.Height, dicomData.Layer };
                     double[] spacing = new double[] { dicomData.SpacingX, dicomData.SpacingY, dicomData.SpacingZ };
                     vtkImageData img = DataHelper.ShortToImage(dicomData.DicomData, dim, spacing);
-                    tempImageData.AddImageData(img);
+                    imageData.AddImageData(img);
                     if (imageInfor.dcmInfor == null)
                     {
                         imageInfor.dcmInfor = dicomData.GetDcmInfor();
                     }
-                    tempImageData.SetDicomList(dicomData.GetDicomList());
+                    imageData.SetDicomList(dicomData.GetDicomList());
                     dicomData.Dispose();
                 }
             }
             else
             {
                 DicomData3D dicomData3D = new DicomData3D();
-                var checkModalityRes = CheckPerfusion(dataset);
+                var isPerfusion = CheckPerfusion(dataset);
                 // Perfusion series are passed as mode 1 and all others as mode 0.
-                dicomData3D.InitBySeriesPath(path, checkModalityRes ? 1 : 0);
+                dicomData3D.InitBySeriesPath(path, isPerfusion ? 1 : 0);
                 double[] spacing = new double[] { dicomData3D.SpacingX, dicomData3D.SpacingY, dicomData3D.SpacingZ };
-                dicomData3D.DicomDataList.ForEach(s => { tempImageData.AddImageData(s); });
+                dicomData3D.DicomDataList.ForEach(s => { imageData.AddImageData(s); });
                 imageInfor.dcmInfor = dicomData3D.GetDcmInfor();
-                tempImageData.SetDicomList(dicomData3D.GetDicomList());
+                imageData.SetDicomList(dicomData3D.GetDicomList());
                 dicomData3D.Dispose();
             }
             // dcmInfor is set on every branch before this line; if it is null, this throws.
             imageInfor.seriesUid = imageInfor.dcmInfor.SeriesInstanceUID;
             imageInfor.studyUid = imageInfor.dcmInfor.StudyInstanceUID;
-            tempImageData.SetImageInfor(imageInfor);
-            return tempImageData;
+            imageData.SetImageInfor(imageInfor);
+            return imageData;
         }
 
         /// <summary>
