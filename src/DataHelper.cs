@@ -308,12 +308,12 @@ namespace Melvevan.WS.Renderer
         {
             // line holds all x values, then all y values, then all z values; any leftover when
             // Length is not a multiple of 3 is ignored.
-            int num = line.Length / 3;
+            int pointCount = line.Length / 3;
             vtkPoints points = vtkPoints.New();
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < pointCount; i++)
             {
                 // For example, with 4 points the third point uses line[2], line[6] and line[10].
-                points.InsertNextPoint(line[i] * spacing[0], line[i + num] * spacing[1], line[i + num * 2] * spacing[2]);
+                points.InsertNextPoint(line[i] * spacing[0], line[i + pointCount] * spacing[1], line[i + pointCount * 2] * spacing[2]);
             }
 
             return points;

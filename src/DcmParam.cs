@@ -94,10 +94,10 @@ namespace Melvevan.WS.Renderer
 			ReconDiameter = dataset.GetSingleValueOrDefault<float>(DicomTag.ReconstructionDiameter, 0);
 			// TryGetValues leaves the array null when the tag is absent, and the null check below
 			// covers that case.
-			dataset.TryGetValues<float>(DicomTag.PixelSpacing, out float[] pixelSpading);
+			dataset.TryGetValues<float>(DicomTag.PixelSpacing, out float[] pixelSpacing);
 			// Fewer than two components falls back to 1×1 spacing, so callers can always index [0]
 			// and [1].
-			PixelSpacing = pixelSpading == null || pixelSpading.Length < 2 ? new float[] { 1, 1 } : pixelSpading;
+			PixelSpacing = pixelSpacing == null || pixelSpacing.Length < 2 ? new float[] { 1, 1 } : pixelSpacing;
 			dataset.TryGetValues<float>(DicomTag.ImagePositionPatient, out float[] imagePositionPatient);
 			// Fewer than three components falls back to the origin, so callers can always index
 			// [0] to [2].
