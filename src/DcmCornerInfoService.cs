@@ -93,7 +93,7 @@ namespace Melvevan.WS.Renderer
         /// True only for the listed series types. Scout and any unlisted or null type give false,
         /// and items that need slice geometry are hidden for those series.
         /// </summary>
-        private static bool IsNotSocutSerieTypeInCT(string seriesType)
+        private static bool IsNotScoutSeriesTypeInCT(string seriesType)
         {
             return seriesType == SeriesTypes.Axial.ToString() || seriesType == SeriesTypes.Helical.ToString() || seriesType == SeriesTypes.Cardiac.ToString() ||
                 seriesType == SeriesTypes.Locator.ToString() || seriesType == SeriesTypes.Tracker.ToString() ||
@@ -209,7 +209,7 @@ namespace Melvevan.WS.Renderer
 
                         // Axial-type series get the rotation time on the same line, for example
                         // "mA 200, 0.5s/r". Scout and other types get only a line break.
-                        if (IsNotSocutSerieTypeInCT(DcmParam.ScanSeriesType))
+                        if (IsNotScoutSeriesTypeInCT(DcmParam.ScanSeriesType))
                         {
                             sb.Append(", ");
                             sb.Append(GetCornerParamWinShowStr("RevolutionTime", DcmParam, false, "") + "s/r");
@@ -237,7 +237,7 @@ namespace Melvevan.WS.Renderer
                     }
                     else if (cornerInfoVerName.CompareTo("SliceLocation") == 0) //SliceLocation
                     {
-                        if (IsNotSocutSerieTypeInCT(DcmParam.ScanSeriesType) && !Is3D)
+                        if (IsNotScoutSeriesTypeInCT(DcmParam.ScanSeriesType) && !Is3D)
                         {
                             StringBuilder sb = new StringBuilder();
                             sb.Append(GetCornerParamWinShowStr("SliceLocation", DcmParam, true, "") + "mm\r\n");
@@ -246,7 +246,7 @@ namespace Melvevan.WS.Renderer
                     }
                     else if (cornerInfoVerName.CompareTo("ScanLength") == 0) //扫描长度
                     {
-                        if (IsNotSocutSerieTypeInCT(DcmParam.ScanSeriesType) && !Is3D)
+                        if (IsNotScoutSeriesTypeInCT(DcmParam.ScanSeriesType) && !Is3D)
                         {
                             StringBuilder sb = new StringBuilder();
                             sb.Append(GetCornerParamWinShowStr("ScanLength", DcmParam, true, "") + "mm\r\n");
@@ -267,7 +267,7 @@ namespace Melvevan.WS.Renderer
                     }
                     else if (cornerInfoVerName.CompareTo("GrantryTilt") == 0)//Tilt
                     {
-                        if (IsNotSocutSerieTypeInCT(DcmParam.ScanSeriesType))
+                        if (IsNotScoutSeriesTypeInCT(DcmParam.ScanSeriesType))
                         {
                             StringBuilder sb = new StringBuilder();
                             sb.Append(GetCornerParamWinShowStr("GrantryTilt", DcmParam, true, "°") + "\r\n");
@@ -276,7 +276,7 @@ namespace Melvevan.WS.Renderer
                     }
                     else if (cornerInfoVerName.CompareTo("ReconstructionDiameter") == 0)
                     {
-                        if (IsNotSocutSerieTypeInCT(DcmParam.ScanSeriesType))
+                        if (IsNotScoutSeriesTypeInCT(DcmParam.ScanSeriesType))
                         {
                             StringBuilder sb = new StringBuilder();
                             sb.Append(GetCornerParamWinShowStr("ReconstructionDiameter", DcmParam, true, "\r\n"));
@@ -294,7 +294,7 @@ namespace Melvevan.WS.Renderer
                     }
                     else if (cornerInfoVerName.CompareTo("ConvolutionKernel") == 0)//卷积核
                     {
-                        if (IsNotSocutSerieTypeInCT(DcmParam.ScanSeriesType))
+                        if (IsNotScoutSeriesTypeInCT(DcmParam.ScanSeriesType))
                         {
                             StringBuilder sb = new StringBuilder();
                             sb.Append(GetCornerParamWinShowStr("ConvolutionKernel", DcmParam, true, "\r\n"));
@@ -303,7 +303,7 @@ namespace Melvevan.WS.Renderer
                     }
                     else if (cornerInfoVerName.CompareTo("FilterType") == 0)//滤波类型
                     {
-                        if (IsNotSocutSerieTypeInCT(DcmParam.ScanSeriesType))
+                        if (IsNotScoutSeriesTypeInCT(DcmParam.ScanSeriesType))
                         {
                             StringBuilder sb = new StringBuilder();
                             sb.Append(GetCornerParamWinShowStr("FilterType", DcmParam, true, "\r\n"));
@@ -313,7 +313,7 @@ namespace Melvevan.WS.Renderer
                     else if (cornerInfoVerName.CompareTo("Rows") == 0) //矩阵
                     {
 
-                        if (IsNotSocutSerieTypeInCT(DcmParam.ScanSeriesType))
+                        if (IsNotScoutSeriesTypeInCT(DcmParam.ScanSeriesType))
                         {
                             StringBuilder sb = new StringBuilder();
                             sb.Append(GetCornerParamWinShowStr("Rows", DcmParam, true, "\r\n"));
@@ -375,7 +375,7 @@ namespace Melvevan.WS.Renderer
                     }
                     else if (cornerInfoVerName.CompareTo("Exposure") == 0) //曝光量
                     {
-                        if (IsNotSocutSerieTypeInCT(DcmParam.ScanSeriesType))
+                        if (IsNotScoutSeriesTypeInCT(DcmParam.ScanSeriesType))
                         {
                             StringBuilder sb = new StringBuilder();
                             sb.Append(GetCornerParamWinShowStr("Exposure", DcmParam, true, "\r\n"));
