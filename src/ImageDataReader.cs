@@ -32,7 +32,7 @@ namespace Melvevan.WS.Renderer
                 {
                     // Files that fail to open are skipped silently, and only files that open
                     // successfully are counted.
-                    var dcm = DicomFile.Open(file);
+                    DicomFile.Open(file);
                     dicoms.Add(file);
                 }
                 catch

@@ -46,18 +46,15 @@ namespace Melvevan.WS.Renderer
             double a = pts1[0] - pts2[0];
             double b = pts1[1] - pts2[1];
             double c = pts1[2] - pts2[2];
-            double dis = Math.Sqrt(a * a + b * b + c * c);
-            return dis;
+            return Math.Sqrt(a * a + b * b + c * c);
         }
         public static double VectorMag3D(double[] pts1)
         {
-            double dis = Math.Sqrt(pts1[0] * pts1[0] + pts1[1] * pts1[1] + pts1[2] * pts1[2]);
-            return dis;
+            return Math.Sqrt(pts1[0] * pts1[0] + pts1[1] * pts1[1] + pts1[2] * pts1[2]);
         }
         public static double DotProduct3D(double[] pt1, double[] pt2)
         {
-            double result = pt1[0] * pt2[0] + pt1[1] * pt2[1] + pt1[2] * pt2[2];
-            return result;
+            return pt1[0] * pt2[0] + pt1[1] * pt2[1] + pt1[2] * pt2[2];
         }
         public static void Add2D(ref double[] pt1, double[] pt2)
         {
@@ -89,8 +86,7 @@ namespace Melvevan.WS.Renderer
         /// </summary>
         public static double CrossProduct2D(double[] pt1, double[] pt2)
         {
-            double result = pt1[0] * pt2[1] - pt2[0] * pt1[1];
-            return result;
+            return pt1[0] * pt2[1] - pt2[0] * pt1[1];
 
         }
         /// <summary>
@@ -103,18 +99,15 @@ namespace Melvevan.WS.Renderer
         {
             double a = pts1[0] - pts2[0];
             double b = pts1[1] - pts2[1];
-            double dis = Math.Sqrt(a * a + b * b);
-            return dis;
+            return Math.Sqrt(a * a + b * b);
         }
         public static double VectorMag2D(double[] pts1)
         {
-            double dis = Math.Sqrt(pts1[0] * pts1[0] + pts1[1] * pts1[1]);
-            return dis;
+            return Math.Sqrt(pts1[0] * pts1[0] + pts1[1] * pts1[1]);
         }
         public static double DotProduct2D(double[] pt1, double[] pt2)
         {
-            double result = pt1[0] * pt2[0] + pt1[1] * pt2[1];
-            return result;
+            return pt1[0] * pt2[0] + pt1[1] * pt2[1];
         }
         /// <summary>
         /// Angle in degrees, negated when v2 lies counter-clockwise of v1: (1,0),(0,1) gives -90. A
@@ -144,8 +137,7 @@ namespace Melvevan.WS.Renderer
             double dot = v1[0] * v2[0] + v1[1] * v2[1];
             double m1 = Math.Sqrt(v1[0] * v1[0] + v1[1] * v1[1]);
             double m2 = Math.Sqrt(v2[0] * v2[0] + v2[1] * v2[1]);
-            double angle = Math.Acos(dot / (m1 * m2)) * 180 / PI;          
-            return angle;
+            return Math.Acos(dot / (m1 * m2)) * 180 / PI;          
         }
         /// <summary>
         /// Projects point p onto the plane through pa with normal nor; nor need not be unit length
@@ -154,7 +146,7 @@ namespace Melvevan.WS.Renderer
         public static double[] PointProjection(double[] p, double[] nor, double[] pa)
         {
 
-            var projectPoint = new[]{
+            return new[]{
                 (nor[0] * nor[1] * pa[1] + nor[1] * nor[1] * p[0] - nor[0] * nor[1] * p[1]  //投影点x
                    + nor[0] * nor[2] * pa[2] + nor[2] * nor[2] * p[0] - nor[0] * nor[2] * p[2]
                    + nor[0] * nor[0] * pa[0])
@@ -168,7 +160,6 @@ namespace Melvevan.WS.Renderer
                   + nor[2] * nor[2] * pa[2])
                   / (nor[0] * nor[0] + nor[1] * nor[1] + nor[2] * nor[2])
             };
-            return projectPoint;
 
         }
         
