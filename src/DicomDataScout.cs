@@ -68,7 +68,7 @@ namespace Melvevan.WS.Renderer
             SpacingX = dcmInfor.PixelSpacing.Length<1?1:dcmInfor.PixelSpacing[1];
             SpacingY = dcmInfor.PixelSpacing.Length < 1 ? 1 : dcmInfor.PixelSpacing[0];
             // A single slice has no real depth, so a fixed 0.1 is used for the Z spacing.
-            SpacingZ = Convert.ToSingle(0.1);
+            SpacingZ = 0.1f;
             _rescaleSlope = dcmInfor.RescaleSlope;
             _rescaleIntercept = dcmInfor.RescaleIntercept;
             _pixelRepresentation = dcmInfor.PixelRepresentation;
