@@ -100,10 +100,10 @@ namespace Melvevan.WS.Renderer
 
         public void UpdateDicomData(short[] dicomdata, DicomDataset dicom, int index)
         {
-            var dicomPixelData = DicomPixelData.Create(dicom).GetFrame(0);
+            var frame = DicomPixelData.Create(dicom).GetFrame(0);
 
             //dicom文件解码后，得到原始图像数据码流
-            byte[] rawData = dicomPixelData.Data;
+            byte[] rawData = frame.Data;
 
             int dec = _bitNum / 8;
 
@@ -216,10 +216,10 @@ namespace Melvevan.WS.Renderer
         public void UpdateDicomData(short[] dicomdata, DicomDataset dicom, int index, int width, int height,
             int samplesPerPixel, int dec)
         {
-            var dicomPixelData = DicomPixelData.Create(dicom).GetFrame(0);
+            var frame = DicomPixelData.Create(dicom).GetFrame(0);
 
             //dicom文件解码后，得到原始图像数据码流
-            byte[] rawData = dicomPixelData.Data;
+            byte[] rawData = frame.Data;
 
             //翻转图片
             byte[] bottomUpData = new byte[rawData.Length];
