@@ -28,7 +28,7 @@ namespace Melvevan.WS.Renderer
         public int SamplesPerPixel = 1;
 
         private List<DicomDataset> datasetList = new List<DicomDataset>();
-        private List<List<DicomDataset>> datasetDic = new List<List<DicomDataset>>();
+        private List<List<DicomDataset>> datasetGroups = new List<List<DicomDataset>>();
         DcmParam dcmInfor;
         bool _disposed;
 
@@ -36,7 +36,7 @@ namespace Melvevan.WS.Renderer
         {
             DicomDatasetList(seriesPath, sortType);
             InitParas(datasetList);
-            datasetDic.ForEach(s => {
+            datasetGroups.ForEach(s => {
                 Create3dDiocmData(s);
             });
         }
@@ -44,7 +44,7 @@ namespace Melvevan.WS.Renderer
         public void InitByDatasetList(List<DicomDataset> dicomList)
         {
             datasetList.AddRange(SortDicomByZ(dicomList));
-            datasetDic.Add(datasetList);
+            datasetGroups.Add(datasetList);
             InitParas(datasetList);
             Create3dDiocmData(datasetList);
         }
@@ -68,14 +68,14 @@ namespace Melvevan.WS.Renderer
             }
             else
             {
-                dicomList[1].TryGetValues(DicomTag.ImagePositionPatient, out float[] _secondSliceOrigin);
-                if (_secondSliceOrigin == null || _secondSliceOrigin.Length < 3)
+                dicomList[1].TryGetValues(DicomTag.ImagePositionPatient, out float[] secondSliceOrigin);
+                if (secondSliceOrigin == null || secondSliceOrigin.Length < 3)
                 {
                     SpacingZ = 0.1f;
                 }
                 else
                 {
-                    SpacingZ = Math.Abs(_secondSliceOrigin[2] - firstZ);
+                    SpacingZ = Math.Abs(secondSliceOrigin[2] - firstZ);
                 }
 
             }
@@ -100,18 +100,18 @@ namespace Melvevan.WS.Renderer
 
         public void UpdateDicomData(short[] dicomdata, DicomDataset dicom, int index)
         {
-            var dicomPixelData = DicomPixelData.Create(dicom).GetFrame(0);
+            var frame = DicomPixelData.Create(dicom).GetFrame(0);
 
             //dicom文件解码后，得到原始图像数据码流
-            byte[] dicomRawData2 = dicomPixelData.Data;
+            byte[] rawData = frame.Data;
 
             int dec = _bitNum / 8;
 
             //翻转图片
-            byte[] dicomRawData = new byte[Width * Height * SamplesPerPixel * dec];
+            byte[] bottomUpData = new byte[Width * Height * SamplesPerPixel * dec];
             Parallel.For(0, Height, i =>
             {
-                Buffer.BlockCopy(dicomRawData2, i * Width * SamplesPerPixel * dec, dicomRawData,
+                Buffer.BlockCopy(rawData, i * Width * SamplesPerPixel * dec, bottomUpData,
                   (Height - i - 1) * Width * SamplesPerPixel * dec,
                   Width * SamplesPerPixel * dec);
             });
@@ -121,9 +121,9 @@ namespace Melvevan.WS.Renderer
             //SamplesPerPixel为3，或者位深为8，则数据不需要调整
             if (SamplesPerPixel == 3 || _bitNum == 8)
             {
-                Parallel.For(0, dicomRawData.Length, j =>
+                Parallel.For(0, bottomUpData.Length, j =>
                 {
-                    dicomData[j] = dicomRawData[j];
+                    dicomData[j] = bottomUpData[j];
                 });
             }
 
@@ -132,25 +132,25 @@ namespace Melvevan.WS.Renderer
                 //SamplesPerPixel为1，位深为16、12，则数据需特殊处理
                 if (_modality.ToUpper().Equals("PT"))
                 {
-                    var temp = new ushort[Width * Height * SamplesPerPixel];
-                    Buffer.BlockCopy(dicomRawData, 0, temp, 0, dicomRawData.Length);
-                    Parallel.For(0, temp.Length, j =>
+                    var unsignedData = new ushort[Width * Height * SamplesPerPixel];
+                    Buffer.BlockCopy(bottomUpData, 0, unsignedData, 0, bottomUpData.Length);
+                    Parallel.For(0, unsignedData.Length, j =>
                     {
-                        dicomData[j] = (short)(temp[j]);
+                        dicomData[j] = (short)(unsignedData[j]);
                     });
                 }
                 else if (_pixelRepresentation == 0)
                 {
-                    var temp = new ushort[Width * Height * SamplesPerPixel];
-                    Buffer.BlockCopy(dicomRawData, 0, temp, 0, dicomRawData.Length);
-                    Parallel.For(0, temp.Length, i =>
+                    var unsignedData = new ushort[Width * Height * SamplesPerPixel];
+                    Buffer.BlockCopy(bottomUpData, 0, unsignedData, 0, bottomUpData.Length);
+                    Parallel.For(0, unsignedData.Length, i =>
                     {
-                        dicomData[i] = (short)(temp[i] * _rescaleSlope + _rescaleIntercept);
+                        dicomData[i] = (short)(unsignedData[i] * _rescaleSlope + _rescaleIntercept);
                     });
                 }
                 else
                 {
-                    Buffer.BlockCopy(dicomRawData, 0, dicomData, 0, dicomRawData.Length);
+                    Buffer.BlockCopy(bottomUpData, 0, dicomData, 0, bottomUpData.Length);
                 }
             }
             else
@@ -216,16 +216,16 @@ namespace Melvevan.WS.Renderer
         public void UpdateDicomData(short[] dicomdata, DicomDataset dicom, int index, int width, int height,
             int samplesPerPixel, int dec)
         {
-            var dicomPixelData = DicomPixelData.Create(dicom).GetFrame(0);
+            var frame = DicomPixelData.Create(dicom).GetFrame(0);
 
             //dicom文件解码后，得到原始图像数据码流
-            byte[] dicomRawData2 = dicomPixelData.Data;
+            byte[] rawData = frame.Data;
 
             //翻转图片
-            byte[] dicomRawData = new byte[dicomRawData2.Length];
+            byte[] bottomUpData = new byte[rawData.Length];
             Parallel.For(0, height, i =>
             {
-                Buffer.BlockCopy(dicomRawData2, i * width * samplesPerPixel * dec, dicomRawData,
+                Buffer.BlockCopy(rawData, i * width * samplesPerPixel * dec, bottomUpData,
                     (height - i - 1) * width * samplesPerPixel * dec,
                     width * samplesPerPixel * dec);
             });
@@ -234,9 +234,9 @@ namespace Melvevan.WS.Renderer
             //SamplesPerPixel为3，或者位深为8，则数据不需要调整
             if (samplesPerPixel == 3 || _bitNum == 8)
             {
-                Parallel.For(0, dicomRawData.Length, j =>
+                Parallel.For(0, bottomUpData.Length, j =>
                 {
-                    dicomData[j] = dicomRawData[j];
+                    dicomData[j] = bottomUpData[j];
                 });
             }
             else if (_bitNum <= 16)
@@ -244,25 +244,25 @@ namespace Melvevan.WS.Renderer
                 //SamplesPerPixel为1，位深为16、12，则数据需特殊处理
                 if (_modality.ToUpper().Equals("PT"))
                 {
-                    var temp = new ushort[width * height * samplesPerPixel];
-                    Buffer.BlockCopy(dicomRawData, 0, temp, 0, dicomRawData.Length);
-                    Parallel.For(0, temp.Length, j =>
+                    var unsignedData = new ushort[width * height * samplesPerPixel];
+                    Buffer.BlockCopy(bottomUpData, 0, unsignedData, 0, bottomUpData.Length);
+                    Parallel.For(0, unsignedData.Length, j =>
                     {
-                        dicomData[j] = (short)(temp[j]);
+                        dicomData[j] = (short)(unsignedData[j]);
                     });
                 }
                 else if (_pixelRepresentation == 0)
                 {
-                    var temp = new ushort[width * height * samplesPerPixel];
-                    Buffer.BlockCopy(dicomRawData, 0, temp, 0, dicomRawData.Length);
-                    Parallel.For(0, temp.Length, i =>
+                    var unsignedData = new ushort[width * height * samplesPerPixel];
+                    Buffer.BlockCopy(bottomUpData, 0, unsignedData, 0, bottomUpData.Length);
+                    Parallel.For(0, unsignedData.Length, i =>
                     {
-                        dicomData[i] = (short)(temp[i] * _rescaleSlope + _rescaleIntercept);
+                        dicomData[i] = (short)(unsignedData[i] * _rescaleSlope + _rescaleIntercept);
                     });
                 }
                 else
                 {
-                    Buffer.BlockCopy(dicomRawData, 0, dicomData, 0, dicomRawData.Length);
+                    Buffer.BlockCopy(bottomUpData, 0, dicomData, 0, bottomUpData.Length);
                 }
             }
             else
@@ -369,7 +369,7 @@ namespace Melvevan.WS.Renderer
                 }
             }
 
-            datasetDic.Add(new List<DicomDataset>() { datasetList[0] });
+            datasetGroups.Add(new List<DicomDataset>() { datasetList[0] });
             for (int i = 1; i < datasetList.Count(); i++)
             {
                 int rows = datasetList[i - 1].GetSingleValueOrDefault(DicomTag.Rows, 1);
@@ -378,11 +378,11 @@ namespace Melvevan.WS.Renderer
                 int columnsNow = datasetList[i].GetSingleValueOrDefault(DicomTag.Columns, 1);
                 if (rows == rowsNow && columns == columnsNow)
                 {
-                    datasetDic.Last().Add(datasetList[i]);
+                    datasetGroups.Last().Add(datasetList[i]);
                 }
                 else
                 {
-                    datasetDic.Add(new List<DicomDataset>() { datasetList[i] });
+                    datasetGroups.Add(new List<DicomDataset>() { datasetList[i] });
                 }
 
             }
@@ -452,8 +452,8 @@ namespace Melvevan.WS.Renderer
             dicomItems.Sort(
                 (x, y) =>
                 {
-                    int A = x.GetSingleValueOrDefault(DicomTag.InstanceNumber, -1);
-                    if (A.CompareTo(-1) == 0)
+                    int xNumber = x.GetSingleValueOrDefault(DicomTag.InstanceNumber, -1);
+                    if (xNumber.CompareTo(-1) == 0)
                     {
                         if (!uselessDataset.Contains(x))
                         {
@@ -461,8 +461,8 @@ namespace Melvevan.WS.Renderer
                         }
                         return -1;
                     }
-                    int B = y.GetSingleValueOrDefault(DicomTag.InstanceNumber, -1);
-                    if (B.CompareTo(-1) == 0)
+                    int yNumber = y.GetSingleValueOrDefault(DicomTag.InstanceNumber, -1);
+                    if (yNumber.CompareTo(-1) == 0)
                     {
                         if (!uselessDataset.Contains(y))
                         {
@@ -470,7 +470,7 @@ namespace Melvevan.WS.Renderer
                         }
                         return 1;
                     }
-                    return A.CompareTo(B);
+                    return xNumber.CompareTo(yNumber);
                 }
             );
             uselessDataset.ForEach(s =>
@@ -505,9 +505,9 @@ namespace Melvevan.WS.Renderer
                 short[] dicomData = new short[width * height * imagesCount * samplesPerPixel];
                 Parallel.For(0, imagesCount, i =>
                 {
-                    var array = DicomDataHelper.UpdateDicomData(dicomList[i], width, height, samplesPerPixel,
+                    var sliceData = DicomDataHelper.UpdateDicomData(dicomList[i], width, height, samplesPerPixel,
                         bitsAllocated, pixelRepresentation, rescaleSlope, rescaleIntercept, modality);
-                    Buffer.BlockCopy(array, 0, dicomData, array.Length * i * 2, array.Length * 2);
+                    Buffer.BlockCopy(sliceData, 0, dicomData, sliceData.Length * i * 2, sliceData.Length * 2);
                 });
 
                 int[] newDim = new[] { width, height, imagesCount };
@@ -529,11 +529,11 @@ namespace Melvevan.WS.Renderer
                     dicomData = new short[width * height * 4095];
                     Parallel.For(0, 4095 / SamplesPerPixel, i =>
                     {
-                        var array = DicomDataHelper.UpdateDicomData(dicomList[i + index],
+                        var sliceData = DicomDataHelper.UpdateDicomData(dicomList[i + index],
                             width, height, samplesPerPixel, bitsAllocated,
                             pixelRepresentation, rescaleSlope,
                             rescaleIntercept, modality);
-                        Buffer.BlockCopy(array, 0, dicomData, array.Length * i * 2, array.Length * 2);
+                        Buffer.BlockCopy(sliceData, 0, dicomData, sliceData.Length * i * 2, sliceData.Length * 2);
                     });
                     dicomDataList.Add(dicomData);
                     index += 4095 / SamplesPerPixel;
@@ -542,11 +542,11 @@ namespace Melvevan.WS.Renderer
                 dicomData = new short[width * height * imagesCount];
                 Parallel.For(0, imagesCount, i =>
                 {
-                    var array = DicomDataHelper.UpdateDicomData(dicomList[i + index],
+                    var sliceData = DicomDataHelper.UpdateDicomData(dicomList[i + index],
                         width, height, samplesPerPixel, bitsAllocated,
                         pixelRepresentation, rescaleSlope,
                         rescaleIntercept, modality);
-                    Buffer.BlockCopy(array, 0, dicomData, array.Length * i * 2, array.Length * 2);
+                    Buffer.BlockCopy(sliceData, 0, dicomData, sliceData.Length * i * 2, sliceData.Length * 2);
                 });
 
                 dicomDataList.Add(dicomData);
