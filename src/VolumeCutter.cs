@@ -365,23 +365,23 @@ namespace Melvevan.WS.Renderer
       double[] focalPoint = render.GetActiveCamera().GetFocalPoint();
       double[] cameraPosition = render.GetActiveCamera().GetPosition();
 
-      vtkLinearExtrusionFilter extrude3 = vtkLinearExtrusionFilter.New();
-      extrude3.SetInputData(polygon);
-      extrude3.SetScaleFactor(1);
-      extrude3.SetExtrusionTypeToNormalExtrusion();
-      extrude3.SetVector(cameraPosition[0] - focalPoint[0], cameraPosition[1] - focalPoint[1], cameraPosition[2] - focalPoint[2]);
-      extrude3.Update();
+      vtkLinearExtrusionFilter extrudeTowardCamera = vtkLinearExtrusionFilter.New();
+      extrudeTowardCamera.SetInputData(polygon);
+      extrudeTowardCamera.SetScaleFactor(1);
+      extrudeTowardCamera.SetExtrusionTypeToNormalExtrusion();
+      extrudeTowardCamera.SetVector(cameraPosition[0] - focalPoint[0], cameraPosition[1] - focalPoint[1], cameraPosition[2] - focalPoint[2]);
+      extrudeTowardCamera.Update();
 
-      vtkLinearExtrusionFilter extrude4 = vtkLinearExtrusionFilter.New();
-      extrude4.SetInputData(polygon);
-      extrude4.SetScaleFactor(1);
-      extrude4.SetExtrusionTypeToNormalExtrusion();
-      extrude4.SetVector(focalPoint[0] - cameraPosition[0], focalPoint[1] - cameraPosition[1], focalPoint[2] - cameraPosition[2]);
-      extrude4.Update();
+      vtkLinearExtrusionFilter extrudeAwayFromCamera = vtkLinearExtrusionFilter.New();
+      extrudeAwayFromCamera.SetInputData(polygon);
+      extrudeAwayFromCamera.SetScaleFactor(1);
+      extrudeAwayFromCamera.SetExtrusionTypeToNormalExtrusion();
+      extrudeAwayFromCamera.SetVector(focalPoint[0] - cameraPosition[0], focalPoint[1] - cameraPosition[1], focalPoint[2] - cameraPosition[2]);
+      extrudeAwayFromCamera.Update();
 
       vtkAppendPolyData appendPolyData = vtkAppendPolyData.New();
-      appendPolyData.AddInputData(extrude3.GetOutput());
-      appendPolyData.AddInputData(extrude4.GetOutput());
+      appendPolyData.AddInputData(extrudeTowardCamera.GetOutput());
+      appendPolyData.AddInputData(extrudeAwayFromCamera.GetOutput());
       appendPolyData.Update();
 
       vtkPolyDataToImageStencil polyDataToImage = vtkPolyDataToImageStencil.New();
