@@ -10,7 +10,7 @@ namespace Melvevan.WS.Renderer
   /// </summary>
   public class VolumeCutter
   {
-    private vtkPoints point;
+    private vtkPoints displayPoints;
     private vtkGPUVolumeRayCastMapper pMapper;
     private VolumeRecorder volumeRecorder;
 
@@ -42,7 +42,7 @@ namespace Melvevan.WS.Renderer
     public VolumeCutter()
     {
       pointPicker = vtkWorldPointPicker.New();
-      point = vtkPoints.New();
+      displayPoints = vtkPoints.New();
       polygonSource = vtkLineSource.New();
       polygonActor = vtkActor2D.New();
       vtkPolyDataMapper2D polygonMapper = vtkPolyDataMapper2D.New();
@@ -287,13 +287,13 @@ namespace Melvevan.WS.Renderer
       // screen.
       position.Add(picPos);
 
-      point.InsertNextPoint(evtPos[0], evtPos[1], 0);
-      if (point.GetNumberOfPoints() > 1)
+      displayPoints.InsertNextPoint(evtPos[0], evtPos[1], 0);
+      if (displayPoints.GetNumberOfPoints() > 1)
       {
         polygonActor.SetVisibility(1);
         // A new line source per move makes sure the mapper sees the updated point list.
         polygonSource = vtkLineSource.New();
-        polygonSource.SetPoints(point);
+        polygonSource.SetPoints(displayPoints);
         polygonActor.GetMapper().SetInputConnection(polygonSource.GetOutputPort());
       }
 
@@ -337,11 +337,11 @@ namespace Melvevan.WS.Renderer
         }
       }
 
-      if (point.GetNumberOfPoints() > 1)
+      if (displayPoints.GetNumberOfPoints() > 1)
       {
-        point.InsertNextPoint(point.GetPoint(0)[0], point.GetPoint(0)[1], point.GetPoint(0)[2]);
+        displayPoints.InsertNextPoint(displayPoints.GetPoint(0)[0], displayPoints.GetPoint(0)[1], displayPoints.GetPoint(0)[2]);
         polygonSource = vtkLineSource.New();
-        polygonSource.SetPoints(point);
+        polygonSource.SetPoints(displayPoints);
         polygonActor.GetMapper().SetInputConnection(polygonSource.GetOutputPort());
       }
       renWind.Render();
@@ -423,7 +423,7 @@ namespace Melvevan.WS.Renderer
       imagedata.DeepCopy(stencil.GetOutput());
       volume.Update();
       position.Clear();
-      point.Reset();
+      displayPoints.Reset();
       polygonActor.SetVisibility(0);
       renWind.Render();
       isComputing = false;
