@@ -11,7 +11,7 @@ namespace Melvevan.WS.Renderer
   public class VolumeCutter
   {
     private vtkPoints displayPoints;
-    private vtkGPUVolumeRayCastMapper pMapper;
+    private vtkGPUVolumeRayCastMapper volumeMapper;
     private VolumeRecorder volumeRecorder;
 
     private bool isComputing = false;
@@ -69,9 +69,9 @@ namespace Melvevan.WS.Renderer
     public void SetVolume(vtkVolume v)
     {
       volume = v;
-      pMapper = (vtkGPUVolumeRayCastMapper)volume.GetMapper();
+      volumeMapper = (vtkGPUVolumeRayCastMapper)volume.GetMapper();
       volumeRecorder.SetVolume(v);
-      volumeRecorder.SetVolumeMapper(pMapper);
+      volumeRecorder.SetVolumeMapper(volumeMapper);
     }
 
     /// <summary>
@@ -198,7 +198,7 @@ namespace Melvevan.WS.Renderer
         return;
       }
       imagedata.DeepCopy(img);
-      pMapper.SetInputData(imagedata);
+      volumeMapper.SetInputData(imagedata);
       renWind.Render();
     }
 
@@ -218,7 +218,7 @@ namespace Melvevan.WS.Renderer
         }
       }
       imagedata.Modified();
-      pMapper.SetInputData(imagedata);
+      volumeMapper.SetInputData(imagedata);
     }
 
     /// <summary>
