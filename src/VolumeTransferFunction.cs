@@ -137,7 +137,7 @@ namespace Melvevan.WS.Renderer
             if (this.m_ColorFunction != null)
             {
                 this.m_ColorFunction.RemoveAllPoints();
-                for (int i = m_Colors.Count, j = 0; j < i; j++)
+                for (int colorCount = m_Colors.Count, j = 0; j < colorCount; j++)
                 {
                     VolumeColorPoint vcp = this.m_Colors.ElementAt(j);
                     // A point's value is read as a fraction of 1000 of the window, shifted by the
@@ -148,8 +148,8 @@ namespace Melvevan.WS.Renderer
             if (this.m_OpacityFunction != null)
             {
                 this.m_OpacityFunction.RemoveAllPoints();
-                int n = this.m_Opacities.Count();
-                for (int k = 0; k < n; k++)
+                int opacityCount = this.m_Opacities.Count();
+                for (int k = 0; k < opacityCount; k++)
                 {
                     VolumeOpacity vco = this.m_Opacities.ElementAt(k);
                     this.m_OpacityFunction.AddPoint(this.m_Level + this.m_Window * vco.GetValue() / 1000.0, vco.GetAlpha());
@@ -171,15 +171,15 @@ namespace Melvevan.WS.Renderer
             this.m_Colors = this.m_TransferPoints.GetColorPoints();
             this.m_Opacities = this.m_TransferPoints.GetOpacityPoints();
 
-            int num1 = this.m_Colors.Count();
-            for (int i = 0; i < num1; i++)
+            int colorCount = this.m_Colors.Count();
+            for (int i = 0; i < colorCount; i++)
             {
                 VolumeColorPoint color = this.m_Colors.ElementAt(i);
                 this.m_ColorFunction.AddRGBPoint(color.GetValue(), color.GetRed(), color.GetGreen(), color.GetBlue());
             }
 
-            int num2 = this.m_Opacities.Count();
-            for (int j = 0; j < num2; j++)
+            int opacityCount = this.m_Opacities.Count();
+            for (int j = 0; j < opacityCount; j++)
             {
                 VolumeOpacity opacity = this.m_Opacities.ElementAt(j);
                 this.m_OpacityFunction.AddPoint(opacity.GetValue(), opacity.GetAlpha());
