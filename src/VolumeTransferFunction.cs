@@ -139,10 +139,10 @@ namespace Melvevan.WS.Renderer
                 this.m_ColorFunction.RemoveAllPoints();
                 for (int colorCount = m_Colors.Count, j = 0; j < colorCount; j++)
                 {
-                    VolumeColorPoint vcp = this.m_Colors.ElementAt(j);
+                    VolumeColorPoint color = this.m_Colors.ElementAt(j);
                     // A point's value is read as a fraction of 1000 of the window, shifted by the
                     // level: value 500, window 2000, level 100 gives 100 + 2000*500/1000 = 1100.
-                    this.m_ColorFunction.AddRGBPoint(this.m_Level + this.m_Window * vcp.GetValue() / 1000.0, vcp.GetRed(), vcp.GetGreen(), vcp.GetBlue());
+                    this.m_ColorFunction.AddRGBPoint(this.m_Level + this.m_Window * color.GetValue() / 1000.0, color.GetRed(), color.GetGreen(), color.GetBlue());
                 }
             }
             if (this.m_OpacityFunction != null)
@@ -151,8 +151,8 @@ namespace Melvevan.WS.Renderer
                 int opacityCount = this.m_Opacities.Count();
                 for (int k = 0; k < opacityCount; k++)
                 {
-                    VolumeOpacity vco = this.m_Opacities.ElementAt(k);
-                    this.m_OpacityFunction.AddPoint(this.m_Level + this.m_Window * vco.GetValue() / 1000.0, vco.GetAlpha());
+                    VolumeOpacity opacity = this.m_Opacities.ElementAt(k);
+                    this.m_OpacityFunction.AddPoint(this.m_Level + this.m_Window * opacity.GetValue() / 1000.0, opacity.GetAlpha());
                 }
             }
         }
