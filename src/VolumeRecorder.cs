@@ -10,7 +10,7 @@ namespace Melvevan.WS.Renderer
 {
     /// <summary>
     /// Keeps an ordered list of cut shapes with a mode per step (1 cuts out, anything else
-    /// restores) and a cursor, stepCount, at the last applied step; -1 means none applied.
+    /// restores) and a cursor, currentStep, at the last applied step; -1 means none applied.
     /// </summary>
     public class VolumeRecorder
     {
@@ -19,7 +19,7 @@ namespace Melvevan.WS.Renderer
         vtkVolume volume = null;
         vtkGPUVolumeRayCastMapper volumeMapper = null;
         vtkImageData imageData = null;
-        int stepCount = -1;
+        int currentStep = -1;
 
         public VolumeRecorder()
         {
@@ -28,22 +28,22 @@ namespace Melvevan.WS.Renderer
         }
 
         /// <summary>
-        /// With the cursor before the end, the shape goes in at index stepCount and later steps
+        /// With the cursor before the end, the shape goes in at index currentStep and later steps
         /// stay behind it; at the end it is appended. The mode list is inserted at the new cursor
         /// so both lists share indices.
         /// </summary>
         public void InsertStep(vtkPolyData pd,int mode)
         {
             int collectionNumber = doCollection.GetNumberOfItems();
-            if (this.stepCount < collectionNumber - 1)
+            if (this.currentStep < collectionNumber - 1)
             {
-                doCollection.InsertItem(this.stepCount, pd);
+                doCollection.InsertItem(this.currentStep, pd);
             }else
             {
                 doCollection.AddItem(pd);
             }
-            this.stepCount++;
-            this.doList.Insert(this.stepCount,mode);
+            this.currentStep++;
+            this.doList.Insert(this.currentStep,mode);
         }
 
         /// <summary>
@@ -58,10 +58,10 @@ namespace Melvevan.WS.Renderer
             {
                 return imgData;
             }
-            if(stepCount > -1)
+            if(currentStep > -1)
             {
-                this.stepCount--;
-                for (int i = 0; i <= this.stepCount; i++)
+                this.currentStep--;
+                for (int i = 0; i <= this.currentStep; i++)
                 {
                     vtkPolyData pd = (vtkPolyData)doCollection.GetItemAsObject(i);
                     int mode = this.doList.ElementAt(i);
@@ -101,11 +101,11 @@ namespace Melvevan.WS.Renderer
         public vtkImageData Redo()
         {
             vtkImageData imgData = null;
-            if(this.stepCount < doCollection.GetNumberOfItems() - 1)
+            if(this.currentStep < doCollection.GetNumberOfItems() - 1)
             {
-                this.stepCount++;
-                vtkPolyData pd = (vtkPolyData)doCollection.GetItemAsObject(this.stepCount);
-                int mode = this.doList.ElementAt(this.stepCount);
+                this.currentStep++;
+                vtkPolyData pd = (vtkPolyData)doCollection.GetItemAsObject(this.currentStep);
+                int mode = this.doList.ElementAt(this.currentStep);
                 vtkPolyDataToImageStencil pd2ImageStencil = vtkPolyDataToImageStencil.New();
                 pd2ImageStencil.SetTolerance(0.0);
                 pd2ImageStencil.SetInputData(pd);
@@ -142,10 +142,10 @@ namespace Melvevan.WS.Renderer
         public vtkImageData ReCut()
         {
             vtkImageData imgData = null;
-            if(this.stepCount > -1)
+            if(this.currentStep > -1)
             {
                 imgData = this.imageData;
-                for (int i = 0; i <= this.stepCount; i++)
+                for (int i = 0; i <= this.currentStep; i++)
                 {
                     vtkPolyData pd = (vtkPolyData)doCollection.GetItemAsObject(i);
                     int mode = this.doList.ElementAt(i);
@@ -198,7 +198,7 @@ namespace Melvevan.WS.Renderer
         /// </summary>
         public void Reset()
         {
-            this.stepCount = -1;
+            this.currentStep = -1;
             this.doCollection.RemoveAllItems();
             this.doList.Clear();
         }
