@@ -15,7 +15,7 @@ namespace Melvevan.WS.Renderer
     public class VolumeRecorder
     {
         vtkCollection doCollection;
-        List<int> doList = null;
+        List<int> modeList = null;
         vtkVolume volume = null;
         vtkGPUVolumeRayCastMapper volumeMapper = null;
         vtkImageData imageData = null;
@@ -24,7 +24,7 @@ namespace Melvevan.WS.Renderer
         public VolumeRecorder()
         {
             this.doCollection = vtkCollection.New();
-            this.doList = new List<int>();
+            this.modeList = new List<int>();
         }
 
         /// <summary>
@@ -43,7 +43,7 @@ namespace Melvevan.WS.Renderer
                 doCollection.AddItem(pd);
             }
             this.currentStep++;
-            this.doList.Insert(this.currentStep,mode);
+            this.modeList.Insert(this.currentStep,mode);
         }
 
         /// <summary>
@@ -64,7 +64,7 @@ namespace Melvevan.WS.Renderer
                 for (int i = 0; i <= this.currentStep; i++)
                 {
                     vtkPolyData pd = (vtkPolyData)doCollection.GetItemAsObject(i);
-                    int mode = this.doList.ElementAt(i);
+                    int mode = this.modeList.ElementAt(i);
                     vtkPolyDataToImageStencil pd2ImageStencil = vtkPolyDataToImageStencil.New();
                     pd2ImageStencil.SetTolerance(0.0);
                     pd2ImageStencil.SetInputData(pd);
@@ -105,7 +105,7 @@ namespace Melvevan.WS.Renderer
             {
                 this.currentStep++;
                 vtkPolyData pd = (vtkPolyData)doCollection.GetItemAsObject(this.currentStep);
-                int mode = this.doList.ElementAt(this.currentStep);
+                int mode = this.modeList.ElementAt(this.currentStep);
                 vtkPolyDataToImageStencil pd2ImageStencil = vtkPolyDataToImageStencil.New();
                 pd2ImageStencil.SetTolerance(0.0);
                 pd2ImageStencil.SetInputData(pd);
@@ -148,7 +148,7 @@ namespace Melvevan.WS.Renderer
                 for (int i = 0; i <= this.currentStep; i++)
                 {
                     vtkPolyData pd = (vtkPolyData)doCollection.GetItemAsObject(i);
-                    int mode = this.doList.ElementAt(i);
+                    int mode = this.modeList.ElementAt(i);
                     vtkPolyDataToImageStencil pd2ImageStencil = vtkPolyDataToImageStencil.New();
                     pd2ImageStencil.SetTolerance(0.0);
                     pd2ImageStencil.SetInputData(pd);
@@ -200,7 +200,7 @@ namespace Melvevan.WS.Renderer
         {
             this.currentStep = -1;
             this.doCollection.RemoveAllItems();
-            this.doList.Clear();
+            this.modeList.Clear();
         }
     }
 }
