@@ -10,8 +10,8 @@ namespace Melvevan.WS.Renderer
   /// </summary>
   public class VolumeCutter
   {
-    private vtkPoints point;
-    private vtkGPUVolumeRayCastMapper pMapper;
+    private vtkPoints displayPoints;
+    private vtkGPUVolumeRayCastMapper volumeMapper;
     private VolumeRecorder volumeRecorder;
 
     private bool isComputing = false;
@@ -42,7 +42,7 @@ namespace Melvevan.WS.Renderer
     public VolumeCutter()
     {
       pointPicker = vtkWorldPointPicker.New();
-      point = vtkPoints.New();
+      displayPoints = vtkPoints.New();
       polygonSource = vtkLineSource.New();
       polygonActor = vtkActor2D.New();
       vtkPolyDataMapper2D polygonMapper = vtkPolyDataMapper2D.New();
@@ -69,9 +69,9 @@ namespace Melvevan.WS.Renderer
     public void SetVolume(vtkVolume v)
     {
       volume = v;
-      pMapper = (vtkGPUVolumeRayCastMapper)volume.GetMapper();
+      volumeMapper = (vtkGPUVolumeRayCastMapper)volume.GetMapper();
       volumeRecorder.SetVolume(v);
-      volumeRecorder.SetVolumeMapper(pMapper);
+      volumeRecorder.SetVolumeMapper(volumeMapper);
     }
 
     /// <summary>
@@ -198,7 +198,7 @@ namespace Melvevan.WS.Renderer
         return;
       }
       imagedata.DeepCopy(img);
-      pMapper.SetInputData(imagedata);
+      volumeMapper.SetInputData(imagedata);
       renWind.Render();
     }
 
@@ -218,7 +218,7 @@ namespace Melvevan.WS.Renderer
         }
       }
       imagedata.Modified();
-      pMapper.SetInputData(imagedata);
+      volumeMapper.SetInputData(imagedata);
     }
 
     /// <summary>
@@ -287,13 +287,13 @@ namespace Melvevan.WS.Renderer
       // screen.
       position.Add(picPos);
 
-      point.InsertNextPoint(evtPos[0], evtPos[1], 0);
-      if (point.GetNumberOfPoints() > 1)
+      displayPoints.InsertNextPoint(evtPos[0], evtPos[1], 0);
+      if (displayPoints.GetNumberOfPoints() > 1)
       {
         polygonActor.SetVisibility(1);
         // A new line source per move makes sure the mapper sees the updated point list.
         polygonSource = vtkLineSource.New();
-        polygonSource.SetPoints(point);
+        polygonSource.SetPoints(displayPoints);
         polygonActor.GetMapper().SetInputConnection(polygonSource.GetOutputPort());
       }
 
@@ -337,11 +337,11 @@ namespace Melvevan.WS.Renderer
         }
       }
 
-      if (point.GetNumberOfPoints() > 1)
+      if (displayPoints.GetNumberOfPoints() > 1)
       {
-        point.InsertNextPoint(point.GetPoint(0)[0], point.GetPoint(0)[1], point.GetPoint(0)[2]);
+        displayPoints.InsertNextPoint(displayPoints.GetPoint(0)[0], displayPoints.GetPoint(0)[1], displayPoints.GetPoint(0)[2]);
         polygonSource = vtkLineSource.New();
-        polygonSource.SetPoints(point);
+        polygonSource.SetPoints(displayPoints);
         polygonActor.GetMapper().SetInputConnection(polygonSource.GetOutputPort());
       }
       renWind.Render();
@@ -365,23 +365,23 @@ namespace Melvevan.WS.Renderer
       double[] focalPoint = render.GetActiveCamera().GetFocalPoint();
       double[] cameraPosition = render.GetActiveCamera().GetPosition();
 
-      vtkLinearExtrusionFilter extrude3 = vtkLinearExtrusionFilter.New();
-      extrude3.SetInputData(polygon);
-      extrude3.SetScaleFactor(1);
-      extrude3.SetExtrusionTypeToNormalExtrusion();
-      extrude3.SetVector(cameraPosition[0] - focalPoint[0], cameraPosition[1] - focalPoint[1], cameraPosition[2] - focalPoint[2]);
-      extrude3.Update();
+      vtkLinearExtrusionFilter extrudeTowardCamera = vtkLinearExtrusionFilter.New();
+      extrudeTowardCamera.SetInputData(polygon);
+      extrudeTowardCamera.SetScaleFactor(1);
+      extrudeTowardCamera.SetExtrusionTypeToNormalExtrusion();
+      extrudeTowardCamera.SetVector(cameraPosition[0] - focalPoint[0], cameraPosition[1] - focalPoint[1], cameraPosition[2] - focalPoint[2]);
+      extrudeTowardCamera.Update();
 
-      vtkLinearExtrusionFilter extrude4 = vtkLinearExtrusionFilter.New();
-      extrude4.SetInputData(polygon);
-      extrude4.SetScaleFactor(1);
-      extrude4.SetExtrusionTypeToNormalExtrusion();
-      extrude4.SetVector(focalPoint[0] - cameraPosition[0], focalPoint[1] - cameraPosition[1], focalPoint[2] - cameraPosition[2]);
-      extrude4.Update();
+      vtkLinearExtrusionFilter extrudeAwayFromCamera = vtkLinearExtrusionFilter.New();
+      extrudeAwayFromCamera.SetInputData(polygon);
+      extrudeAwayFromCamera.SetScaleFactor(1);
+      extrudeAwayFromCamera.SetExtrusionTypeToNormalExtrusion();
+      extrudeAwayFromCamera.SetVector(focalPoint[0] - cameraPosition[0], focalPoint[1] - cameraPosition[1], focalPoint[2] - cameraPosition[2]);
+      extrudeAwayFromCamera.Update();
 
       vtkAppendPolyData appendPolyData = vtkAppendPolyData.New();
-      appendPolyData.AddInputData(extrude3.GetOutput());
-      appendPolyData.AddInputData(extrude4.GetOutput());
+      appendPolyData.AddInputData(extrudeTowardCamera.GetOutput());
+      appendPolyData.AddInputData(extrudeAwayFromCamera.GetOutput());
       appendPolyData.Update();
 
       vtkPolyDataToImageStencil polyDataToImage = vtkPolyDataToImageStencil.New();
@@ -423,7 +423,7 @@ namespace Melvevan.WS.Renderer
       imagedata.DeepCopy(stencil.GetOutput());
       volume.Update();
       position.Clear();
-      point.Reset();
+      displayPoints.Reset();
       polygonActor.SetVisibility(0);
       renWind.Render();
       isComputing = false;
