@@ -148,39 +148,39 @@ namespace Melvevan.WS.Renderer
             // Mask and image are indexed in the same order, so index i refers to the same voxel in
             // both.
             short[] shortArray = DataHelper.GetShortArray(this.imageActor.GetOutput());
-            int num2 = byteArray.Count<byte>();
-            int num3 = 0;
-            int num4 = 0;
-            for (int i = 0; i < num2; i++)
+            int voxelCount = byteArray.Count<byte>();
+            int count = 0;
+            int sum = 0;
+            for (int i = 0; i < voxelCount; i++)
             {
                 if (byteArray[i] == 100)
                 {
-                    num3++;
+                    count++;
                     // The sum is an int. Very large regions of high values could overflow it.
-                    num4 += shortArray[i];
+                    sum += shortArray[i];
                 }
             }
             // An empty region is counted as 1 to avoid dividing by zero, so it reports Mean 0 and
             // "1px".
-            if (num3 == 0)
+            if (count == 0)
             {
-                num3++;
+                count++;
             }
             // This is integer division, so the mean is truncated. A sum of 7 over 2 voxels gives
             // 3, and the SD is measured around that truncated value.
-            int num6 = num4 / num3;
-            double num7 = 0.0;
-            for (int j = 0; j < num2; j++)
+            int mean = sum / count;
+            double sd = 0.0;
+            for (int j = 0; j < voxelCount; j++)
             {
                 if (byteArray[j] == 100)
                 {
-                    num7 += (double)(shortArray[j] - num6) * (shortArray[j] - num6);
+                    sd += (double)(shortArray[j] - mean) * (shortArray[j] - mean);
                 }
             }
             // Population SD, divided by N rather than N-1, rounded to one decimal.
-            num7 = Math.Round(Math.Sqrt(num7 / num3), 1);
-            string str = "Mean:" + num6.ToString() + ",SD:" + num7.ToString("0.0") + "\r\nArea:" + ra.GetArea().ToString("0.0") + "cm²(" + num3.ToString() + "px)";
-            actor.SetInforText(str);
+            sd = Math.Round(Math.Sqrt(sd / count), 1);
+            string meanText = "Mean:" + mean.ToString() + ",SD:" + sd.ToString("0.0") + "\r\nArea:" + ra.GetArea().ToString("0.0") + "cm²(" + count.ToString() + "px)";
+            actor.SetInforText(meanText);
             actor.UpdateText();
             actor.SetTextVisible(1);
         }
@@ -348,13 +348,13 @@ namespace Melvevan.WS.Renderer
                         // The previous event position is picked again so the oval moves by the
                         // world-space change since the last move. If that pick misses, this move
                         // does nothing.
-                        double num3 = this.windowInteractor.GetLastEventPosition()[0];
-                        double num4 = this.windowInteractor.GetLastEventPosition()[1];
+                        double lastX = this.windowInteractor.GetLastEventPosition()[0];
+                        double lastY = this.windowInteractor.GetLastEventPosition()[1];
                         using vtkPropPicker picker = vtkPropPicker.New();
-                        if (picker.Pick(num3, num4, 0.0, base.windowRenderer) != 0)
+                        if (picker.Pick(lastX, lastY, 0.0, base.windowRenderer) != 0)
                         {
-                            double[] numArray2 = picker.GetPickPosition();
-                            this.pickedOval.MoveActor(pickPosition[0] - numArray2[0], pickPosition[1] - numArray2[1], this.actorHeight);
+                            double[] lastWorldPos = picker.GetPickPosition();
+                            this.pickedOval.MoveActor(pickPosition[0] - lastWorldPos[0], pickPosition[1] - lastWorldPos[1], this.actorHeight);
                             this.ComputeRectInfoText(this.pickedOval);
                             this.windowInteractor.Render();
                             return;

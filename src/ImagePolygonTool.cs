@@ -190,11 +190,11 @@ namespace Melvevan.WS.Renderer
       // The stencil bytes and the image shorts are read by the same flat index, so both must share
       // dimensions and ordering.
       var imagearr = DataHelper.GetShortArray(this.imageActor.GetOutput());
-      var num = stencilarr.Count();
+      var voxelCount = stencilarr.Count();
       var count = 0;
       // sum is an int, so a large region of high values can overflow it.
       var sum = 0;
-      for (int i = 0; i < num; i++)
+      for (int i = 0; i < voxelCount; i++)
       {
         if (stencilarr[i] == 100)
         {
@@ -212,20 +212,20 @@ namespace Melvevan.WS.Renderer
 
       // Integer division truncates the mean, for example sum 1001 over 4 pixels gives 250.
       var mean = sum / (count);
-      double var = 0;
-      for (int i = 0; i < num; i++)
+      double sd = 0;
+      for (int i = 0; i < voxelCount; i++)
       {
         if (stencilarr[i] == 100)
         {
-          var = (imagearr[i] - mean) * (double)(imagearr[i] - mean) + var;
+          sd = (imagearr[i] - mean) * (double)(imagearr[i] - mean) + sd;
         }
       }
 
       // spacing x·spacing y·count/100 gives cm² from mm². With 1×1 mm spacing and 400 px this
       // gives 4.0.
       double area = Math.Round(spac[0] * spac[1] * count / 100, 1);
-      var = Math.Round(Math.Sqrt(var / count), 1);
-      var meanText = "Mean:" + mean.ToString() + ",SD:" + var.ToString() + "\r\nArea:" + area.ToString()
+      sd = Math.Round(Math.Sqrt(sd / count), 1);
+      var meanText = "Mean:" + mean.ToString() + ",SD:" + sd.ToString() + "\r\nArea:" + area.ToString()
         + "cm²(" + count.ToString() + "px)";
       actor.SetInforText(meanText);
       actor.UpdateText();

@@ -164,10 +164,10 @@ namespace Melvevan.WS.Renderer
 
       var stencilarr = DataHelper.GetByteArray(imageStencil.GetOutput());
       var imagearr = DataHelper.GetShortArray(this.imageActor.GetOutput());
-      var num = stencilarr.Count();
+      var voxelCount = stencilarr.Count();
       var count = 0;
       var sum = 0;
-      for (int i = 0; i < num; i++)
+      for (int i = 0; i < voxelCount; i++)
       {
         if (stencilarr[i] == 100)
         {
@@ -184,17 +184,17 @@ namespace Melvevan.WS.Renderer
       // Integer mean, same truncation as the polygon tool, and an empty region is again counted as
       // 1 px.
       var mean = sum / count;
-      double var = 0;
-      for (int i = 0; i < num; i++)
+      double sd = 0;
+      for (int i = 0; i < voxelCount; i++)
       {
         if (stencilarr[i] == 100)
         {
-          var = (imagearr[i] - mean) * (double)(imagearr[i] - mean) + var;
+          sd = (imagearr[i] - mean) * (double)(imagearr[i] - mean) + sd;
         }
       }
 
-      var = Math.Round(Math.Sqrt(var / count), 1);
-      var meanText = "Mean:" + mean.ToString() + ",SD:" + var.ToString("0.0")
+      sd = Math.Round(Math.Sqrt(sd / count), 1);
+      var meanText = "Mean:" + mean.ToString() + ",SD:" + sd.ToString("0.0")
         + "\r\nArea:" + ra.GetArea().ToString("0.0")
         + "cm²(" + count.ToString() + "px)";
       actor.SetInforText(meanText);
