@@ -31,7 +31,7 @@ namespace Melvevan.WS.Renderer
 
         public void ResetVisibleBySlice()
         {
-            int length = this.ovalList.Count<OvalToolActor>();
+            int length = this.ovalList.Count();
             if (length == 0)
             {
                 return;
@@ -41,7 +41,7 @@ namespace Melvevan.WS.Renderer
             int sliceNumber = this.imageActor.GetSliceNumber();
             for (int i = 0; i < length; i++)
             {
-                OvalToolActor actor = this.ovalList.ElementAt<OvalToolActor>(i);
+                OvalToolActor actor = this.ovalList.ElementAt(i);
                 if (actor.GetSliceNumber() == sliceNumber)
                 {
                     actor.SetOvalVisible(1);
@@ -60,10 +60,10 @@ namespace Melvevan.WS.Renderer
             // The same list instance is returned on every call and cleared each time, so a caller
             // holding an earlier result sees it change.
             this.sliceList.Clear();
-            int length = this.ovalList.Count<OvalToolActor>();
+            int length = this.ovalList.Count();
             for (int i = 0; i < length; i++)
             {
-                OvalToolActor actor = this.ovalList.ElementAt<OvalToolActor>(i);
+                OvalToolActor actor = this.ovalList.ElementAt(i);
                 if (actor.GetSliceNumber() == slice)
                 {
                     this.sliceList.Add(actor);
@@ -80,12 +80,12 @@ namespace Melvevan.WS.Renderer
             this.sliceList.Clear();
             this.newOval = null;
             this.pickedOval = null;
-            int count = this.ovalList.Count<OvalToolActor>();
+            int count = this.ovalList.Count();
             for (int i = 0; i < count; i++)
             {
                 // Each actor is cleared before the list is dropped so its own resources are
                 // released.
-                this.ovalList.ElementAt<OvalToolActor>(i).Clear();
+                this.ovalList.ElementAt(i).Clear();
             }
             this.ovalList.Clear();
         }
@@ -97,13 +97,13 @@ namespace Melvevan.WS.Renderer
                 return null;
             }
             OvalToolActor empty = null;
-            int length = this.ovalList.Count<OvalToolActor>();
+            int length = this.ovalList.Count();
             for (int i = 0; i < length; i++)
             {
                 // The first oval that accepts the prop wins.
-                if (this.ovalList.ElementAt<OvalToolActor>(i).IsPicked(t))
+                if (this.ovalList.ElementAt(i).IsPicked(t))
                 {
-                    empty = this.ovalList.ElementAt<OvalToolActor>(i);
+                    empty = this.ovalList.ElementAt(i);
                     break;
                 }
             }
@@ -148,7 +148,7 @@ namespace Melvevan.WS.Renderer
             // Mask and image are indexed in the same order, so index i refers to the same voxel in
             // both.
             short[] shortArray = DataHelper.GetShortArray(this.imageActor.GetOutput());
-            int voxelCount = byteArray.Count<byte>();
+            int voxelCount = byteArray.Count();
             int count = 0;
             int sum = 0;
             for (int i = 0; i < voxelCount; i++)
@@ -191,10 +191,10 @@ namespace Melvevan.WS.Renderer
         /// </summary>
         private void ScanPointVisible(double x, double y, double z)
         {
-            int length = this.ovalList.Count<OvalToolActor>();
+            int length = this.ovalList.Count();
             for (int i = 0; i < length; i++)
             {
-                OvalToolActor actor = this.ovalList.ElementAt<OvalToolActor>(i);
+                OvalToolActor actor = this.ovalList.ElementAt(i);
                 if (actor.GetVisible() != 0)
                 {
                     actor.SetPointVisible(0);
