@@ -217,22 +217,22 @@ namespace Melvevan.WS.Renderer
             using vtkPropPicker picker = vtkPropPicker.New();
             for (int i = 1; i < 10; i++)
             {
-                picker.Pick((double)x, (double)(y + i), 0.0, base.windowRenderer);
+                picker.Pick(x, y + i, 0.0, base.windowRenderer);
                 if (picker.GetProp3D() != null && picker.GetProp3D() != this.dicomActor)
                 {
                     return picker.GetProp3D();
                 }
-                picker.Pick((double)(x + i), (double)y, 0.0, base.windowRenderer);
+                picker.Pick(x + i, y, 0.0, base.windowRenderer);
                 if (picker.GetProp3D() != null && picker.GetProp3D() != this.dicomActor)
                 {
                     return picker.GetProp3D();
                 }
-                picker.Pick((double)x, (double)(y - i), 0.0, base.windowRenderer);
+                picker.Pick(x, y - i, 0.0, base.windowRenderer);
                 if (picker.GetProp3D() != null && picker.GetProp3D() != this.dicomActor)
                 {
                     return picker.GetProp3D();
                 }
-                picker.Pick((double)(x - i), (double)y, 0.0, base.windowRenderer);
+                picker.Pick(x - i, y, 0.0, base.windowRenderer);
                 if (picker.GetProp3D() != null && picker.GetProp3D() != this.dicomActor)
                 {
                     return picker.GetProp3D();
@@ -251,7 +251,7 @@ namespace Melvevan.WS.Renderer
                 this.pickedOval.SetPickState(0);
                 this.pickedOval = null;
             }
-            if (this.propPicker.Pick((double)x, (double)y, 0.0, base.windowRenderer) != 0)
+            if (this.propPicker.Pick(x, y, 0.0, base.windowRenderer) != 0)
             {
                 if (this.propPicker.GetProp3D() != null)
                 {
@@ -315,7 +315,7 @@ namespace Melvevan.WS.Renderer
             {
                 this.pickedOval.SetColor(this.defaultColor);
             }
-            if (this.propPicker.Pick((double)x, (double)y, 0.0, base.windowRenderer) != 0)
+            if (this.propPicker.Pick(x, y, 0.0, base.windowRenderer) != 0)
             {
                 double[] pickPosition = this.propPicker.GetPickPosition();
                 if (this.newOval != null)

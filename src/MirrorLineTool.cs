@@ -60,7 +60,7 @@ namespace Melvevan.WS.Renderer
         {
             // Atan2 takes dy before dx. For points (0,0) and (0,10) this gives 90 degrees, the
             // same as angle2.
-            var angle1 = Math.Atan2((double)(NewPoint[3] - NewPoint[1]), (double)(NewPoint[2] - NewPoint[0]));
+            var angle1 = Math.Atan2(NewPoint[3] - NewPoint[1], NewPoint[2] - NewPoint[0]);
             var angle2 = Math.Atan2(1, 0);
             // angle2 is pi/2, the vertical direction. A vertical line gives 0 - 180 = -180, and a
             // horizontal line from left to right gives 90 - 180 = -90.
