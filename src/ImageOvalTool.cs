@@ -120,9 +120,8 @@ namespace Melvevan.WS.Renderer
             this.newOval.SetPointVisible(0);
         }
 
-        private void ComputeRectInfoText(OvalToolActor ra)
+        private void ComputeRectInfoText(OvalToolActor actor)
         {
-            OvalToolActor actor = ra;
             int[] dimensions = this.imageActor.GetOutput().GetDimensions();
             double[] spacing = this.imageActor.GetOutput().GetSpacing();
             // The byte mask matches the image in dimensions and spacing. With ReverseStencilOn,
@@ -179,7 +178,7 @@ namespace Melvevan.WS.Renderer
             }
             // Population SD, divided by N rather than N-1, rounded to one decimal.
             sd = Math.Round(Math.Sqrt(sd / count), 1);
-            string meanText = "Mean:" + mean.ToString() + ",SD:" + sd.ToString("0.0") + "\r\nArea:" + ra.GetArea().ToString("0.0") + "cm²(" + count.ToString() + "px)";
+            string meanText = "Mean:" + mean.ToString() + ",SD:" + sd.ToString("0.0") + "\r\nArea:" + actor.GetArea().ToString("0.0") + "cm²(" + count.ToString() + "px)";
             actor.SetInforText(meanText);
             actor.UpdateText();
             actor.SetTextVisible(1);

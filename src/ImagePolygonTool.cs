@@ -155,10 +155,9 @@ namespace Melvevan.WS.Renderer
     /// <summary>
     /// 计算均值和方差
     /// </summary>
-    /// <param name="ra">操作的actor</param>
-    private void ComputeInfoText(PolygonToolActor ra)
+    /// <param name="actor">操作的actor</param>
+    private void ComputeInfoText(PolygonToolActor actor)
     {
-      var actor = ra;
       var image = this.imageActor.GetOutput();
       var dims = image.GetDimensions();
       var spac = image.GetSpacing();

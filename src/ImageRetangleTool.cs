@@ -136,10 +136,9 @@ namespace Melvevan.WS.Renderer
     /// <summary>
     /// 计算均值和方差
     /// </summary>
-    /// <param name="ra">操作的actor</param>
-    private void ComputeRectInfoText(RectangleToolActor ra)
+    /// <param name="actor">操作的actor</param>
+    private void ComputeRectInfoText(RectangleToolActor actor)
     {
-      var actor = ra;
       var image = this.imageActor.GetOutput();
       var dims = image.GetDimensions();
       var spac = image.GetSpacing();
@@ -195,7 +194,7 @@ namespace Melvevan.WS.Renderer
 
       sd = Math.Round(Math.Sqrt(sd / count), 1);
       var meanText = "Mean:" + mean.ToString() + ",SD:" + sd.ToString("0.0")
-        + "\r\nArea:" + ra.GetArea().ToString("0.0")
+        + "\r\nArea:" + actor.GetArea().ToString("0.0")
         + "cm²(" + count.ToString() + "px)";
       actor.SetInforText(meanText);
       actor.UpdateText();
