@@ -126,9 +126,9 @@ namespace Melvevan.WS.Renderer
             double[] spacing = this.imageActor.GetOutput().GetSpacing();
             // The byte mask matches the image in dimensions and spacing. With ReverseStencilOn,
             // voxels inside the oval polydata are set to 100, and that value marks the ROI.
-            using vtkImageData data = DataHelper.CreateByteData(dimensions, spacing, true);
+            using vtkImageData maskData = DataHelper.CreateByteData(dimensions, spacing, true);
             actor.GetActorData().GetBounds();
-            int[] extent = data.GetExtent();
+            int[] extent = maskData.GetExtent();
             using vtkPolyDataToImageStencil stencil = vtkPolyDataToImageStencil.New();
             stencil.SetInputData(actor.GetActorData());
             // The origin is fixed at 0, so the mask lines up with the image only when the image
@@ -137,13 +137,13 @@ namespace Melvevan.WS.Renderer
             stencil.SetOutputSpacing(spacing[0], spacing[1], spacing[2]);
             stencil.SetOutputWholeExtent(extent[0], extent[1], extent[2], extent[3], extent[4], extent[5]);
             stencil.Update();
-            using vtkImageStencil stencil2 = vtkImageStencil.New();
-            stencil2.SetInputData(data);
-            stencil2.SetStencilConnection(stencil.GetOutputPort());
-            stencil2.ReverseStencilOn();
-            stencil2.SetBackgroundValue(100.0);
-            stencil2.Update();
-            byte[] byteArray = DataHelper.GetByteArray(stencil2.GetOutput());
+            using vtkImageStencil imageStencil = vtkImageStencil.New();
+            imageStencil.SetInputData(maskData);
+            imageStencil.SetStencilConnection(stencil.GetOutputPort());
+            imageStencil.ReverseStencilOn();
+            imageStencil.SetBackgroundValue(100.0);
+            imageStencil.Update();
+            byte[] byteArray = DataHelper.GetByteArray(imageStencil.GetOutput());
             // Mask and image are indexed in the same order, so index i refers to the same voxel in
             // both.
             short[] shortArray = DataHelper.GetShortArray(this.imageActor.GetOutput());

@@ -163,10 +163,10 @@ namespace Melvevan.WS.Renderer
       var spac = image.GetSpacing();
       // An empty byte image matching the slice's dimensions and spacing acts as the canvas that
       // the polygon stencil marks.
-      using var imageData = DataHelper.CreateByteData(dims, spac, true);
+      using var maskData = DataHelper.CreateByteData(dims, spac, true);
       var bounds = actor.GetData().GetBounds();
 
-      var extent = imageData.GetExtent();
+      var extent = maskData.GetExtent();
       using vtkPolyDataToImageStencil polyDataToImageStencil = vtkPolyDataToImageStencil.New();
       polyDataToImageStencil.SetInputData(actor.GetData());
       // Origin 0 matches the world-to-pixel conversion used elsewhere; any other origin would move
@@ -177,7 +177,7 @@ namespace Melvevan.WS.Renderer
       polyDataToImageStencil.Update();
 
       using vtkImageStencil imageStencil = vtkImageStencil.New();
-      imageStencil.SetInputData(imageData);
+      imageStencil.SetInputData(maskData);
       imageStencil.SetStencilConnection(polyDataToImageStencil.GetOutputPort());
       // With the stencil reversed, only voxels inside the polygon take the background value 100,
       // so 100 marks membership below.

@@ -142,11 +142,11 @@ namespace Melvevan.WS.Renderer
       var image = this.imageActor.GetOutput();
       var dims = image.GetDimensions();
       var spac = image.GetSpacing();
-      using var imageData = DataHelper.CreateByteData(dims, spac, true);
+      using var maskData = DataHelper.CreateByteData(dims, spac, true);
       // The stencil steps match the polygon tool's mask; only the area differs, coming from the
       // rectangle itself.
       var bounds = actor.GetActorData().GetBounds();
-      var extent = imageData.GetExtent();
+      var extent = maskData.GetExtent();
       using vtkPolyDataToImageStencil polyDataToImageStencil = vtkPolyDataToImageStencil.New();
       polyDataToImageStencil.SetInputData(actor.GetActorData());
       polyDataToImageStencil.SetOutputOrigin(0, 0, 0);
@@ -155,7 +155,7 @@ namespace Melvevan.WS.Renderer
       polyDataToImageStencil.Update();
 
       using vtkImageStencil imageStencil = vtkImageStencil.New();
-      imageStencil.SetInputData(imageData);
+      imageStencil.SetInputData(maskData);
       imageStencil.SetStencilConnection(polyDataToImageStencil.GetOutputPort());
       imageStencil.ReverseStencilOn();
       imageStencil.SetBackgroundValue(100);
