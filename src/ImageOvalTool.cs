@@ -120,7 +120,7 @@ namespace Melvevan.WS.Renderer
             this.newOval.SetPointVisible(0);
         }
 
-        private void ComputeRectInfoText(OvalToolActor actor)
+        private void ComputeInfoText(OvalToolActor actor)
         {
             int[] dimensions = this.imageActor.GetOutput().GetDimensions();
             double[] spacing = this.imageActor.GetOutput().GetSpacing();
@@ -325,7 +325,7 @@ namespace Melvevan.WS.Renderer
                     this.newOval.SetTextPosition(pickPosition[0], pickPosition[1], this.actorHeight);
                     // Statistics are recomputed on every move, which runs a full stencil over the
                     // image each time.
-                    this.ComputeRectInfoText(this.newOval);
+                    this.ComputeInfoText(this.newOval);
                     this.windowInteractor.Render();
                     return;
                 }
@@ -338,7 +338,7 @@ namespace Melvevan.WS.Renderer
                         this.pickedOval.MovePoint(pickPosition[0], pickPosition[1], this.pointHeight);
                         this.pickedOval.UpdateActor();
                         this.pickedOval.SetColor(this.selectedColor);
-                        this.ComputeRectInfoText(this.pickedOval);
+                        this.ComputeInfoText(this.pickedOval);
                         this.windowInteractor.Render();
                         return;
                     }
@@ -354,7 +354,7 @@ namespace Melvevan.WS.Renderer
                         {
                             double[] lastWorldPos = picker.GetPickPosition();
                             this.pickedOval.MoveActor(pickPosition[0] - lastWorldPos[0], pickPosition[1] - lastWorldPos[1], this.actorHeight);
-                            this.ComputeRectInfoText(this.pickedOval);
+                            this.ComputeInfoText(this.pickedOval);
                             this.windowInteractor.Render();
                             return;
                         }
