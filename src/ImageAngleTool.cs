@@ -135,18 +135,18 @@ namespace Melvevan.WS.Renderer
 
         private AngleToolActor FindActor(vtkProp3D t)
         {
-            AngleToolActor newMeasurement = null;
+            AngleToolActor result = null;
             int count = angleList.Count();
             for (int i = 0; i < count; i++)
             {
                 AngleToolActor m = angleList.ElementAt(i);
                 if (m.IsPicked(t) == true)
                 {
-                    newMeasurement = angleList.ElementAt(i);
+                    result = angleList.ElementAt(i);
                     break;
                 }
             }
-            return newMeasurement;
+            return result;
         }
 
         //small pick value

@@ -149,7 +149,7 @@ namespace Melvevan.WS.Renderer
         /// <param name="t"></param>
         private ArrowToolActor FindActor(vtkProp3D t)
         {
-            ArrowToolActor newActor = null;
+            ArrowToolActor result = null;
             int count = arrowList.Count();
 
             for (int i = 0; i < count; i++)
@@ -157,11 +157,11 @@ namespace Melvevan.WS.Renderer
                 ArrowToolActor m = arrowList.ElementAt(i);
                 if (m.IsPicked(t) == true)
                 {
-                    newActor = arrowList.ElementAt(i);
+                    result = arrowList.ElementAt(i);
                     break;
                 }
             }
-            return newActor;
+            return result;
 
         }
 

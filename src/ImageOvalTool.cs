@@ -96,18 +96,18 @@ namespace Melvevan.WS.Renderer
             {
                 return null;
             }
-            OvalToolActor empty = null;
+            OvalToolActor result = null;
             int length = this.ovalList.Count();
             for (int i = 0; i < length; i++)
             {
                 // The first oval that accepts the prop wins.
                 if (this.ovalList.ElementAt(i).IsPicked(t))
                 {
-                    empty = this.ovalList.ElementAt(i);
+                    result = this.ovalList.ElementAt(i);
                     break;
                 }
             }
-            return empty;
+            return result;
         }
 
         private void CreateOval()

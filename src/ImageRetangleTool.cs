@@ -118,14 +118,14 @@ namespace Melvevan.WS.Renderer
       }
 
       RectangleToolActor ra = null;
-      RectangleToolActor ra1 = null;
+      RectangleToolActor rect = null;
       var num = this.rectList.Count();
       for (int i = 0; i < num; i++)
       {
-        ra1 = this.rectList.ElementAt(i);
-        if (ra1.IsPicked(t))
+        rect = this.rectList.ElementAt(i);
+        if (rect.IsPicked(t))
         {
-          ra = ra1;
+          ra = rect;
           break;
         }
       }
