@@ -152,7 +152,6 @@ namespace Melvevan.WS.Renderer
         //small pick value
         private vtkProp3D PickActor(int x, int y)
         {
-            vtkProp3D actor = null;
             using vtkPropPicker picker = vtkPropPicker.New();
             picker.Pick(x, y + 2, 0, windowRenderer);
             if (picker.GetProp3D() != dicomActor)
@@ -225,7 +224,7 @@ namespace Melvevan.WS.Renderer
                 return picker.GetProp3D();
             }
 
-            return actor;
+            return null;
         }
 
         /// <summary>

@@ -203,7 +203,6 @@ namespace Melvevan.WS.Renderer
         private vtkProp3D PickActor(int x, int y)
         {
             
-            vtkProp3D actor = null;
             using vtkPropPicker picker = vtkPropPicker.New();
             for (int i = 1; i < 10; i++)
             {
@@ -230,7 +229,7 @@ namespace Melvevan.WS.Renderer
                 }
             }
 
-            return actor;
+            return null;
         }
 
         /// <summary>

@@ -168,8 +168,6 @@ namespace Melvevan.WS.Renderer
         /// </summary>
         private vtkProp3D PickActor(int x, int y)
         {
-            vtkProp3D ret = null;
-
             using vtkPropPicker propPicker = vtkPropPicker.New();
 
             for (int i = 1; i < 10; i++)
@@ -198,7 +196,7 @@ namespace Melvevan.WS.Renderer
                     return propPicker.GetProp3D();
                 }
             }
-            return ret;
+            return null;
         }
 
         /// <summary>
