@@ -212,7 +212,6 @@ namespace Melvevan.WS.Renderer
         /// </summary>
         private vtkProp3D PickActor(int x, int y)
         {
-            vtkProp3D world = null;
             using vtkPropPicker picker = vtkPropPicker.New();
             for (int i = 1; i < 10; i++)
             {
@@ -237,7 +236,7 @@ namespace Melvevan.WS.Renderer
                     return picker.GetProp3D();
                 }
             }
-            return world;
+            return null;
         }
 
         protected override void LeftButtonPressEvt(vtkObject sender, vtkObjectEventArgs e)

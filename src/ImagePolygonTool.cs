@@ -239,7 +239,6 @@ namespace Melvevan.WS.Renderer
     /// <returns>拖拽的物体</returns>
     private vtkProp3D PickActor(int x, int y)
     {
-      vtkProp3D pActor = null;
       using vtkPropPicker picker = vtkPropPicker.New();
       // Pixels up to 9 steps away are probed in the order up, right, down, left at growing
       // distance; the first prop that is not the image is returned, which lets thin outlines be
@@ -271,7 +270,7 @@ namespace Melvevan.WS.Renderer
         }
       }
 
-      return pActor;
+      return null;
     }
 
     /// <summary>

@@ -238,7 +238,6 @@ namespace Melvevan.WS.Renderer
     /// <returns>拖拽的物体</returns>
     private vtkProp3D PickActor(int x, int y)
     {
-      vtkProp3D pActor = null;
       using vtkPropPicker picker = vtkPropPicker.New();
       for (int i = 1; i < 10; i++)
       {
@@ -267,7 +266,7 @@ namespace Melvevan.WS.Renderer
         }
       }
 
-      return pActor;
+      return null;
     }
 
     /// <summary>
