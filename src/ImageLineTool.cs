@@ -168,32 +168,32 @@ namespace Melvevan.WS.Renderer
         /// </summary>
         private vtkProp3D PickActor(int x, int y)
         {
-            using vtkPropPicker propPicker = vtkPropPicker.New();
+            using vtkPropPicker picker = vtkPropPicker.New();
 
             for (int i = 1; i < 10; i++)
             {
-                propPicker.Pick(x, y + i, 0, windowRenderer);
-                if (propPicker.GetProp3D() != dicomActor)
+                picker.Pick(x, y + i, 0, windowRenderer);
+                if (picker.GetProp3D() != dicomActor)
                 {
-                    return propPicker.GetProp3D();
+                    return picker.GetProp3D();
                 }
 
-                propPicker.Pick(x + i, y, 0, windowRenderer);
-                if (propPicker.GetProp3D() != dicomActor)
+                picker.Pick(x + i, y, 0, windowRenderer);
+                if (picker.GetProp3D() != dicomActor)
                 {
-                    return propPicker.GetProp3D();
+                    return picker.GetProp3D();
                 }
 
-                propPicker.Pick(x, y - i, 0, windowRenderer);
-                if (propPicker.GetProp3D() != dicomActor)
+                picker.Pick(x, y - i, 0, windowRenderer);
+                if (picker.GetProp3D() != dicomActor)
                 {
-                    return propPicker.GetProp3D();
+                    return picker.GetProp3D();
                 }
 
-                propPicker.Pick(x - i, y, 0, windowRenderer);
-                if (propPicker.GetProp3D() != dicomActor)
+                picker.Pick(x - i, y, 0, windowRenderer);
+                if (picker.GetProp3D() != dicomActor)
                 {
-                    return propPicker.GetProp3D();
+                    return picker.GetProp3D();
                 }
             }
             return null;
@@ -331,11 +331,11 @@ namespace Melvevan.WS.Renderer
                     int[] lastEventPos = windowInteractor.GetLastEventPosition();
                     int lx = lastEventPos[0];
                     int ly = lastEventPos[1];
-                    using vtkPropPicker propPicker2 = vtkPropPicker.New();
-                    if (propPicker2.Pick(lx, ly, 0, windowRenderer) != 0)
+                    using vtkPropPicker lastPicker = vtkPropPicker.New();
+                    if (lastPicker.Pick(lx, ly, 0, windowRenderer) != 0)
                     {
-                        double[] point2 = propPicker2.GetPickPosition();
-                        pickedLine.MoveActor(point[0] - point2[0], point[1] - point2[1], 0);
+                        double[] lastWorldPos = lastPicker.GetPickPosition();
+                        pickedLine.MoveActor(point[0] - lastWorldPos[0], point[1] - lastWorldPos[1], 0);
                     }
                     windowInteractor.Render();
                     return;
