@@ -309,11 +309,11 @@ namespace Melvevan.WS.Renderer
                 {
                     // Picks again at the previous mouse position, so the drag offset is given in
                     // world coordinates, not pixels.
-                    using vtkPropPicker picker1 = vtkPropPicker.New();
+                    using vtkPropPicker lastPicker = vtkPropPicker.New();
                     int[] lastMousePos = windowInteractor.GetLastEventPosition();
-                    if (picker1.Pick(lastMousePos[0], lastMousePos[1], 0, windowRenderer) != 0)
+                    if (lastPicker.Pick(lastMousePos[0], lastMousePos[1], 0, windowRenderer) != 0)
                     {
-                        double[] lastPickPos = picker1.GetPickPosition();
+                        double[] lastPickPos = lastPicker.GetPickPosition();
 
                         pickedAngle.MoveActor(pickPos[0] - lastPickPos[0], pickPos[1] - lastPickPos[1], actorHeight);
                     }

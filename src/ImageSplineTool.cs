@@ -199,13 +199,13 @@ namespace Melvevan.WS.Renderer
                 return;
             }
 
-            double[] p2 = (propPicker as vtkAbstractPicker).GetPickPosition();
+            double[] position = (propPicker as vtkAbstractPicker).GetPickPosition();
 
             if(newLine != null)
             {
                 // While drawing, each move appends a point at actorHeight, which keeps the curve
                 // above the image; labels sit higher at pointHeight.
-                newLine.InsertPoint(p2[0], p2[1], actorHeight);
+                newLine.InsertPoint(position[0], position[1], actorHeight);
 
                 string tempString = newLine.GetLength().ToString("0.0") + "mm";
                 newLine.SetInforText(tempString);
@@ -226,15 +226,15 @@ namespace Melvevan.WS.Renderer
                     using vtkPropPicker picker = vtkPropPicker.New();
                     if ((picker as vtkAbstractPicker).Pick(lastx, lasty, 0, windowRenderer) != 0)
                     {
-                        double[] p1 = (picker as vtkAbstractPicker).GetPickPosition();
-                        pickedLine.MoveActor(p2[0] - p1[0], p2[1] - p1[1], 0.0f);
+                        double[] lastWorldPos = (picker as vtkAbstractPicker).GetPickPosition();
+                        pickedLine.MoveActor(position[0] - lastWorldPos[0], position[1] - lastWorldPos[1], 0.0f);
                     }
                     windowInteractor.Render();
                     return;
                 }
                 else if (pickedLine.GetPickState() == 3)
                 {
-                    pickedLine.SetTextPosition(p2[0], p2[1], pointHeight);
+                    pickedLine.SetTextPosition(position[0], position[1], pointHeight);
                     windowInteractor.Render();
                     return;
                 }
