@@ -75,17 +75,17 @@ namespace Melvevan.WS.Renderer
             }
             for (int i = 0; i < anglecount; i++)
             {
-                CobbAngleToolActor temp = angleList.ElementAt(i);
+                CobbAngleToolActor angle = angleList.ElementAt(i);
                 // Compared against the image actor's current slice, so this is called again
                 // whenever the slice changes.
-                if (temp.GetSliceNumber() == imageActor.GetSliceNumber())
+                if (angle.GetSliceNumber() == imageActor.GetSliceNumber())
                 {
-                    temp.SetAngleVisible(1);
+                    angle.SetAngleVisible(1);
                 }
                 else
                 {
-                    temp.SetAngleVisible(0);
-                    temp.SetPointVisible(0);
+                    angle.SetAngleVisible(0);
+                    angle.SetPointVisible(0);
                 }
             }
         }
@@ -111,10 +111,10 @@ namespace Melvevan.WS.Renderer
             int anglecount = angleList.Count();
             for (int i = 0; i < anglecount; i++)
             {
-                CobbAngleToolActor temp = angleList.ElementAt(i);
-                if (temp.GetSliceNumber() == slice)
+                CobbAngleToolActor angle = angleList.ElementAt(i);
+                if (angle.GetSliceNumber() == slice)
                 {
-                    sliceList.Add(temp);
+                    sliceList.Add(angle);
                 }
             }
             return sliceList;
@@ -164,8 +164,8 @@ namespace Melvevan.WS.Renderer
         private CobbAngleToolActor FindAngleActor(vtkProp3D t)
         {
             CobbAngleToolActor angleActor = null;
-            int trendsCounts = angleList.Count();
-            for (int i = 0; i < trendsCounts; i++)
+            int count = angleList.Count();
+            for (int i = 0; i < count; i++)
             {
                 if (angleList.ElementAt(i).IsPicked(t))
                 {

@@ -155,7 +155,7 @@ namespace Melvevan.WS.Renderer
         }
 
         //根据选取取的对象确定哪个线段实例
-        private MirrorLineActor FindMirrorlineActor(vtkActor temp)
+        private MirrorLineActor FindMirrorlineActor(vtkActor actor)
         {
             MirrorLineActor result = null;
             int backMirrorlineCount = BackMirrorLineList.Count();
@@ -163,19 +163,19 @@ namespace Melvevan.WS.Renderer
             for (int i = 0; i < backMirrorlineCount; i++)
             {
                 backMirrorline = BackMirrorLineList.ElementAt(i);
-                if (backMirrorline.GetMirrorLineActor() == temp)
+                if (backMirrorline.GetMirrorLineActor() == actor)
                 {
                     result = backMirrorline;
                     result.moveState = 0;
                     break;
                 }
-                else if (backMirrorline.GetPoint1() == temp)
+                else if (backMirrorline.GetPoint1() == actor)
                 {
                     result = backMirrorline;
                     result.moveState = 2;
                     break;
                 }
-                else if (backMirrorline.GetPoint2() == temp)
+                else if (backMirrorline.GetPoint2() == actor)
                 {
                     result = backMirrorline;
                     result.moveState = 3;
