@@ -45,14 +45,14 @@ namespace Melvevan.WS.Renderer
     /// </summary>
     public void ResetVisibleBySlice()
     {
-      var num = this.pixelList.Count();
-      if (num == 0)
+      var count = this.pixelList.Count();
+      if (count == 0)
       {
         return;
       }
 
       var sliceNum = this.imageActor.GetSliceNumber();
-      for (int i = 0; i < num; i++)
+      for (int i = 0; i < count; i++)
       {
         // pixelList is a List, so ElementAt indexes directly; markers from other slices are hidden
         // rather than removed, so they reappear when their slice is shown again.
@@ -77,8 +77,8 @@ namespace Melvevan.WS.Renderer
       // has already been cleared.
       this.newActor = null;
       this.pickedActor = null;
-      var num = this.pixelList.Count();
-      for (int i = 0; i < num; i++)
+      var count = this.pixelList.Count();
+      for (int i = 0; i < count; i++)
       {
         var actor = this.pixelList.ElementAt(i);
         actor.Clear();
@@ -109,8 +109,8 @@ namespace Melvevan.WS.Renderer
     private PixelToolActor FindActor(vtkProp3D p)
     {
       PixelToolActor pa = null;
-      var num = this.pixelList.Count();
-      for (int i = 0; i < num; i++)
+      var count = this.pixelList.Count();
+      for (int i = 0; i < count; i++)
       {
         // Matching is by reference against each marker's own actor, so a pick that hits anything
         // else, such as the image itself, yields null.

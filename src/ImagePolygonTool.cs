@@ -52,9 +52,9 @@ namespace Melvevan.WS.Renderer
     /// </summary>
     public void ResetVisibleBySlice()
     {
-      var num = this.polygonList.Count();
+      var count = this.polygonList.Count();
       var sliceNum = this.imageActor.GetSliceNumber();
-      for (int i = 0; i < num; i++)
+      for (int i = 0; i < count; i++)
       {
         var actor = this.polygonList.ElementAt(i);
         if (actor.GetSliceNumber() == sliceNum)
@@ -78,8 +78,8 @@ namespace Melvevan.WS.Renderer
       // Callers get this same list instance back, so keeping a reference across calls will show
       // later results.
       this.sliceList.Clear();
-      var num = this.polygonList.Count();
-      for (int i = 0; i < num; i++)
+      var count = this.polygonList.Count();
+      for (int i = 0; i < count; i++)
       {
         var actor = this.polygonList.ElementAt(i);
         if (actor.GetSliceNumber() == slice)
@@ -99,8 +99,8 @@ namespace Melvevan.WS.Renderer
       this.pickedPolygon = null;
       this.newPolygon = null;
       this.sliceList.Clear();
-      var num = this.polygonList.Count();
-      for (int i = 0; i < num; i++)
+      var count = this.polygonList.Count();
+      for (int i = 0; i < count; i++)
       {
         var polygon = this.polygonList.ElementAt(i);
 
@@ -123,8 +123,8 @@ namespace Melvevan.WS.Renderer
       }
 
       PolygonToolActor pa = null;
-      var num = this.polygonList.Count();
-      for (int i = 0; i < num; i++)
+      var count = this.polygonList.Count();
+      for (int i = 0; i < count; i++)
       {
         // IsPick decides whether the prop belongs to this polygon, which can include parts other
         // than its outline, such as its text.
@@ -340,12 +340,12 @@ namespace Melvevan.WS.Renderer
         this.newPolygon.ClosePolygon();
 
         // 设置多边形的文本显示位置
-        var num = (int)this.newPolygon.GetPoints().GetNumberOfPoints();
+        var pointCount = (int)this.newPolygon.GetPoints().GetNumberOfPoints();
         // Stats are computed only when the polygon has vertices; the label is anchored at the last
         // vertex drawn.
-        if (num > 0)
+        if (pointCount > 0)
         {
-          double[] p = this.newPolygon.GetPoints().GetPoint(num - 1);
+          double[] p = this.newPolygon.GetPoints().GetPoint(pointCount - 1);
           this.newPolygon.SetTextPosition(p[0], p[1], this.actorHeight);
 
           // 计算并更新文本显示

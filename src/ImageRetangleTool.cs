@@ -46,9 +46,9 @@ namespace Melvevan.WS.Renderer
     /// </summary>
     public void ResetVisibleBySlice()
     {
-      var num = this.rectList.Count();
+      var count = this.rectList.Count();
       var sliceNum = this.imageActor.GetSliceNumber();
-      for (int i = 0; i < num; i++)
+      for (int i = 0; i < count; i++)
       {
         var actor = this.rectList.ElementAt(i);
         if (actor.GetSliceNumber() == sliceNum)
@@ -72,8 +72,8 @@ namespace Melvevan.WS.Renderer
     {
       this.newRect = null;
       this.pickedRect = null;
-      var num = this.rectList.Count();
-      for (int i = 0; i < num; i++)
+      var count = this.rectList.Count();
+      for (int i = 0; i < count; i++)
       {
         var rect = this.rectList.ElementAt(i);
         rect.Clear();
@@ -119,8 +119,8 @@ namespace Melvevan.WS.Renderer
 
       RectangleToolActor ra = null;
       RectangleToolActor rect = null;
-      var num = this.rectList.Count();
-      for (int i = 0; i < num; i++)
+      var count = this.rectList.Count();
+      for (int i = 0; i < count; i++)
       {
         rect = this.rectList.ElementAt(i);
         if (rect.IsPicked(t))
@@ -203,8 +203,8 @@ namespace Melvevan.WS.Renderer
 
     private void ScanPointVisible(double x, double y, double z)
     {
-      var num = this.rectList.Count();
-      for (int i = 0; i < num; i++)
+      var count = this.rectList.Count();
+      for (int i = 0; i < count; i++)
       {
         var ra = this.rectList.ElementAt(i);
         // Only the first visible rectangle near the cursor shows its handles, since the loop
@@ -222,8 +222,8 @@ namespace Melvevan.WS.Renderer
 
     private void SetPointsVisible(int b)
     {
-      var num = this.rectList.Count();
-      for (int i = 0; i < num; i++)
+      var count = this.rectList.Count();
+      for (int i = 0; i < count; i++)
       {
         var ra = this.rectList.ElementAt(i);
         ra.SetPointVisible(b);
