@@ -206,9 +206,9 @@ namespace Melvevan.WS.Renderer
     /// <param name="e">事件</param>
     protected override void MouseMoveEvt(vtkObject sender, vtkObjectEventArgs e)
     {
-      var v = this.windowInteractor.GetEventPosition();
-      var x = v[0];
-      var y = v[1];
+      var eventPos = this.windowInteractor.GetEventPosition();
+      var x = eventPos[0];
+      var y = eventPos[1];
       var res = this.propPicker.Pick(x, y, 0.0, this.windowRenderer);
       if (res == 0)
       {

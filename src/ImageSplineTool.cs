@@ -35,8 +35,8 @@ namespace Melvevan.WS.Renderer
             if (pickedLine == null) return;
 
             // The length is shown to one decimal with a "mm" suffix, e.g. 12.345 becomes "12.3mm".
-            string tString = pickedLine.GetLength().ToString("0.0") + "mm";
-            pickedLine.SetInforText(tString);
+            string inforText = pickedLine.GetLength().ToString("0.0") + "mm";
+            pickedLine.SetInforText(inforText);
             pickedLine.UpdateText();
         }
 
@@ -207,8 +207,8 @@ namespace Melvevan.WS.Renderer
                 // above the image; labels sit higher at pointHeight.
                 newLine.InsertPoint(position[0], position[1], actorHeight);
 
-                string tempString = newLine.GetLength().ToString("0.0") + "mm";
-                newLine.SetInforText(tempString);
+                string inforText = newLine.GetLength().ToString("0.0") + "mm";
+                newLine.SetInforText(inforText);
                 newLine.UpdateText();
                 newLine.SetVisible(1);
                 windowInteractor.Render();
