@@ -209,8 +209,7 @@ namespace Melvevan.WS.Renderer
       var eventPos = this.windowInteractor.GetEventPosition();
       var x = eventPos[0];
       var y = eventPos[1];
-      var res = this.propPicker.Pick(x, y, 0.0, this.windowRenderer);
-      if (res == 0)
+      if (this.propPicker.Pick(x, y, 0.0, this.windowRenderer) == 0)
       {
         // When the cursor leaves every prop the drag is dropped and the marker made pickable again.
         if (pickedActor != null)

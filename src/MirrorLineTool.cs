@@ -338,10 +338,9 @@ namespace Melvevan.WS.Renderer
                 BackMirrorLine.SetPickable(1);
                 BackMirrorLine.lineState = 1;
 
-                int dis = 0;
                 // This is the Euclidean length in NewPoint units, truncated to an integer. Points
                 // (0,0) and (2,2) give 2, which is below 3.
-                dis = (int)Math.Sqrt((NewPoint[0] - NewPoint[2]) * (NewPoint[0] - NewPoint[2]) + (NewPoint[1] - NewPoint[3]) * (NewPoint[1] - NewPoint[3]));
+                int dis = (int)Math.Sqrt((NewPoint[0] - NewPoint[2]) * (NewPoint[0] - NewPoint[2]) + (NewPoint[1] - NewPoint[3]) * (NewPoint[1] - NewPoint[3]));
                 //当鼠标左键放开绘制了过短的线段时，清除之前的镜像线操作
                 if (dis < 3)
                 {
