@@ -330,8 +330,7 @@ namespace Melvevan.WS.Renderer
 
                     // Odd-length text gets a trailing "_" so its length is always even. For
                     // example, "abc" becomes "abc_", and "ab" is left as is.
-                    int indexPos = target.Length % 2;
-                    if (indexPos != 0)
+                    if (target.Length % 2 != 0)
                     {
                         target += "_";
                     }
