@@ -421,13 +421,13 @@ namespace Melvevan.WS.Renderer
                         // at (12,5) after (10,5) shifts the angle by (2,0).
                         case 2://translate actor
                             {
-                                using vtkPropPicker temPicker = vtkPropPicker.New();
+                                using vtkPropPicker lastPicker = vtkPropPicker.New();
                                 int[] pos =windowInteractor.GetLastEventPosition();
                                 int LastX = pos[0];
                                 int LastY = pos[1];
-                                if (temPicker.Pick(LastX, LastY, 0, windowRenderer) != 0)
+                                if (lastPicker.Pick(LastX, LastY, 0, windowRenderer) != 0)
                                 {
-                                    double[] q =temPicker.GetPickPosition();
+                                    double[] q =lastPicker.GetPickPosition();
                                     pickedAngle.MoveActor(p[0] - q[0], p[1] - q[1], actorHeight);
                                 }
                                 windowInteractor.Render();

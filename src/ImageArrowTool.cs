@@ -428,10 +428,10 @@ namespace Melvevan.WS.Renderer
                         int LastX =windowInteractor.GetLastEventPosition()[0];
                         int LastY = windowInteractor.GetLastEventPosition()[1];
 
-                        using vtkPropPicker temPicker = vtkPropPicker.New();
-                        if (temPicker.Pick(LastX, LastY, 0, windowRenderer) != 0)
+                        using vtkPropPicker lastPicker = vtkPropPicker.New();
+                        if (lastPicker.Pick(LastX, LastY, 0, windowRenderer) != 0)
                         {
-                            double[] q = temPicker.GetPickPosition();
+                            double[] q = lastPicker.GetPickPosition();
                             // The move delta uses the pick at the last event position, so moves
                             // build up step by step. The z change is always 0.
                             pickedActor.MoveArrow(p[0] - q[0], p[1] - q[1], 0);
