@@ -135,24 +135,23 @@ namespace Melvevan.WS.Renderer
 
         private AngleToolActor FindActor(vtkProp3D t)
         {
-            AngleToolActor newMeasurement = null;
+            AngleToolActor result = null;
             int count = angleList.Count();
             for (int i = 0; i < count; i++)
             {
                 AngleToolActor m = angleList.ElementAt(i);
                 if (m.IsPicked(t) == true)
                 {
-                    newMeasurement = angleList.ElementAt(i);
+                    result = angleList.ElementAt(i);
                     break;
                 }
             }
-            return newMeasurement;
+            return result;
         }
 
         //small pick value
         private vtkProp3D PickActor(int x, int y)
         {
-            vtkProp3D actor = null;
             using vtkPropPicker picker = vtkPropPicker.New();
             picker.Pick(x, y + 2, 0, windowRenderer);
             if (picker.GetProp3D() != dicomActor)
@@ -225,7 +224,7 @@ namespace Melvevan.WS.Renderer
                 return picker.GetProp3D();
             }
 
-            return actor;
+            return null;
         }
 
         /// <summary>
@@ -422,13 +421,13 @@ namespace Melvevan.WS.Renderer
                         // at (12,5) after (10,5) shifts the angle by (2,0).
                         case 2://translate actor
                             {
-                                using vtkPropPicker temPicker = vtkPropPicker.New();
+                                using vtkPropPicker lastPicker = vtkPropPicker.New();
                                 int[] pos =windowInteractor.GetLastEventPosition();
                                 int LastX = pos[0];
                                 int LastY = pos[1];
-                                if (temPicker.Pick(LastX, LastY, 0, windowRenderer) != 0)
+                                if (lastPicker.Pick(LastX, LastY, 0, windowRenderer) != 0)
                                 {
-                                    double[] q =temPicker.GetPickPosition();
+                                    double[] q =lastPicker.GetPickPosition();
                                     pickedAngle.MoveActor(p[0] - q[0], p[1] - q[1], actorHeight);
                                 }
                                 windowInteractor.Render();

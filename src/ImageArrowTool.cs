@@ -149,7 +149,7 @@ namespace Melvevan.WS.Renderer
         /// <param name="t"></param>
         private ArrowToolActor FindActor(vtkProp3D t)
         {
-            ArrowToolActor newActor = null;
+            ArrowToolActor result = null;
             int count = arrowList.Count();
 
             for (int i = 0; i < count; i++)
@@ -157,11 +157,11 @@ namespace Melvevan.WS.Renderer
                 ArrowToolActor m = arrowList.ElementAt(i);
                 if (m.IsPicked(t) == true)
                 {
-                    newActor = arrowList.ElementAt(i);
+                    result = arrowList.ElementAt(i);
                     break;
                 }
             }
-            return newActor;
+            return result;
 
         }
 
@@ -203,7 +203,6 @@ namespace Melvevan.WS.Renderer
         private vtkProp3D PickActor(int x, int y)
         {
             
-            vtkProp3D actor = null;
             using vtkPropPicker picker = vtkPropPicker.New();
             for (int i = 1; i < 10; i++)
             {
@@ -230,7 +229,7 @@ namespace Melvevan.WS.Renderer
                 }
             }
 
-            return actor;
+            return null;
         }
 
         /// <summary>
@@ -331,8 +330,7 @@ namespace Melvevan.WS.Renderer
 
                     // Odd-length text gets a trailing "_" so its length is always even. For
                     // example, "abc" becomes "abc_", and "ab" is left as is.
-                    int indexPos = target.Length % 2;
-                    if (indexPos != 0)
+                    if (target.Length % 2 != 0)
                     {
                         target += "_";
                     }
@@ -430,10 +428,10 @@ namespace Melvevan.WS.Renderer
                         int LastX =windowInteractor.GetLastEventPosition()[0];
                         int LastY = windowInteractor.GetLastEventPosition()[1];
 
-                        using vtkPropPicker temPicker = vtkPropPicker.New();
-                        if (temPicker.Pick(LastX, LastY, 0, windowRenderer) != 0)
+                        using vtkPropPicker lastPicker = vtkPropPicker.New();
+                        if (lastPicker.Pick(LastX, LastY, 0, windowRenderer) != 0)
                         {
-                            double[] q = temPicker.GetPickPosition();
+                            double[] q = lastPicker.GetPickPosition();
                             // The move delta uses the pick at the last event position, so moves
                             // build up step by step. The z change is always 0.
                             pickedActor.MoveArrow(p[0] - q[0], p[1] - q[1], 0);

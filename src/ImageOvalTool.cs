@@ -31,7 +31,7 @@ namespace Melvevan.WS.Renderer
 
         public void ResetVisibleBySlice()
         {
-            int length = this.ovalList.Count<OvalToolActor>();
+            int length = this.ovalList.Count();
             if (length == 0)
             {
                 return;
@@ -41,7 +41,7 @@ namespace Melvevan.WS.Renderer
             int sliceNumber = this.imageActor.GetSliceNumber();
             for (int i = 0; i < length; i++)
             {
-                OvalToolActor actor = this.ovalList.ElementAt<OvalToolActor>(i);
+                OvalToolActor actor = this.ovalList.ElementAt(i);
                 if (actor.GetSliceNumber() == sliceNumber)
                 {
                     actor.SetOvalVisible(1);
@@ -60,10 +60,10 @@ namespace Melvevan.WS.Renderer
             // The same list instance is returned on every call and cleared each time, so a caller
             // holding an earlier result sees it change.
             this.sliceList.Clear();
-            int length = this.ovalList.Count<OvalToolActor>();
+            int length = this.ovalList.Count();
             for (int i = 0; i < length; i++)
             {
-                OvalToolActor actor = this.ovalList.ElementAt<OvalToolActor>(i);
+                OvalToolActor actor = this.ovalList.ElementAt(i);
                 if (actor.GetSliceNumber() == slice)
                 {
                     this.sliceList.Add(actor);
@@ -80,12 +80,12 @@ namespace Melvevan.WS.Renderer
             this.sliceList.Clear();
             this.newOval = null;
             this.pickedOval = null;
-            int count = this.ovalList.Count<OvalToolActor>();
+            int count = this.ovalList.Count();
             for (int i = 0; i < count; i++)
             {
                 // Each actor is cleared before the list is dropped so its own resources are
                 // released.
-                this.ovalList.ElementAt<OvalToolActor>(i).Clear();
+                this.ovalList.ElementAt(i).Clear();
             }
             this.ovalList.Clear();
         }
@@ -96,18 +96,18 @@ namespace Melvevan.WS.Renderer
             {
                 return null;
             }
-            OvalToolActor empty = null;
-            int length = this.ovalList.Count<OvalToolActor>();
+            OvalToolActor result = null;
+            int length = this.ovalList.Count();
             for (int i = 0; i < length; i++)
             {
                 // The first oval that accepts the prop wins.
-                if (this.ovalList.ElementAt<OvalToolActor>(i).IsPicked(t))
+                if (this.ovalList.ElementAt(i).IsPicked(t))
                 {
-                    empty = this.ovalList.ElementAt<OvalToolActor>(i);
+                    result = this.ovalList.ElementAt(i);
                     break;
                 }
             }
-            return empty;
+            return result;
         }
 
         private void CreateOval()
@@ -120,16 +120,15 @@ namespace Melvevan.WS.Renderer
             this.newOval.SetPointVisible(0);
         }
 
-        private void ComputeRectInfoText(OvalToolActor ra)
+        private void ComputeInfoText(OvalToolActor actor)
         {
-            OvalToolActor actor = ra;
             int[] dimensions = this.imageActor.GetOutput().GetDimensions();
             double[] spacing = this.imageActor.GetOutput().GetSpacing();
             // The byte mask matches the image in dimensions and spacing. With ReverseStencilOn,
             // voxels inside the oval polydata are set to 100, and that value marks the ROI.
-            using vtkImageData data = DataHelper.CreateByteData(dimensions, spacing, true);
+            using vtkImageData maskData = DataHelper.CreateByteData(dimensions, spacing, true);
             actor.GetActorData().GetBounds();
-            int[] extent = data.GetExtent();
+            int[] extent = maskData.GetExtent();
             using vtkPolyDataToImageStencil stencil = vtkPolyDataToImageStencil.New();
             stencil.SetInputData(actor.GetActorData());
             // The origin is fixed at 0, so the mask lines up with the image only when the image
@@ -138,49 +137,49 @@ namespace Melvevan.WS.Renderer
             stencil.SetOutputSpacing(spacing[0], spacing[1], spacing[2]);
             stencil.SetOutputWholeExtent(extent[0], extent[1], extent[2], extent[3], extent[4], extent[5]);
             stencil.Update();
-            using vtkImageStencil stencil2 = vtkImageStencil.New();
-            stencil2.SetInputData(data);
-            stencil2.SetStencilConnection(stencil.GetOutputPort());
-            stencil2.ReverseStencilOn();
-            stencil2.SetBackgroundValue(100.0);
-            stencil2.Update();
-            byte[] byteArray = DataHelper.GetByteArray(stencil2.GetOutput());
+            using vtkImageStencil imageStencil = vtkImageStencil.New();
+            imageStencil.SetInputData(maskData);
+            imageStencil.SetStencilConnection(stencil.GetOutputPort());
+            imageStencil.ReverseStencilOn();
+            imageStencil.SetBackgroundValue(100.0);
+            imageStencil.Update();
+            byte[] byteArray = DataHelper.GetByteArray(imageStencil.GetOutput());
             // Mask and image are indexed in the same order, so index i refers to the same voxel in
             // both.
             short[] shortArray = DataHelper.GetShortArray(this.imageActor.GetOutput());
-            int num2 = byteArray.Count<byte>();
-            int num3 = 0;
-            int num4 = 0;
-            for (int i = 0; i < num2; i++)
+            int voxelCount = byteArray.Count();
+            int count = 0;
+            int sum = 0;
+            for (int i = 0; i < voxelCount; i++)
             {
                 if (byteArray[i] == 100)
                 {
-                    num3++;
+                    count++;
                     // The sum is an int. Very large regions of high values could overflow it.
-                    num4 += shortArray[i];
+                    sum += shortArray[i];
                 }
             }
             // An empty region is counted as 1 to avoid dividing by zero, so it reports Mean 0 and
             // "1px".
-            if (num3 == 0)
+            if (count == 0)
             {
-                num3++;
+                count++;
             }
             // This is integer division, so the mean is truncated. A sum of 7 over 2 voxels gives
             // 3, and the SD is measured around that truncated value.
-            int num6 = num4 / num3;
-            double num7 = 0.0;
-            for (int j = 0; j < num2; j++)
+            int mean = sum / count;
+            double sd = 0.0;
+            for (int j = 0; j < voxelCount; j++)
             {
                 if (byteArray[j] == 100)
                 {
-                    num7 += (double)(shortArray[j] - num6) * (shortArray[j] - num6);
+                    sd += (double)(shortArray[j] - mean) * (shortArray[j] - mean);
                 }
             }
             // Population SD, divided by N rather than N-1, rounded to one decimal.
-            num7 = Math.Round(Math.Sqrt(num7 / num3), 1);
-            string str = "Mean:" + num6.ToString() + ",SD:" + num7.ToString("0.0") + "\r\nArea:" + ra.GetArea().ToString("0.0") + "cm²(" + num3.ToString() + "px)";
-            actor.SetInforText(str);
+            sd = Math.Round(Math.Sqrt(sd / count), 1);
+            string meanText = "Mean:" + mean.ToString() + ",SD:" + sd.ToString("0.0") + "\r\nArea:" + actor.GetArea().ToString("0.0") + "cm²(" + count.ToString() + "px)";
+            actor.SetInforText(meanText);
             actor.UpdateText();
             actor.SetTextVisible(1);
         }
@@ -191,10 +190,10 @@ namespace Melvevan.WS.Renderer
         /// </summary>
         private void ScanPointVisible(double x, double y, double z)
         {
-            int length = this.ovalList.Count<OvalToolActor>();
+            int length = this.ovalList.Count();
             for (int i = 0; i < length; i++)
             {
-                OvalToolActor actor = this.ovalList.ElementAt<OvalToolActor>(i);
+                OvalToolActor actor = this.ovalList.ElementAt(i);
                 if (actor.GetVisible() != 0)
                 {
                     actor.SetPointVisible(0);
@@ -213,32 +212,31 @@ namespace Melvevan.WS.Renderer
         /// </summary>
         private vtkProp3D PickActor(int x, int y)
         {
-            vtkProp3D world = null;
             using vtkPropPicker picker = vtkPropPicker.New();
             for (int i = 1; i < 10; i++)
             {
-                picker.Pick((double)x, (double)(y + i), 0.0, base.windowRenderer);
+                picker.Pick(x, y + i, 0.0, base.windowRenderer);
                 if (picker.GetProp3D() != null && picker.GetProp3D() != this.dicomActor)
                 {
                     return picker.GetProp3D();
                 }
-                picker.Pick((double)(x + i), (double)y, 0.0, base.windowRenderer);
+                picker.Pick(x + i, y, 0.0, base.windowRenderer);
                 if (picker.GetProp3D() != null && picker.GetProp3D() != this.dicomActor)
                 {
                     return picker.GetProp3D();
                 }
-                picker.Pick((double)x, (double)(y - i), 0.0, base.windowRenderer);
+                picker.Pick(x, y - i, 0.0, base.windowRenderer);
                 if (picker.GetProp3D() != null && picker.GetProp3D() != this.dicomActor)
                 {
                     return picker.GetProp3D();
                 }
-                picker.Pick((double)(x - i), (double)y, 0.0, base.windowRenderer);
+                picker.Pick(x - i, y, 0.0, base.windowRenderer);
                 if (picker.GetProp3D() != null && picker.GetProp3D() != this.dicomActor)
                 {
                     return picker.GetProp3D();
                 }
             }
-            return world;
+            return null;
         }
 
         protected override void LeftButtonPressEvt(vtkObject sender, vtkObjectEventArgs e)
@@ -251,7 +249,7 @@ namespace Melvevan.WS.Renderer
                 this.pickedOval.SetPickState(0);
                 this.pickedOval = null;
             }
-            if (this.propPicker.Pick((double)x, (double)y, 0.0, base.windowRenderer) != 0)
+            if (this.propPicker.Pick(x, y, 0.0, base.windowRenderer) != 0)
             {
                 if (this.propPicker.GetProp3D() != null)
                 {
@@ -315,7 +313,7 @@ namespace Melvevan.WS.Renderer
             {
                 this.pickedOval.SetColor(this.defaultColor);
             }
-            if (this.propPicker.Pick((double)x, (double)y, 0.0, base.windowRenderer) != 0)
+            if (this.propPicker.Pick(x, y, 0.0, base.windowRenderer) != 0)
             {
                 double[] pickPosition = this.propPicker.GetPickPosition();
                 if (this.newOval != null)
@@ -326,7 +324,7 @@ namespace Melvevan.WS.Renderer
                     this.newOval.SetTextPosition(pickPosition[0], pickPosition[1], this.actorHeight);
                     // Statistics are recomputed on every move, which runs a full stencil over the
                     // image each time.
-                    this.ComputeRectInfoText(this.newOval);
+                    this.ComputeInfoText(this.newOval);
                     this.windowInteractor.Render();
                     return;
                 }
@@ -339,7 +337,7 @@ namespace Melvevan.WS.Renderer
                         this.pickedOval.MovePoint(pickPosition[0], pickPosition[1], this.pointHeight);
                         this.pickedOval.UpdateActor();
                         this.pickedOval.SetColor(this.selectedColor);
-                        this.ComputeRectInfoText(this.pickedOval);
+                        this.ComputeInfoText(this.pickedOval);
                         this.windowInteractor.Render();
                         return;
                     }
@@ -348,14 +346,14 @@ namespace Melvevan.WS.Renderer
                         // The previous event position is picked again so the oval moves by the
                         // world-space change since the last move. If that pick misses, this move
                         // does nothing.
-                        double num3 = this.windowInteractor.GetLastEventPosition()[0];
-                        double num4 = this.windowInteractor.GetLastEventPosition()[1];
+                        double lastX = this.windowInteractor.GetLastEventPosition()[0];
+                        double lastY = this.windowInteractor.GetLastEventPosition()[1];
                         using vtkPropPicker picker = vtkPropPicker.New();
-                        if (picker.Pick(num3, num4, 0.0, base.windowRenderer) != 0)
+                        if (picker.Pick(lastX, lastY, 0.0, base.windowRenderer) != 0)
                         {
-                            double[] numArray2 = picker.GetPickPosition();
-                            this.pickedOval.MoveActor(pickPosition[0] - numArray2[0], pickPosition[1] - numArray2[1], this.actorHeight);
-                            this.ComputeRectInfoText(this.pickedOval);
+                            double[] lastWorldPos = picker.GetPickPosition();
+                            this.pickedOval.MoveActor(pickPosition[0] - lastWorldPos[0], pickPosition[1] - lastWorldPos[1], this.actorHeight);
+                            this.ComputeInfoText(this.pickedOval);
                             this.windowInteractor.Render();
                             return;
                         }

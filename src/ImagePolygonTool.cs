@@ -52,9 +52,9 @@ namespace Melvevan.WS.Renderer
     /// </summary>
     public void ResetVisibleBySlice()
     {
-      var num = this.polygonList.Count();
+      var count = this.polygonList.Count();
       var sliceNum = this.imageActor.GetSliceNumber();
-      for (int i = 0; i < num; i++)
+      for (int i = 0; i < count; i++)
       {
         var actor = this.polygonList.ElementAt(i);
         if (actor.GetSliceNumber() == sliceNum)
@@ -78,8 +78,8 @@ namespace Melvevan.WS.Renderer
       // Callers get this same list instance back, so keeping a reference across calls will show
       // later results.
       this.sliceList.Clear();
-      var num = this.polygonList.Count();
-      for (int i = 0; i < num; i++)
+      var count = this.polygonList.Count();
+      for (int i = 0; i < count; i++)
       {
         var actor = this.polygonList.ElementAt(i);
         if (actor.GetSliceNumber() == slice)
@@ -99,8 +99,8 @@ namespace Melvevan.WS.Renderer
       this.pickedPolygon = null;
       this.newPolygon = null;
       this.sliceList.Clear();
-      var num = this.polygonList.Count();
-      for (int i = 0; i < num; i++)
+      var count = this.polygonList.Count();
+      for (int i = 0; i < count; i++)
       {
         var polygon = this.polygonList.ElementAt(i);
 
@@ -123,8 +123,8 @@ namespace Melvevan.WS.Renderer
       }
 
       PolygonToolActor pa = null;
-      var num = this.polygonList.Count();
-      for (int i = 0; i < num; i++)
+      var count = this.polygonList.Count();
+      for (int i = 0; i < count; i++)
       {
         // IsPick decides whether the prop belongs to this polygon, which can include parts other
         // than its outline, such as its text.
@@ -155,19 +155,18 @@ namespace Melvevan.WS.Renderer
     /// <summary>
     /// 计算均值和方差
     /// </summary>
-    /// <param name="ra">操作的actor</param>
-    private void ComputeInfoText(PolygonToolActor ra)
+    /// <param name="actor">操作的actor</param>
+    private void ComputeInfoText(PolygonToolActor actor)
     {
-      var actor = ra;
       var image = this.imageActor.GetOutput();
       var dims = image.GetDimensions();
       var spac = image.GetSpacing();
       // An empty byte image matching the slice's dimensions and spacing acts as the canvas that
       // the polygon stencil marks.
-      using var imageData = DataHelper.CreateByteData(dims, spac, true);
+      using var maskData = DataHelper.CreateByteData(dims, spac, true);
       var bounds = actor.GetData().GetBounds();
 
-      var extent = imageData.GetExtent();
+      var extent = maskData.GetExtent();
       using vtkPolyDataToImageStencil polyDataToImageStencil = vtkPolyDataToImageStencil.New();
       polyDataToImageStencil.SetInputData(actor.GetData());
       // Origin 0 matches the world-to-pixel conversion used elsewhere; any other origin would move
@@ -178,7 +177,7 @@ namespace Melvevan.WS.Renderer
       polyDataToImageStencil.Update();
 
       using vtkImageStencil imageStencil = vtkImageStencil.New();
-      imageStencil.SetInputData(imageData);
+      imageStencil.SetInputData(maskData);
       imageStencil.SetStencilConnection(polyDataToImageStencil.GetOutputPort());
       // With the stencil reversed, only voxels inside the polygon take the background value 100,
       // so 100 marks membership below.
@@ -190,11 +189,11 @@ namespace Melvevan.WS.Renderer
       // The stencil bytes and the image shorts are read by the same flat index, so both must share
       // dimensions and ordering.
       var imagearr = DataHelper.GetShortArray(this.imageActor.GetOutput());
-      var num = stencilarr.Count();
+      var voxelCount = stencilarr.Count();
       var count = 0;
       // sum is an int, so a large region of high values can overflow it.
       var sum = 0;
-      for (int i = 0; i < num; i++)
+      for (int i = 0; i < voxelCount; i++)
       {
         if (stencilarr[i] == 100)
         {
@@ -212,20 +211,20 @@ namespace Melvevan.WS.Renderer
 
       // Integer division truncates the mean, for example sum 1001 over 4 pixels gives 250.
       var mean = sum / (count);
-      double var = 0;
-      for (int i = 0; i < num; i++)
+      double sd = 0;
+      for (int i = 0; i < voxelCount; i++)
       {
         if (stencilarr[i] == 100)
         {
-          var = (imagearr[i] - mean) * (double)(imagearr[i] - mean) + var;
+          sd = (imagearr[i] - mean) * (double)(imagearr[i] - mean) + sd;
         }
       }
 
       // spacing x·spacing y·count/100 gives cm² from mm². With 1×1 mm spacing and 400 px this
       // gives 4.0.
       double area = Math.Round(spac[0] * spac[1] * count / 100, 1);
-      var = Math.Round(Math.Sqrt(var / count), 1);
-      var meanText = "Mean:" + mean.ToString() + ",SD:" + var.ToString() + "\r\nArea:" + area.ToString()
+      sd = Math.Round(Math.Sqrt(sd / count), 1);
+      var meanText = "Mean:" + mean.ToString() + ",SD:" + sd.ToString() + "\r\nArea:" + area.ToString()
         + "cm²(" + count.ToString() + "px)";
       actor.SetInforText(meanText);
       actor.UpdateText();
@@ -240,7 +239,6 @@ namespace Melvevan.WS.Renderer
     /// <returns>拖拽的物体</returns>
     private vtkProp3D PickActor(int x, int y)
     {
-      vtkProp3D pActor = null;
       using vtkPropPicker picker = vtkPropPicker.New();
       // Pixels up to 9 steps away are probed in the order up, right, down, left at growing
       // distance; the first prop that is not the image is returned, which lets thin outlines be
@@ -272,7 +270,7 @@ namespace Melvevan.WS.Renderer
         }
       }
 
-      return pActor;
+      return null;
     }
 
     /// <summary>
@@ -342,12 +340,12 @@ namespace Melvevan.WS.Renderer
         this.newPolygon.ClosePolygon();
 
         // 设置多边形的文本显示位置
-        var num = (int)this.newPolygon.GetPoints().GetNumberOfPoints();
+        var pointCount = (int)this.newPolygon.GetPoints().GetNumberOfPoints();
         // Stats are computed only when the polygon has vertices; the label is anchored at the last
         // vertex drawn.
-        if (num > 0)
+        if (pointCount > 0)
         {
-          double[] p = this.newPolygon.GetPoints().GetPoint(num - 1);
+          double[] p = this.newPolygon.GetPoints().GetPoint(pointCount - 1);
           this.newPolygon.SetTextPosition(p[0], p[1], this.actorHeight);
 
           // 计算并更新文本显示

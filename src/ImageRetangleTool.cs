@@ -46,9 +46,9 @@ namespace Melvevan.WS.Renderer
     /// </summary>
     public void ResetVisibleBySlice()
     {
-      var num = this.rectList.Count();
+      var count = this.rectList.Count();
       var sliceNum = this.imageActor.GetSliceNumber();
-      for (int i = 0; i < num; i++)
+      for (int i = 0; i < count; i++)
       {
         var actor = this.rectList.ElementAt(i);
         if (actor.GetSliceNumber() == sliceNum)
@@ -72,8 +72,8 @@ namespace Melvevan.WS.Renderer
     {
       this.newRect = null;
       this.pickedRect = null;
-      var num = this.rectList.Count();
-      for (int i = 0; i < num; i++)
+      var count = this.rectList.Count();
+      for (int i = 0; i < count; i++)
       {
         var rect = this.rectList.ElementAt(i);
         rect.Clear();
@@ -118,14 +118,14 @@ namespace Melvevan.WS.Renderer
       }
 
       RectangleToolActor ra = null;
-      RectangleToolActor ra1 = null;
-      var num = this.rectList.Count();
-      for (int i = 0; i < num; i++)
+      RectangleToolActor rect = null;
+      var count = this.rectList.Count();
+      for (int i = 0; i < count; i++)
       {
-        ra1 = this.rectList.ElementAt(i);
-        if (ra1.IsPicked(t))
+        rect = this.rectList.ElementAt(i);
+        if (rect.IsPicked(t))
         {
-          ra = ra1;
+          ra = rect;
           break;
         }
       }
@@ -136,18 +136,17 @@ namespace Melvevan.WS.Renderer
     /// <summary>
     /// 计算均值和方差
     /// </summary>
-    /// <param name="ra">操作的actor</param>
-    private void ComputeRectInfoText(RectangleToolActor ra)
+    /// <param name="actor">操作的actor</param>
+    private void ComputeRectInfoText(RectangleToolActor actor)
     {
-      var actor = ra;
       var image = this.imageActor.GetOutput();
       var dims = image.GetDimensions();
       var spac = image.GetSpacing();
-      using var imageData = DataHelper.CreateByteData(dims, spac, true);
+      using var maskData = DataHelper.CreateByteData(dims, spac, true);
       // The stencil steps match the polygon tool's mask; only the area differs, coming from the
       // rectangle itself.
       var bounds = actor.GetActorData().GetBounds();
-      var extent = imageData.GetExtent();
+      var extent = maskData.GetExtent();
       using vtkPolyDataToImageStencil polyDataToImageStencil = vtkPolyDataToImageStencil.New();
       polyDataToImageStencil.SetInputData(actor.GetActorData());
       polyDataToImageStencil.SetOutputOrigin(0, 0, 0);
@@ -156,7 +155,7 @@ namespace Melvevan.WS.Renderer
       polyDataToImageStencil.Update();
 
       using vtkImageStencil imageStencil = vtkImageStencil.New();
-      imageStencil.SetInputData(imageData);
+      imageStencil.SetInputData(maskData);
       imageStencil.SetStencilConnection(polyDataToImageStencil.GetOutputPort());
       imageStencil.ReverseStencilOn();
       imageStencil.SetBackgroundValue(100);
@@ -164,10 +163,10 @@ namespace Melvevan.WS.Renderer
 
       var stencilarr = DataHelper.GetByteArray(imageStencil.GetOutput());
       var imagearr = DataHelper.GetShortArray(this.imageActor.GetOutput());
-      var num = stencilarr.Count();
+      var voxelCount = stencilarr.Count();
       var count = 0;
       var sum = 0;
-      for (int i = 0; i < num; i++)
+      for (int i = 0; i < voxelCount; i++)
       {
         if (stencilarr[i] == 100)
         {
@@ -184,18 +183,18 @@ namespace Melvevan.WS.Renderer
       // Integer mean, same truncation as the polygon tool, and an empty region is again counted as
       // 1 px.
       var mean = sum / count;
-      double var = 0;
-      for (int i = 0; i < num; i++)
+      double sd = 0;
+      for (int i = 0; i < voxelCount; i++)
       {
         if (stencilarr[i] == 100)
         {
-          var = (imagearr[i] - mean) * (double)(imagearr[i] - mean) + var;
+          sd = (imagearr[i] - mean) * (double)(imagearr[i] - mean) + sd;
         }
       }
 
-      var = Math.Round(Math.Sqrt(var / count), 1);
-      var meanText = "Mean:" + mean.ToString() + ",SD:" + var.ToString("0.0")
-        + "\r\nArea:" + ra.GetArea().ToString("0.0")
+      sd = Math.Round(Math.Sqrt(sd / count), 1);
+      var meanText = "Mean:" + mean.ToString() + ",SD:" + sd.ToString("0.0")
+        + "\r\nArea:" + actor.GetArea().ToString("0.0")
         + "cm²(" + count.ToString() + "px)";
       actor.SetInforText(meanText);
       actor.UpdateText();
@@ -204,8 +203,8 @@ namespace Melvevan.WS.Renderer
 
     private void ScanPointVisible(double x, double y, double z)
     {
-      var num = this.rectList.Count();
-      for (int i = 0; i < num; i++)
+      var count = this.rectList.Count();
+      for (int i = 0; i < count; i++)
       {
         var ra = this.rectList.ElementAt(i);
         // Only the first visible rectangle near the cursor shows its handles, since the loop
@@ -223,8 +222,8 @@ namespace Melvevan.WS.Renderer
 
     private void SetPointsVisible(int b)
     {
-      var num = this.rectList.Count();
-      for (int i = 0; i < num; i++)
+      var count = this.rectList.Count();
+      for (int i = 0; i < count; i++)
       {
         var ra = this.rectList.ElementAt(i);
         ra.SetPointVisible(b);
@@ -239,7 +238,6 @@ namespace Melvevan.WS.Renderer
     /// <returns>拖拽的物体</returns>
     private vtkProp3D PickActor(int x, int y)
     {
-      vtkProp3D pActor = null;
       using vtkPropPicker picker = vtkPropPicker.New();
       for (int i = 1; i < 10; i++)
       {
@@ -268,7 +266,7 @@ namespace Melvevan.WS.Renderer
         }
       }
 
-      return pActor;
+      return null;
     }
 
     /// <summary>

@@ -35,8 +35,8 @@ namespace Melvevan.WS.Renderer
             if (pickedLine == null) return;
 
             // The length is shown to one decimal with a "mm" suffix, e.g. 12.345 becomes "12.3mm".
-            string tString = pickedLine.GetLength().ToString("0.0") + "mm";
-            pickedLine.SetInforText(tString);
+            string inforText = pickedLine.GetLength().ToString("0.0") + "mm";
+            pickedLine.SetInforText(inforText);
             pickedLine.UpdateText();
         }
 
@@ -199,16 +199,16 @@ namespace Melvevan.WS.Renderer
                 return;
             }
 
-            double[] p2 = (propPicker as vtkAbstractPicker).GetPickPosition();
+            double[] position = (propPicker as vtkAbstractPicker).GetPickPosition();
 
             if(newLine != null)
             {
                 // While drawing, each move appends a point at actorHeight, which keeps the curve
                 // above the image; labels sit higher at pointHeight.
-                newLine.InsertPoint(p2[0], p2[1], actorHeight);
+                newLine.InsertPoint(position[0], position[1], actorHeight);
 
-                string tempString = newLine.GetLength().ToString("0.0") + "mm";
-                newLine.SetInforText(tempString);
+                string inforText = newLine.GetLength().ToString("0.0") + "mm";
+                newLine.SetInforText(inforText);
                 newLine.UpdateText();
                 newLine.SetVisible(1);
                 windowInteractor.Render();
@@ -226,15 +226,15 @@ namespace Melvevan.WS.Renderer
                     using vtkPropPicker picker = vtkPropPicker.New();
                     if ((picker as vtkAbstractPicker).Pick(lastx, lasty, 0, windowRenderer) != 0)
                     {
-                        double[] p1 = (picker as vtkAbstractPicker).GetPickPosition();
-                        pickedLine.MoveActor(p2[0] - p1[0], p2[1] - p1[1], 0.0f);
+                        double[] lastWorldPos = (picker as vtkAbstractPicker).GetPickPosition();
+                        pickedLine.MoveActor(position[0] - lastWorldPos[0], position[1] - lastWorldPos[1], 0.0f);
                     }
                     windowInteractor.Render();
                     return;
                 }
                 else if (pickedLine.GetPickState() == 3)
                 {
-                    pickedLine.SetTextPosition(p2[0], p2[1], pointHeight);
+                    pickedLine.SetTextPosition(position[0], position[1], pointHeight);
                     windowInteractor.Render();
                     return;
                 }

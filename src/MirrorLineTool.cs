@@ -60,7 +60,7 @@ namespace Melvevan.WS.Renderer
         {
             // Atan2 takes dy before dx. For points (0,0) and (0,10) this gives 90 degrees, the
             // same as angle2.
-            var angle1 = Math.Atan2((double)(NewPoint[3] - NewPoint[1]), (double)(NewPoint[2] - NewPoint[0]));
+            var angle1 = Math.Atan2(NewPoint[3] - NewPoint[1], NewPoint[2] - NewPoint[0]);
             var angle2 = Math.Atan2(1, 0);
             // angle2 is pi/2, the vertical direction. A vertical line gives 0 - 180 = -180, and a
             // horizontal line from left to right gives 90 - 180 = -90.
@@ -155,7 +155,7 @@ namespace Melvevan.WS.Renderer
         }
 
         //根据选取取的对象确定哪个线段实例
-        private MirrorLineActor FindMirrorlineActor(vtkActor temp)
+        private MirrorLineActor FindMirrorlineActor(vtkActor actor)
         {
             MirrorLineActor result = null;
             int backMirrorlineCount = BackMirrorLineList.Count();
@@ -163,19 +163,19 @@ namespace Melvevan.WS.Renderer
             for (int i = 0; i < backMirrorlineCount; i++)
             {
                 backMirrorline = BackMirrorLineList.ElementAt(i);
-                if (backMirrorline.GetMirrorLineActor() == temp)
+                if (backMirrorline.GetMirrorLineActor() == actor)
                 {
                     result = backMirrorline;
                     result.moveState = 0;
                     break;
                 }
-                else if (backMirrorline.GetPoint1() == temp)
+                else if (backMirrorline.GetPoint1() == actor)
                 {
                     result = backMirrorline;
                     result.moveState = 2;
                     break;
                 }
-                else if (backMirrorline.GetPoint2() == temp)
+                else if (backMirrorline.GetPoint2() == actor)
                 {
                     result = backMirrorline;
                     result.moveState = 3;
@@ -338,10 +338,9 @@ namespace Melvevan.WS.Renderer
                 BackMirrorLine.SetPickable(1);
                 BackMirrorLine.lineState = 1;
 
-                int dis = 0;
                 // This is the Euclidean length in NewPoint units, truncated to an integer. Points
                 // (0,0) and (2,2) give 2, which is below 3.
-                dis = (int)Math.Sqrt((NewPoint[0] - NewPoint[2]) * (NewPoint[0] - NewPoint[2]) + (NewPoint[1] - NewPoint[3]) * (NewPoint[1] - NewPoint[3]));
+                int dis = (int)Math.Sqrt((NewPoint[0] - NewPoint[2]) * (NewPoint[0] - NewPoint[2]) + (NewPoint[1] - NewPoint[3]) * (NewPoint[1] - NewPoint[3]));
                 //当鼠标左键放开绘制了过短的线段时，清除之前的镜像线操作
                 if (dis < 3)
                 {
