@@ -89,49 +89,49 @@ namespace Melvevan.WS.Renderer
         /// </summary>
         public bool IsPicked(vtkProp3D p)
         {
-            bool flag = false;
+            bool result = false;
             pickedState = 0;
             pointState = 0;
             pickedPoint = null;
             if (p == textActor.GetTextActor())
             {
-                flag = true;
+                result = true;
                 pickedState = 3;
             }
             if (p == rectangleActor)
             {
-                flag = true;
+                result = true;
                 pickedState = 2;
             }
             if (p == lowLeftPoint.GetActor())
             {
-                flag = true;
+                result = true;
                 pickedPoint = (vtkActor)p;
                 pickedState = 1;
                 pointState = 1;
             }
             if (p == lowRightPoint.GetActor())
             {
-                flag = true;
+                result = true;
                 pickedPoint = (vtkActor)p;
                 pickedState = 1;
                 pointState = 2;
             }
             if (p == upRightPoint.GetActor())
             {
-                flag = true;
+                result = true;
                 pickedPoint = (vtkActor)p;
                 pickedState = 1;
                 pointState = 3;
             }
             if (p == upLeftPoint.GetActor())
             {
-                flag = true;
+                result = true;
                 pickedPoint = (vtkActor)p;
                 pickedState = 1;
                 pointState = 4;
             }
-            return flag;
+            return result;
         }
         /// <summary>
         /// Each handle sets one coordinate of each stored corner, so dragging any corner keeps the
@@ -294,23 +294,23 @@ namespace Melvevan.WS.Renderer
             double[] position2 = lowRightPoint.GetPosition();
             double[] position3 = upRightPoint.GetPosition();
             double[] position4 = upLeftPoint.GetPosition();
-            double[] array = new double[]
+            double[] xs = new double[]
             {
                 position[0],
                 position2[0],
                 position3[0],
                 position4[0]
             };
-            double[] array2 = new double[]
+            double[] ys = new double[]
             {
                 position[1],
                 position2[1],
                 position3[1],
                 position4[1]
             };
-            Array.Sort(array);
-            Array.Sort(array2);
-            if (x > array[0] && x < array[3] && y > array2[0] && y < array2[3])
+            Array.Sort(xs);
+            Array.Sort(ys);
+            if (x > xs[0] && x < xs[3] && y > ys[0] && y < ys[3])
             {
                 flag = true;
             }
@@ -321,8 +321,8 @@ namespace Melvevan.WS.Renderer
         /// </summary>
         public bool IsNearPoint(double x, double y, double z)
         {
-            bool flag = false;
-            double[] d = new double[]
+            bool result = false;
+            double[] pos = new double[]
             {
                 x,
                 y,
@@ -332,23 +332,23 @@ namespace Melvevan.WS.Renderer
             double[] position2 = lowRightPoint.GetPosition();
             double[] position3 = upRightPoint.GetPosition();
             double[] position4 = upLeftPoint.GetPosition();
-            if (VectorHelper.ComputeDistance2D(d, position) < 2.1)
+            if (VectorHelper.ComputeDistance2D(pos, position) < 2.1)
             {
-                flag = true;
+                result = true;
             }
-            if (VectorHelper.ComputeDistance2D(d, position2) < 2.1)
+            if (VectorHelper.ComputeDistance2D(pos, position2) < 2.1)
             {
-                flag = true;
+                result = true;
             }
-            if (VectorHelper.ComputeDistance2D(d, position3) < 2.1)
+            if (VectorHelper.ComputeDistance2D(pos, position3) < 2.1)
             {
-                flag = true;
+                result = true;
             }
-            if (VectorHelper.ComputeDistance2D(d, position4) < 2.1)
+            if (VectorHelper.ComputeDistance2D(pos, position4) < 2.1)
             {
-                flag = true;
+                result = true;
             }
-            return flag;
+            return result;
         }
         public TextActor GetTextActor()
         {
@@ -375,14 +375,14 @@ namespace Melvevan.WS.Renderer
             double[] position = upRightPoint.GetPosition();
             double[] position2 = lowLeftPoint.GetPosition();
             double[] viewUp = windowRenderer.GetActiveCamera().GetViewUp();
-            double num = Math.Max(position[0], position2[0]);
-            double num2 = Math.Max(position[1], position2[1]);
-            SetTextPosition(num + 10.0, num2 + 10.0, position[2]);
+            double x = Math.Max(position[0], position2[0]);
+            double y = Math.Max(position[1], position2[1]);
+            SetTextPosition(x + 10.0, y + 10.0, position[2]);
             if (viewUp[1] == -1.0)
             {
-                num = Math.Min(position[0], position2[0]);
-                num2 = Math.Min(position[1], position2[1]);
-                SetTextPosition(num - 10.0, num2 - 10.0, position[2]);
+                x = Math.Min(position[0], position2[0]);
+                y = Math.Min(position[1], position2[1]);
+                SetTextPosition(x - 10.0, y - 10.0, position[2]);
             }
         }
         /// <summary>
@@ -419,32 +419,32 @@ namespace Melvevan.WS.Renderer
         /// </summary>
         private double[] GetNearestPoint()
         {
-            double[] array = new double[3];
+            double[] nearest = new double[3];
             double[] position = textActor.GetPosition();
             double[] position2 = lowLeftPoint.GetPosition();
             double[] position3 = lowRightPoint.GetPosition();
             double[] position4 = upRightPoint.GetPosition();
             double[] position5 = upLeftPoint.GetPosition();
-            double num = VectorHelper.ComputeDistance3D(position, position2);
-            array = position2;
-            double num2 = VectorHelper.ComputeDistance3D(position, position3);
-            if (num > num2)
+            double minDistance = VectorHelper.ComputeDistance3D(position, position2);
+            nearest = position2;
+            double distance = VectorHelper.ComputeDistance3D(position, position3);
+            if (minDistance > distance)
             {
-                array = position3;
-                num = num2;
+                nearest = position3;
+                minDistance = distance;
             }
-            num2 = VectorHelper.ComputeDistance3D(position, position4);
-            if (num > num2)
+            distance = VectorHelper.ComputeDistance3D(position, position4);
+            if (minDistance > distance)
             {
-                array = position4;
-                num = num2;
+                nearest = position4;
+                minDistance = distance;
             }
-            num2 = VectorHelper.ComputeDistance3D(position, position5);
-            if (num > num2)
+            distance = VectorHelper.ComputeDistance3D(position, position5);
+            if (minDistance > distance)
             {
-                array = position5;
+                nearest = position5;
             }
-            return array;
+            return nearest;
         }
         protected override void UpdateLinePos()
         {
