@@ -289,7 +289,6 @@ namespace Melvevan.WS.Renderer
         /// </summary>
         public bool IsInRectangle(double x, double y, double z)
         {
-            bool flag = false;
             double[] position = lowLeftPoint.GetPosition();
             double[] position2 = lowRightPoint.GetPosition();
             double[] position3 = upRightPoint.GetPosition();
@@ -310,11 +309,7 @@ namespace Melvevan.WS.Renderer
             };
             Array.Sort(xs);
             Array.Sort(ys);
-            if (x > xs[0] && x < xs[3] && y > ys[0] && y < ys[3])
-            {
-                flag = true;
-            }
-            return flag;
+            return x > xs[0] && x < xs[3] && y > ys[0] && y < ys[3];
         }
         /// <summary>
         /// True when the point is within 2.1 units of any handle, measured in 2D.

@@ -77,15 +77,7 @@ namespace Melvevan.WS.Renderer
         /// </summary>
         public bool IsPicked(vtkProp3D p)
         {
-            var result = false;
-
-            if (p == textActor)
-            {
-                result = true;
-            }          
-        
-
-            return result;
+            return p == textActor;
         }
 
     }

@@ -114,13 +114,8 @@ namespace Melvevan.WS.Renderer
         /// </summary>
         public bool PickText(double x, double y, double z)
         {
-            var result = false;
-            double[] a1 = textActor.GetTextActor().GetBounds();
-            if (x >= a1[0] && x <= a1[1] && y >= a1[2] && y <= a1[3] && z >= a1[4] && z <= a1[5])
-            {
-                result = true;
-            }
-            return result;
+            double[] bounds = textActor.GetTextActor().GetBounds();
+            return x >= bounds[0] && x <= bounds[1] && y >= bounds[2] && y <= bounds[3] && z >= bounds[4] && z <= bounds[5];
         }
         /// <summary>
         /// The base only redraws; subclasses choose the line end points.
