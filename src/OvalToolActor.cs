@@ -366,11 +366,11 @@ namespace Melvevan.WS.Renderer
             double midypos = (lowLeft[1] + upRight[1]) / 2.0;
 
             vtkPoints points = vtkPoints.New();
-            vtkPoints tmpPoints = ovalSource.GetOutput().GetPoints();
-            int num = (int)tmpPoints.GetNumberOfPoints();
-            for(int i=0;i<num;i++)
+            vtkPoints outlinePoints = ovalSource.GetOutput().GetPoints();
+            int pointCount = (int)outlinePoints.GetNumberOfPoints();
+            for(int i=0;i<pointCount;i++)
             {
-                double[] p = tmpPoints.GetPoint(i);
+                double[] p = outlinePoints.GetPoint(i);
                 points.InsertNextPoint(p[0]+midxpos,p[1]+midypos,0);
             }
 
@@ -426,7 +426,7 @@ namespace Melvevan.WS.Renderer
         public bool IsNearPoint(double x, double y, double z)
         {
             double[] pos = { x, y, z };
-            bool b = false;
+            bool result = false;
             double[] p1 = lowLeftPoint.GetPosition();
             double[] p2 = lowRightPoint.GetPosition();
             double[] p3 = upRightPoint.GetPosition();
@@ -438,37 +438,37 @@ namespace Melvevan.WS.Renderer
 
             if(VectorHelper.ComputeDistance2D(pos,p1)<2.1)
             {
-                b = true;
+                result = true;
             }
             if (VectorHelper.ComputeDistance2D(pos, p2) < 2.1)
             {
-                b = true;
+                result = true;
             }
             if (VectorHelper.ComputeDistance2D(pos, p3) < 2.1)
             {
-                b = true;
+                result = true;
             }
             if (VectorHelper.ComputeDistance2D(pos, p4) < 2.1)
             {
-                b = true;
+                result = true;
             }
             if (VectorHelper.ComputeDistance2D(pos, p5) < 2.1)
             {
-                b = true;
+                result = true;
             }
             if (VectorHelper.ComputeDistance2D(pos, p6) < 2.1)
             {
-                b = true;
+                result = true;
             }
             if (VectorHelper.ComputeDistance2D(pos, p7) < 2.1)
             {
-                b = true;
+                result = true;
             }
             if (VectorHelper.ComputeDistance2D(pos, p8) < 2.1)
             {
-                b = true;
+                result = true;
             }
-            return b;
+            return result;
         }
 
         public int GetVisible()
@@ -603,37 +603,37 @@ namespace Melvevan.WS.Renderer
         /// </summary>
         private double[] GetNearestPoint()
         {
-            double[] popos=new double[3];
+            double[] nearest=new double[3];
             double[] p = textActor.GetPosition();
             double[] p1 = leftMidPoint.GetPosition();
             double[] p2 = rightMidPoint.GetPosition();
             double[] p3 = topMidPoint.GetPosition();
             double[] p4 = bottomMidPoint.GetPosition();
 
-            double dis1 = VectorHelper.ComputeDistance3D(p, p1);
-            popos = p1;
+            double minDistance = VectorHelper.ComputeDistance3D(p, p1);
+            nearest = p1;
           
-            double dis2 = VectorHelper.ComputeDistance3D(p, p2);
-            if(dis1>dis2)
+            double distance = VectorHelper.ComputeDistance3D(p, p2);
+            if(minDistance>distance)
             {
-                popos = p2;
-                dis1 = dis2;
+                nearest = p2;
+                minDistance = distance;
             }
 
-            dis2 = VectorHelper.ComputeDistance3D(p, p3);
-            if (dis1 > dis2)
+            distance = VectorHelper.ComputeDistance3D(p, p3);
+            if (minDistance > distance)
             {
-                popos = p3;
-                dis1 = dis2;
+                nearest = p3;
+                minDistance = distance;
             }
 
-            dis2 = VectorHelper.ComputeDistance3D(p, p4);
-            if (dis1 > dis2)
+            distance = VectorHelper.ComputeDistance3D(p, p4);
+            if (minDistance > distance)
             {
-                popos = p4;
+                nearest = p4;
             }
 
-            return popos;
+            return nearest;
         }
     }
 }

@@ -145,11 +145,11 @@ namespace Melvevan.WS.Renderer
         /// </summary>
         public virtual void MoveActor(double x, double y, double z)
         {
-            int num = (int)polygonPoints.GetNumberOfPoints();
+            int pointCount = (int)polygonPoints.GetNumberOfPoints();
            
             polygonSource = vtkPolyLineSource.New();
-            polygonSource.SetNumberOfPoints(num);
-            for (int i=0;i<num;i++)
+            polygonSource.SetNumberOfPoints(pointCount);
+            for (int i=0;i<pointCount;i++)
             {
                 
                 double[] p = polygonPoints.GetPoint(i);
