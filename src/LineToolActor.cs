@@ -91,7 +91,7 @@ namespace Melvevan.WS.Renderer
         /// </summary>
         public bool IsPicked(vtkProp3D p)
         {
-            bool state = false;
+            bool result = false;
             // Both states are reset on every call, including a miss.
             pickedState = 0;
             pointState = 0;
@@ -100,29 +100,29 @@ namespace Melvevan.WS.Renderer
             {
                 pickedState = 1;
                 pointState = 1;
-                state = true;
+                result = true;
 
             }
             if (p == controlPoint2.GetActor())
             {
                 pickedState = 1;
                 pointState = 2;
-                state = true;
+                result = true;
             }
             if (p == lineActor.GetActor())
             {
                 pickedState = 2;
                 pointState = 0;
-                state = true;
+                result = true;
             }
             if (p == textActor.GetTextActor())
             {
                 pickedState = 3;
                 pointState = 0;
-                state = true;
+                result = true;
             }
 
-            return state;
+            return result;
         }
 
         public double GetLength()
@@ -147,14 +147,14 @@ namespace Melvevan.WS.Renderer
 
         public void MoveActor(double x, double y, double z)
         {
-            double[] p = controlPoint1.GetPosition();
+            double[] p1 = controlPoint1.GetPosition();
             // The handles move to depth z, but the segment is kept at z=0.
-            controlPoint1.SetPosition(p[0] + x, p[1] + y, z);
-            lineActor.SetPoint1(p[0] + x, p[1] + y, 0.0);
+            controlPoint1.SetPosition(p1[0] + x, p1[1] + y, z);
+            lineActor.SetPoint1(p1[0] + x, p1[1] + y, 0.0);
 
-            double[] pp = controlPoint2.GetPosition();
-            controlPoint2.SetPosition(pp[0] + x, pp[1] + y, z);
-            lineActor.SetPoint2(pp[0] + x, pp[1] + y, 0.0);
+            double[] p2 = controlPoint2.GetPosition();
+            controlPoint2.SetPosition(p2[0] + x, p2[1] + y, z);
+            lineActor.SetPoint2(p2[0] + x, p2[1] + y, 0.0);
 
             lineActor.Update();
 
@@ -164,10 +164,10 @@ namespace Melvevan.WS.Renderer
 
         public void UpdateActor()
         {
-            double[] p = controlPoint1.GetPosition();
-            double[] pp = controlPoint2.GetPosition();
-            lineActor.SetPoint1(p[0], p[1], 0.0);
-            lineActor.SetPoint2(pp[0], pp[1], 0.0);
+            double[] p1 = controlPoint1.GetPosition();
+            double[] p2 = controlPoint2.GetPosition();
+            lineActor.SetPoint1(p1[0], p1[1], 0.0);
+            lineActor.SetPoint2(p2[0], p2[1], 0.0);
             lineActor.Update();
         }
 
@@ -186,20 +186,20 @@ namespace Melvevan.WS.Renderer
         public bool IsNearPoint(double x, double y, double z)
         {
             bool result = false;
-            double[] p1 = { x, y, z };
+            double[] pos = { x, y, z };
+            double[] p1 = { 0, 0, 0 };
             double[] p2 = { 0, 0, 0 };
-            double[] p3 = { 0, 0, 0 };
 
-            p2 = controlPoint1.GetPosition();
-            p3 = controlPoint2.GetPosition();
+            p1 = controlPoint1.GetPosition();
+            p2 = controlPoint2.GetPosition();
 
             // 2.1 is the snap radius in x and y around either end point.
-            if(VectorHelper.ComputeDistance2D(p1,p2) < 2.1)
+            if(VectorHelper.ComputeDistance2D(pos,p1) < 2.1)
             {
                 result = true;
             }
 
-            if(VectorHelper.ComputeDistance2D(p1,p3) < 2.1)
+            if(VectorHelper.ComputeDistance2D(pos,p2) < 2.1)
             {
                 result = true;
             }
@@ -217,13 +217,13 @@ namespace Melvevan.WS.Renderer
         {
             double[] p1 = controlPoint1.GetPosition();
             double[] p2 = controlPoint2.GetPosition();
-            double[] p3 = textActor.GetPosition();
+            double[] tp = textActor.GetPosition();
             // The midpoint of the handles is put into p1; for (0,0) and (10,4) it is (5,2). The
             // leader runs from there to the label at the label's depth.
             p1[0] = (p1[0] + p2[0]) / 2;
             p1[1] = (p1[1] + p2[1]) / 2;
-            textLine.SetPoint1(p1[0], p1[1], p3[2]);
-            textLine.SetPoint2(p3[0], p3[1], p3[2]);
+            textLine.SetPoint1(p1[0], p1[1], tp[2]);
+            textLine.SetPoint2(tp[0], tp[1], tp[2]);
             textLine.Update();
             textActor.Update();
 
