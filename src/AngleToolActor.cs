@@ -127,16 +127,16 @@ namespace Melvevan.WS.Renderer
         /// </summary>
         public void MoveActor(double x,double y,double z)
         {
-            double[] d = new double[] { x, y, z };
+            double[] offset = new double[] { x, y, z };
             double[] p1 = controlPoint1.GetPosition();
             double[] p2 = controlPoint2.GetPosition();
-            double[] c1 = centerPoint.GetPosition();
-            VectorHelper.Add2D(ref p1, d);
-            VectorHelper.Add2D(ref p2, d);
-            VectorHelper.Add2D(ref c1, d);
+            double[] center = centerPoint.GetPosition();
+            VectorHelper.Add2D(ref p1, offset);
+            VectorHelper.Add2D(ref p2, offset);
+            VectorHelper.Add2D(ref center, offset);
             controlPoint1.SetPosition(p1[0],p1[1],p1[2]);
             controlPoint2.SetPosition(p2[0], p2[1], p2[2]);
-            centerPoint.SetPosition(c1[0], c1[1], c1[2]);
+            centerPoint.SetPosition(center[0], center[1], center[2]);
             UpdateAngle();
         }
         public void SetVisible(int v)

@@ -191,11 +191,11 @@ namespace Melvevan.WS.Renderer
             double[] p1 = controlPoint1.GetPosition();
             double[] p2 = controlPoint2.GetPosition();
             double[] p3 = controlPoint3.GetPosition();
-            double[] c1 = centerPoint.GetPosition();
+            double[] center = centerPoint.GetPosition();
 
             // Each z is lowered by 1 so the lines sit just off the point markers' plane.
             actorSource.SetPoint(0, p1[0], p1[1], p1[2]-1);
-            actorSource.SetPoint(1, c1[0], c1[1], c1[2]-1);
+            actorSource.SetPoint(1, center[0], center[1], center[2]-1);
             actorSource.SetPoint(2, p2[0], p2[1], p2[2]-1);
             // The source was created with three points, so a fourth index relies on the polyline
             // source growing its point list.
@@ -210,22 +210,22 @@ namespace Melvevan.WS.Renderer
         /// </summary>
         public void MoveActor(double x, double y, double z)
         {
-            double[] temp = new double[3] { x, y, z };
+            double[] offset = new double[3] { x, y, z };
             double[] p1 = controlPoint1.GetPosition();
             double[] p2 = controlPoint2.GetPosition();
             double[] p3 = controlPoint3.GetPosition();
-            double[] c1 = centerPoint.GetPosition();
+            double[] center = centerPoint.GetPosition();
 
-            VectorHelper.Add2D(ref p1, temp);
-            VectorHelper.Add2D(ref p2, temp);
-            VectorHelper.Add2D(ref p3, temp);
-            VectorHelper.Add2D(ref c1, temp);
+            VectorHelper.Add2D(ref p1, offset);
+            VectorHelper.Add2D(ref p2, offset);
+            VectorHelper.Add2D(ref p3, offset);
+            VectorHelper.Add2D(ref center, offset);
 
 
             controlPoint1.SetPosition(p1[0], p1[1], p1[2]);
             controlPoint2.SetPosition(p2[0], p2[1], p2[2]);
             controlPoint3.SetPosition(p3[0], p3[1], p3[2]);
-            centerPoint.SetPosition(c1[0], c1[1], c1[2]);
+            centerPoint.SetPosition(center[0], center[1], center[2]);
 
             UpdateCobbAngle();
         }
@@ -242,11 +242,11 @@ namespace Melvevan.WS.Renderer
             double[] p1 = controlPoint1.GetPosition();
             double[] p2 = controlPoint2.GetPosition();
             double[] p3 = controlPoint3.GetPosition();
-            double[] c1 = centerPoint.GetPosition();
+            double[] center = centerPoint.GetPosition();
 
             // Point 3 is left out of the polyline; it only appears as the end of the dotted line.
             actorSource.SetPoint(0, p1[0], p1[1], p1[2]-1);
-            actorSource.SetPoint(1, c1[0],c1[1],c1[2]-1);
+            actorSource.SetPoint(1, center[0],center[1],center[2]-1);
             actorSource.SetPoint(2, p2[0], p2[1], p2[2]-1);
             actorSource.Update();
             angleActor.GetMapper().SetInputConnection(actorSource.GetOutputPort());
@@ -267,10 +267,10 @@ namespace Melvevan.WS.Renderer
         /// </summary>
         protected override void UpdateLinePos()
         {
-            double[] c1 = centerPoint.GetPosition();
-            double[] d = textActor.GetPosition();
-            textLine.SetPoint1(c1[0], c1[1], d[2]);
-            textLine.SetPoint2(d[0], d[1], d[2]);
+            double[] center = centerPoint.GetPosition();
+            double[] tp = textActor.GetPosition();
+            textLine.SetPoint1(center[0], center[1], tp[2]);
+            textLine.SetPoint2(tp[0], tp[1], tp[2]);
             textLine.Update();
             textActor.Update();
         }
@@ -329,12 +329,12 @@ namespace Melvevan.WS.Renderer
         {
             double[] p1 = controlPoint1.GetPosition();
             double[] p2 = controlPoint2.GetPosition();
-            double[] c1 = centerPoint.GetPosition();
-            p1[0] = p1[0] - c1[0];
-            p1[1] = p1[1] - c1[1];
+            double[] center = centerPoint.GetPosition();
+            p1[0] = p1[0] - center[0];
+            p1[1] = p1[1] - center[1];
 
-            p2[0] = p2[0] - c1[0];
-            p2[1] = p2[1] - c1[1];
+            p2[0] = p2[0] - center[0];
+            p2[1] = p2[1] - center[1];
             return VectorHelper.ComputeAbsoluteAngle2D(p1, p2);
         }
         /// <summary>
