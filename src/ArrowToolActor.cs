@@ -234,15 +234,15 @@ namespace Melvevan.WS.Renderer
         {
             // One 36-sided disc of radius 1.5 feeds both markers through separate mappers; both
             // start hidden.
-            vtkRegularPolygonSource regularPolygonSource1 = vtkRegularPolygonSource.New();
-            regularPolygonSource1.SetRadius(1.5);
-            regularPolygonSource1.SetNumberOfSides(36);
-            regularPolygonSource1.Update();
+            vtkRegularPolygonSource pointSource = vtkRegularPolygonSource.New();
+            pointSource.SetRadius(1.5);
+            pointSource.SetNumberOfSides(36);
+            pointSource.Update();
             var mapper1 = vtkPolyDataMapper.New();
-            mapper1.SetInputConnection(regularPolygonSource1.GetOutputPort());
+            mapper1.SetInputConnection(pointSource.GetOutputPort());
             pointActor1.SetMapper(mapper1);
             var mapper2 = vtkPolyDataMapper.New();
-            mapper2.SetInputConnection(regularPolygonSource1.GetOutputPort());
+            mapper2.SetInputConnection(pointSource.GetOutputPort());
             pointActor2.SetMapper(mapper2);
             pointActor1.SetVisibility(0);
             pointActor2.SetVisibility(0);

@@ -37,10 +37,10 @@ namespace Melvevan.WS.Renderer
             actorSource.SetPoint(2, 0, 0, 0);
             actorSource.Update();
 
-            var ang1Mapper = vtkPolyDataMapper.New();
-            ang1Mapper.SetInputConnection(actorSource.GetOutputPort());
+            var angleMapper = vtkPolyDataMapper.New();
+            angleMapper.SetInputConnection(actorSource.GetOutputPort());
 
-            angleActor.SetMapper(ang1Mapper);
+            angleActor.SetMapper(angleMapper);
             angleActor.GetProperty().SetLineWidth(2f);
             // Points and angle start hidden so nothing shows until the tool is positioned and
             // SetPointVisible/SetAngleVisible are called.
@@ -58,9 +58,9 @@ namespace Melvevan.WS.Renderer
             lineSource.Update();
 
             //绘制棱角线性
-            var LineMapper1 = vtkPolyDataMapper.New();
-            LineMapper1.SetInputConnection(lineSource.GetOutputPort());
-            lineActor.SetMapper(LineMapper1);
+            var lineMapper = vtkPolyDataMapper.New();
+            lineMapper.SetInputConnection(lineSource.GetOutputPort());
+            lineActor.SetMapper(lineMapper);
             lineActor.GetProperty().SetPointSize(2.0f);
             lineActor.GetProperty().SetRepresentationToPoints();
 

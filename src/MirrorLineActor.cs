@@ -23,7 +23,7 @@ namespace Melvevan.WS.Renderer
 
         private vtkRegularPolygonSource pointSource;
 
-        private vtkPolyDataMapper polyMapper1;
+        private vtkPolyDataMapper lineMapper;
 
         public int lineState { get; set; }
 
@@ -57,13 +57,13 @@ namespace Melvevan.WS.Renderer
             this.controlPoint1 = vtkActor.New();
             this.controlPoint2 = vtkActor.New();
 
-            this.polyMapper1 = vtkPolyDataMapper.New();
+            this.lineMapper = vtkPolyDataMapper.New();
 
             this.MirrorlineSource.SetPoint1(0, 0, 0);
             this.MirrorlineSource.SetPoint2(0, 0, 0);
-            this.polyMapper1.SetInputConnection(this.MirrorlineSource.GetOutputPort());
+            this.lineMapper.SetInputConnection(this.MirrorlineSource.GetOutputPort());
 
-            this.MirrorlineActor.SetMapper(this.polyMapper1);
+            this.MirrorlineActor.SetMapper(this.lineMapper);
             this.MirrorlineActor.GetProperty().SetLineWidth(3f);
 
             // Only the handles can be picked. The line itself never is.
