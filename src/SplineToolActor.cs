@@ -149,10 +149,10 @@ namespace Melvevan.WS.Renderer
             // Anchors the leader line at the middle point, e.g. index 2 of 5 points.
             n /= 2;
  
-            var leftpos = polygonPoints.GetPoint(n);
-            var rightpos = textActor.GetPosition();
-            textLine.SetPoint1(leftpos[0], leftpos[1], leftpos[2]);
-            textLine.SetPoint2(rightpos[0], rightpos[1], rightpos[2]);
+            var midPos = polygonPoints.GetPoint(n);
+            var tp = textActor.GetPosition();
+            textLine.SetPoint1(midPos[0], midPos[1], midPos[2]);
+            textLine.SetPoint2(tp[0], tp[1], tp[2]);
             textLine.Update();
             textLine.Update();
         }
