@@ -224,62 +224,62 @@ namespace Melvevan.WS.Renderer
             bool ispicked = false;
             pickedState = 0;
             pointState = 0;
-            if (p == (vtkProp3D)lowLeftPoint.GetActor())
+            if (p == lowLeftPoint.GetActor())
             {
                 pickedState = 1;
                 pointState = 1;
                 ispicked = true;
             }
-            if (p == (vtkProp3D)bottomMidPoint.GetActor())
+            if (p == bottomMidPoint.GetActor())
             {
                 pickedState = 1;
                 pointState = 2;
                 ispicked = true;
             }
-            if (p == (vtkProp3D)lowRightPoint.GetActor())
+            if (p == lowRightPoint.GetActor())
             {
                 pickedState = 1;
                 pointState = 3;
                 ispicked = true;
             }
-            if (p == (vtkProp3D)rightMidPoint.GetActor())
+            if (p == rightMidPoint.GetActor())
             {
                 pickedState = 1;
                 pointState = 4;
                 ispicked = true;
             }
-            if (p == (vtkProp3D)upRightPoint.GetActor())
+            if (p == upRightPoint.GetActor())
             {
                 pickedState = 1;
                 pointState = 5;
                 ispicked = true;
             }
-            if (p == (vtkProp3D)topMidPoint.GetActor())
+            if (p == topMidPoint.GetActor())
             {
                 pickedState = 1;
                 pointState = 6;
                 ispicked = true;
             }
-            if (p == (vtkProp3D)upLeftPoint.GetActor())
+            if (p == upLeftPoint.GetActor())
             {
                 pickedState = 1;
                 pointState = 7;
                 ispicked = true;
             }
-            if (p == (vtkProp3D)leftMidPoint.GetActor())
+            if (p == leftMidPoint.GetActor())
             {
                 pickedState = 1;
                 pointState = 8;
                 ispicked = true;
             }
-            if (p == (vtkProp3D)ovalActor)
+            if (p == ovalActor)
             {
                 pickedState = 2;
                 pointState = 0;
                 ispicked = true;
             }
             // The label actor is a vtkProp3D too, so a press on the label matches here.
-            if ((object)p == (object)textActor.GetTextActor())
+            if (p == textActor.GetTextActor())
             {
                 pickedState = 3;
                 pointState = 0;

@@ -172,13 +172,13 @@ namespace Melvevan.WS.Renderer
         {
             bool ispick = false;
             pickedState = 0;
-            if(t==(vtkProp3D)polygonActor)
+            if(t==polygonActor)
             {
                 ispick = true;
                 pickedState = 2;
             }
 
-            if((object)t==(object)textActor.GetTextActor())
+            if(t==textActor.GetTextActor())
             {
                 ispick = true;
                 pickedState = 3;
