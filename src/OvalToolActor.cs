@@ -332,8 +332,7 @@ namespace Melvevan.WS.Renderer
             UpdateLinePos();
             // The outline points are centred on the origin, so the actor is moved to the box
             // centre while its own z is kept.
-            double c = ovalActor.GetPosition()[2];
-            ovalActor.SetPosition(midxpos, midypos, c);
+            ovalActor.SetPosition(midxpos, midypos, ovalActor.GetPosition()[2]);
           
         }
         public void UpdataLine()
