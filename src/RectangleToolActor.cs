@@ -44,10 +44,10 @@ namespace Melvevan.WS.Renderer
             actorPoints.SetPoint(2, 1, 1, 0);
             actorPoints.SetPoint(3, 1, 0, 0);
             actorData.SetLines(Lines);
-            vtkPolyDataMapper m = vtkPolyDataMapper.New();
-            m.SetInputData(actorData);
-            m.Update();
-            rectangleActor.SetMapper(m);
+            vtkPolyDataMapper rectangleMapper = vtkPolyDataMapper.New();
+            rectangleMapper.SetInputData(actorData);
+            rectangleMapper.Update();
+            rectangleActor.SetMapper(rectangleMapper);
             rectangleActor.GetProperty().SetLineWidth(2);
             textActor.SetFontSize(12);
         }
