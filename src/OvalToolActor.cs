@@ -224,62 +224,62 @@ namespace Melvevan.WS.Renderer
             bool ispicked = false;
             pickedState = 0;
             pointState = 0;
-            if (p == (vtkProp3D)lowLeftPoint.GetActor())
+            if (p == lowLeftPoint.GetActor())
             {
                 pickedState = 1;
                 pointState = 1;
                 ispicked = true;
             }
-            if (p == (vtkProp3D)bottomMidPoint.GetActor())
+            if (p == bottomMidPoint.GetActor())
             {
                 pickedState = 1;
                 pointState = 2;
                 ispicked = true;
             }
-            if (p == (vtkProp3D)lowRightPoint.GetActor())
+            if (p == lowRightPoint.GetActor())
             {
                 pickedState = 1;
                 pointState = 3;
                 ispicked = true;
             }
-            if (p == (vtkProp3D)rightMidPoint.GetActor())
+            if (p == rightMidPoint.GetActor())
             {
                 pickedState = 1;
                 pointState = 4;
                 ispicked = true;
             }
-            if (p == (vtkProp3D)upRightPoint.GetActor())
+            if (p == upRightPoint.GetActor())
             {
                 pickedState = 1;
                 pointState = 5;
                 ispicked = true;
             }
-            if (p == (vtkProp3D)topMidPoint.GetActor())
+            if (p == topMidPoint.GetActor())
             {
                 pickedState = 1;
                 pointState = 6;
                 ispicked = true;
             }
-            if (p == (vtkProp3D)upLeftPoint.GetActor())
+            if (p == upLeftPoint.GetActor())
             {
                 pickedState = 1;
                 pointState = 7;
                 ispicked = true;
             }
-            if (p == (vtkProp3D)leftMidPoint.GetActor())
+            if (p == leftMidPoint.GetActor())
             {
                 pickedState = 1;
                 pointState = 8;
                 ispicked = true;
             }
-            if (p == (vtkProp3D)ovalActor)
+            if (p == ovalActor)
             {
                 pickedState = 2;
                 pointState = 0;
                 ispicked = true;
             }
             // The label actor is a vtkProp3D too, so a press on the label matches here.
-            if ((object)p == (object)textActor.GetTextActor())
+            if (p == textActor.GetTextActor())
             {
                 pickedState = 3;
                 pointState = 0;
@@ -332,8 +332,7 @@ namespace Melvevan.WS.Renderer
             UpdateLinePos();
             // The outline points are centred on the origin, so the actor is moved to the box
             // centre while its own z is kept.
-            double c = ovalActor.GetPosition()[2];
-            ovalActor.SetPosition(midxpos, midypos, c);
+            ovalActor.SetPosition(midxpos, midypos, ovalActor.GetPosition()[2]);
           
         }
         public void UpdataLine()
@@ -366,11 +365,11 @@ namespace Melvevan.WS.Renderer
             double midypos = (lowLeft[1] + upRight[1]) / 2.0;
 
             vtkPoints points = vtkPoints.New();
-            vtkPoints tmpPoints = ovalSource.GetOutput().GetPoints();
-            int num = (int)tmpPoints.GetNumberOfPoints();
-            for(int i=0;i<num;i++)
+            vtkPoints outlinePoints = ovalSource.GetOutput().GetPoints();
+            int pointCount = (int)outlinePoints.GetNumberOfPoints();
+            for(int i=0;i<pointCount;i++)
             {
-                double[] p = tmpPoints.GetPoint(i);
+                double[] p = outlinePoints.GetPoint(i);
                 points.InsertNextPoint(p[0]+midxpos,p[1]+midypos,0);
             }
 
@@ -426,7 +425,7 @@ namespace Melvevan.WS.Renderer
         public bool IsNearPoint(double x, double y, double z)
         {
             double[] pos = { x, y, z };
-            bool b = false;
+            bool result = false;
             double[] p1 = lowLeftPoint.GetPosition();
             double[] p2 = lowRightPoint.GetPosition();
             double[] p3 = upRightPoint.GetPosition();
@@ -438,37 +437,37 @@ namespace Melvevan.WS.Renderer
 
             if(VectorHelper.ComputeDistance2D(pos,p1)<2.1)
             {
-                b = true;
+                result = true;
             }
             if (VectorHelper.ComputeDistance2D(pos, p2) < 2.1)
             {
-                b = true;
+                result = true;
             }
             if (VectorHelper.ComputeDistance2D(pos, p3) < 2.1)
             {
-                b = true;
+                result = true;
             }
             if (VectorHelper.ComputeDistance2D(pos, p4) < 2.1)
             {
-                b = true;
+                result = true;
             }
             if (VectorHelper.ComputeDistance2D(pos, p5) < 2.1)
             {
-                b = true;
+                result = true;
             }
             if (VectorHelper.ComputeDistance2D(pos, p6) < 2.1)
             {
-                b = true;
+                result = true;
             }
             if (VectorHelper.ComputeDistance2D(pos, p7) < 2.1)
             {
-                b = true;
+                result = true;
             }
             if (VectorHelper.ComputeDistance2D(pos, p8) < 2.1)
             {
-                b = true;
+                result = true;
             }
-            return b;
+            return result;
         }
 
         public int GetVisible()
@@ -603,37 +602,37 @@ namespace Melvevan.WS.Renderer
         /// </summary>
         private double[] GetNearestPoint()
         {
-            double[] popos=new double[3];
+            double[] nearest=new double[3];
             double[] p = textActor.GetPosition();
             double[] p1 = leftMidPoint.GetPosition();
             double[] p2 = rightMidPoint.GetPosition();
             double[] p3 = topMidPoint.GetPosition();
             double[] p4 = bottomMidPoint.GetPosition();
 
-            double dis1 = VectorHelper.ComputeDistance3D(p, p1);
-            popos = p1;
+            double minDistance = VectorHelper.ComputeDistance3D(p, p1);
+            nearest = p1;
           
-            double dis2 = VectorHelper.ComputeDistance3D(p, p2);
-            if(dis1>dis2)
+            double distance = VectorHelper.ComputeDistance3D(p, p2);
+            if(minDistance>distance)
             {
-                popos = p2;
-                dis1 = dis2;
+                nearest = p2;
+                minDistance = distance;
             }
 
-            dis2 = VectorHelper.ComputeDistance3D(p, p3);
-            if (dis1 > dis2)
+            distance = VectorHelper.ComputeDistance3D(p, p3);
+            if (minDistance > distance)
             {
-                popos = p3;
-                dis1 = dis2;
+                nearest = p3;
+                minDistance = distance;
             }
 
-            dis2 = VectorHelper.ComputeDistance3D(p, p4);
-            if (dis1 > dis2)
+            distance = VectorHelper.ComputeDistance3D(p, p4);
+            if (minDistance > distance)
             {
-                popos = p4;
+                nearest = p4;
             }
 
-            return popos;
+            return nearest;
         }
     }
 }

@@ -145,11 +145,11 @@ namespace Melvevan.WS.Renderer
         /// </summary>
         public virtual void MoveActor(double x, double y, double z)
         {
-            int num = (int)polygonPoints.GetNumberOfPoints();
+            int pointCount = (int)polygonPoints.GetNumberOfPoints();
            
             polygonSource = vtkPolyLineSource.New();
-            polygonSource.SetNumberOfPoints(num);
-            for (int i=0;i<num;i++)
+            polygonSource.SetNumberOfPoints(pointCount);
+            for (int i=0;i<pointCount;i++)
             {
                 
                 double[] p = polygonPoints.GetPoint(i);
@@ -172,13 +172,13 @@ namespace Melvevan.WS.Renderer
         {
             bool ispick = false;
             pickedState = 0;
-            if(t==(vtkProp3D)polygonActor)
+            if(t==polygonActor)
             {
                 ispick = true;
                 pickedState = 2;
             }
 
-            if((object)t==(object)textActor.GetTextActor())
+            if(t==textActor.GetTextActor())
             {
                 ispick = true;
                 pickedState = 3;
