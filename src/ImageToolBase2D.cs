@@ -16,7 +16,7 @@ namespace Melvevan.WS.Renderer
         protected vtkImageData imageData;
         public ImageDataReslice imageActor;
         protected vtkImageActor dicomActor;
-        protected int bf = 2;
+        protected int plane = 2;
         /// <summary>
         /// Drawn lines sit at z=3 and points or labels at z=5, so labels draw above lines, which
         /// draw above the image.
@@ -45,8 +45,7 @@ namespace Melvevan.WS.Renderer
 
         public void SetPlaneNumber(int n)
         {
-            // The plane number is kept in bf.
-            bf = n;
+            plane = n;
         }
 
         public void SetImageActor(ImageDataReslice reslice)

@@ -9,9 +9,9 @@ namespace Melvevan.WS.Renderer
     {
         protected vtkRenderWindowInteractor windowInteractor;
 
-        protected vtkObject.vtkObjectEventHandler bg;// 鼠标左键按下
-        protected vtkObject.vtkObjectEventHandler bh;// 鼠标左键松开
-        protected vtkObject.vtkObjectEventHandler bi; // 鼠标移动 
+        protected vtkObject.vtkObjectEventHandler leftPressHandler;// 鼠标左键按下
+        protected vtkObject.vtkObjectEventHandler leftReleaseHandler;// 鼠标左键松开
+        protected vtkObject.vtkObjectEventHandler mouseMoveHandler; // 鼠标移动 
         protected vtkObject.vtkObjectEventHandler MouseForward;
         protected vtkObject.vtkObjectEventHandler MouseBackward;
         protected vtkObject.vtkObjectEventHandler RightHandler; // 鼠标右键按下
@@ -25,16 +25,16 @@ namespace Melvevan.WS.Renderer
         /// </summary>
         public virtual  void EnableOn()
         {
-            if (bg == null)
+            if (leftPressHandler == null)
             {
-                bg = LeftButtonPressEvt;
+                leftPressHandler = LeftButtonPressEvt;
                 // Requires SetInteractor beforehand, and the interactor must already hold a style.
-                windowInteractor.GetInteractorStyle().LeftButtonPressEvt += bg;
+                windowInteractor.GetInteractorStyle().LeftButtonPressEvt += leftPressHandler;
             }
-            if (bh == null)
+            if (leftReleaseHandler == null)
             {
-                bh = LeftButtonReleaseEvt;
-                windowInteractor.GetInteractorStyle().LeftButtonReleaseEvt += bh;
+                leftReleaseHandler = LeftButtonReleaseEvt;
+                windowInteractor.GetInteractorStyle().LeftButtonReleaseEvt += leftReleaseHandler;
             }
             if (RightHandler == null)
             {
@@ -46,10 +46,10 @@ namespace Melvevan.WS.Renderer
                 RightReHandler = RightButtonReleaseEvt;
                 windowInteractor.GetInteractorStyle().RightButtonReleaseEvt += RightReHandler;
             }
-            if (bi == null)
+            if (mouseMoveHandler == null)
             {
-                bi = MouseMoveEvt;
-                windowInteractor.GetInteractorStyle().MouseMoveEvt += bi;
+                mouseMoveHandler = MouseMoveEvt;
+                windowInteractor.GetInteractorStyle().MouseMoveEvt += mouseMoveHandler;
             }
             if (MiddleHandler == null) 
             {
@@ -67,14 +67,14 @@ namespace Melvevan.WS.Renderer
         /// </summary>
         public virtual void EnableOff()
         {
-            if (bg != null)
-                windowInteractor.GetInteractorStyle().LeftButtonPressEvt -= bg;
+            if (leftPressHandler != null)
+                windowInteractor.GetInteractorStyle().LeftButtonPressEvt -= leftPressHandler;
 
-            bg = null;
+            leftPressHandler = null;
 
-            if (bh != null)
-                windowInteractor.GetInteractorStyle().LeftButtonReleaseEvt -= bh;
-            bh = null;
+            if (leftReleaseHandler != null)
+                windowInteractor.GetInteractorStyle().LeftButtonReleaseEvt -= leftReleaseHandler;
+            leftReleaseHandler = null;
            
             if (RightHandler != null)
                 windowInteractor.GetInteractorStyle().RightButtonPressEvt -= RightHandler;
@@ -84,9 +84,9 @@ namespace Melvevan.WS.Renderer
                 windowInteractor.GetInteractorStyle().RightButtonReleaseEvt -= RightReHandler;
             RightReHandler = null;
 
-            if (bi != null)
-                windowInteractor.GetInteractorStyle().MouseMoveEvt -= bi;
-            bi = null;
+            if (mouseMoveHandler != null)
+                windowInteractor.GetInteractorStyle().MouseMoveEvt -= mouseMoveHandler;
+            mouseMoveHandler = null;
 
             if (MiddleHandler != null)
                 windowInteractor.GetInteractorStyle().MiddleButtonPressEvt -= MiddleHandler;
