@@ -817,44 +817,44 @@ namespace Melvevan.WS.Renderer
         /// <summary>
         /// 更新所有组件的位置
         /// </summary>
-        /// <param name="zoomParallelScale"></param>
-        private void UpdateAllVtkRenderRotate(double zoomParallelScale)
+        /// <param name="rollRotate"></param>
+        private void UpdateAllVtkRenderRotate(double rollRotate)
         {
-            string str0 = "P";
-            string str1 = "L";
-            string str2 = "A";
-            string str3 = "R";
+            string lowLeftStr = "P";
+            string lowRightStr = "L";
+            string upRightStr = "A";
+            string upLeftStr = "R";
 
             //绕Z轴正转90°
-            if (zoomParallelScale > 45 && zoomParallelScale <= 135)
+            if (rollRotate > 45 && rollRotate <= 135)
             {
-                str0 = "L";
-                str1 = "A";
-                str2 = "R";
-                str3 = "P";
+                lowLeftStr = "L";
+                lowRightStr = "A";
+                upRightStr = "R";
+                upLeftStr = "P";
             }
             //绕Z轴正转180°
-            if (zoomParallelScale > 135 && zoomParallelScale <= 225)
+            if (rollRotate > 135 && rollRotate <= 225)
             {
-                str0 = "A";
-                str1 = "R";
-                str2 = "P";
-                str3 = "L";
+                lowLeftStr = "A";
+                lowRightStr = "R";
+                upRightStr = "P";
+                upLeftStr = "L";
             }
             //绕Z轴正转270°
-            if (zoomParallelScale > 225 && zoomParallelScale <= 315)
+            if (rollRotate > 225 && rollRotate <= 315)
             {
-                str0 = "R";
-                str1 = "P";
-                str2 = "L";
-                str3 = "A";
+                lowLeftStr = "R";
+                lowRightStr = "P";
+                upRightStr = "L";
+                upLeftStr = "A";
             }
             // The order is low-left, low-right, up-right, up-left, matching the indexes used by
             // SetOriText.
-            SetOriText(0, str0);
-            SetOriText(1, str1);
-            SetOriText(2, str2);
-            SetOriText(3, str3);
+            SetOriText(0, lowLeftStr);
+            SetOriText(1, lowRightStr);
+            SetOriText(2, upRightStr);
+            SetOriText(3, upLeftStr);
         }
         #endregion
 
