@@ -249,11 +249,11 @@ namespace Melvevan.WS.Renderer
             pixelActor.PickableOff();
 
             //根据当前窗口大小计算字体大小
-            int[] tempWindowSize = windowRenderer.GetSize();
-            int imgWidth = tempWindowSize[0];
-            int imgHeight = tempWindowSize[1];
+            int[] winSize = windowRenderer.GetSize();
+            int winWidth = winSize[0];
+            int winHeight = winSize[1];
 
-            pixelActor.SetPosition(10, imgHeight / 2 - 2);
+            pixelActor.SetPosition(10, winHeight / 2 - 2);
             //Pix:
             //x:nnn,y:nnn
             //nnnn.nnnn
@@ -266,11 +266,11 @@ namespace Melvevan.WS.Renderer
             // Both font size and x offset scale with the shorter side of the viewport. Short side
             // 300 gives font floor(14.21) = 14 and x floor(11.84) = 11. Short side 400 gives 18
             // and 15, both capped to 15.
-            int imgWeight = imgWidth < imgHeight ? imgWidth : imgHeight;
+            int shortSide = winWidth < winHeight ? winWidth : winHeight;
 
-            int fontSize = Convert.ToInt32(Math.Floor(imgWeight * heightPro));
-            int x = Convert.ToInt32(Math.Floor(imgWeight * xPro));
-            int y = Convert.ToInt32(Math.Floor(imgWeight * yyPro));
+            int fontSize = Convert.ToInt32(Math.Floor(shortSide * heightPro));
+            int x = Convert.ToInt32(Math.Floor(shortSide * xPro));
+            int y = Convert.ToInt32(Math.Floor(shortSide * yyPro));
 
             if (fontSize > 15)
             {
@@ -281,7 +281,7 @@ namespace Melvevan.WS.Renderer
 
             // Text is top-justified and anchored at half the height minus 2, so it hangs just
             // below the vertical middle of the left edge.
-            pixelActor?.SetPosition(x, imgHeight / 2 - 2);
+            pixelActor?.SetPosition(x, winHeight / 2 - 2);
             ((vtkTextMapper)pixelActor?.GetMapper()).GetTextProperty().SetFontSize(fontSize);
         }
 
@@ -296,10 +296,10 @@ namespace Melvevan.WS.Renderer
         /// </summary>
         public void ResetPixelPos()
         {
-            int[] tempWindowSize = windowRenderer.GetSize();
-            int imgWidth = tempWindowSize[0];
-            int imgHeight = tempWindowSize[1];
-            pixelActor?.SetPosition(10, imgHeight / 2 - 2);
+            int[] winSize = windowRenderer.GetSize();
+            int winWidth = winSize[0];
+            int winHeight = winSize[1];
+            pixelActor?.SetPosition(10, winHeight / 2 - 2);
 
             //Pix:
             //x:nnn,y:nnn
@@ -310,11 +310,11 @@ namespace Melvevan.WS.Renderer
             double yyPro = 0.02631578947368421;  // y边
             double xPro = 0.039473684210526314;  // x
 
-            int imgWeight = imgWidth < imgHeight ? imgWidth : imgHeight;
+            int shortSide = winWidth < winHeight ? winWidth : winHeight;
 
-            int fontSize = Convert.ToInt32(Math.Floor(imgWeight * heightPro));
-            int x = Convert.ToInt32(Math.Floor(imgWeight * xPro));
-            int y = Convert.ToInt32(Math.Floor(imgWeight * yyPro));
+            int fontSize = Convert.ToInt32(Math.Floor(shortSide * heightPro));
+            int x = Convert.ToInt32(Math.Floor(shortSide * xPro));
+            int y = Convert.ToInt32(Math.Floor(shortSide * yyPro));
 
             if (fontSize > 15)
             {
@@ -323,7 +323,7 @@ namespace Melvevan.WS.Renderer
             if (x > 15)
             { x = 15; }
 
-            pixelActor?.SetPosition(x, imgHeight / 2 - 2);
+            pixelActor?.SetPosition(x, winHeight / 2 - 2);
             ((vtkTextMapper)pixelActor?.GetMapper())?.GetTextProperty().SetFontSize(fontSize);
         }
 
