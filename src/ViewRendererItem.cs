@@ -680,7 +680,7 @@ namespace Melvevan.WS.Renderer
         public void ClearWithoutBorder()
         {
             windowRenderer.RemoveActor(imageActor);
-            var t = windowRenderer.GetActors();
+            var actors = windowRenderer.GetActors();
             windowRenderer.RemoveAllObservers();
             if (inforText != null)
             {
