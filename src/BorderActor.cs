@@ -807,16 +807,16 @@ namespace Melvevan.WS.Renderer
             double dirX1 = -(midUpX - midTopX) / dis2;
             double dirY1 = -(midUpY - midTopY) / dis2;
 
-            double[] pos1 = pointActor3.GetPosition();
-            double[] pos2 = pointActor4.GetPosition();
-            pos1[0] = pos1[0] + dirX1 * dis3;
-            pos1[1] = pos1[1] + dirY1 * dis3;
+            double[] pos3 = pointActor3.GetPosition();
+            double[] pos4 = pointActor4.GetPosition();
+            pos3[0] = pos3[0] + dirX1 * dis3;
+            pos3[1] = pos3[1] + dirY1 * dis3;
 
-            pos2[0] = pos2[0] + dirX1 * dis3;
-            pos2[1] = pos2[1] + dirY1 * dis3;
+            pos4[0] = pos4[0] + dirX1 * dis3;
+            pos4[1] = pos4[1] + dirY1 * dis3;
 
-            pointActor3.SetPosition(pos1[0], pos1[1], pos1[2]);
-            pointActor4.SetPosition(pos2[0], pos2[1], pos2[2]);
+            pointActor3.SetPosition(pos3[0], pos3[1], pos3[2]);
+            pointActor4.SetPosition(pos4[0], pos4[1], pos4[2]);
 
             UpdateRectangle();
         }
