@@ -662,25 +662,25 @@ namespace Melvevan.WS.Renderer
             double len = Math.Sqrt(sdis / (s3 + s4));
 
             //左右对称线段中点至上面对称点线段中点的距离
-            double dis2 = Math.Sqrt((midTopX - midUpX) * (midTopX - midUpX) + (midTopY - midUpY) * (midTopY - midUpY));
+            double halfSize = Math.Sqrt((midTopX - midUpX) * (midTopX - midUpX) + (midTopY - midUpY) * (midTopY - midUpY));
 
-            // dis2 is the current half-width, so dis3 is how far the left side moves outward. For
-            // example, with a frame from (0,0) to (10,4) and the cursor at x=-2: len=7, dis2=5 and
-            // dis3=2, so corners 1 and 4 go to x=-2. A negative dis3 moves them inward.
-            double dis3 = len - dis2;
+            // halfSize is the current half-width, so shift is how far the left side moves outward. For
+            // example, with a frame from (0,0) to (10,4) and the cursor at x=-2: len=7, halfSize=5 and
+            // shift=2, so corners 1 and 4 go to x=-2. A negative shift moves them inward.
+            double shift = len - halfSize;
 
             // This is the unit vector from the centre toward the left side. A zero-width frame
-            // makes dis2 zero and the division produces NaN.
-            double dirX1 = -(midUpX - midTopX) / dis2;
-            double dirY1 = -(midUpY - midTopY) / dis2;
+            // makes halfSize zero and the division produces NaN.
+            double dirX = -(midUpX - midTopX) / halfSize;
+            double dirY = -(midUpY - midTopY) / halfSize;
 
             double[] pos1 = pointActor1.GetPosition();
             double[] pos4 = pointActor4.GetPosition();
-            pos1[0] = pos1[0] + dirX1 * dis3;
-            pos1[1] = pos1[1] + dirY1 * dis3;
+            pos1[0] = pos1[0] + dirX * shift;
+            pos1[1] = pos1[1] + dirY * shift;
 
-            pos4[0] = pos4[0] + dirX1 * dis3;
-            pos4[1] = pos4[1] + dirY1 * dis3;
+            pos4[0] = pos4[0] + dirX * shift;
+            pos4[1] = pos4[1] + dirY * shift;
 
             pointActor1.SetPosition(pos1[0], pos1[1], pos1[2]);
             pointActor4.SetPosition(pos4[0], pos4[1], pos4[2]);
@@ -712,20 +712,20 @@ namespace Melvevan.WS.Renderer
             double len = Math.Sqrt(sdis / (s3 + s4));
 
             //左右对称线段中点至上面对称点线段中点的距离
-            double dis2 = Math.Sqrt((midRightX - midUpX) * (midRightX - midUpX) + (midRightY - midUpY) * (midRightY - midUpY));
+            double halfSize = Math.Sqrt((midRightX - midUpX) * (midRightX - midUpX) + (midRightY - midUpY) * (midRightY - midUpY));
 
-            double dis3 = len - dis2;
+            double shift = len - halfSize;
 
-            double dirX1 = -(midUpX - midRightX) / dis2;
-            double dirY1 = -(midUpY - midRightY) / dis2;
+            double dirX = -(midUpX - midRightX) / halfSize;
+            double dirY = -(midUpY - midRightY) / halfSize;
 
             double[] pos2 = pointActor2.GetPosition();
             double[] pos3 = pointActor3.GetPosition();
-            pos2[0] = pos2[0] + dirX1 * dis3;
-            pos2[1] = pos2[1] + dirY1 * dis3;
+            pos2[0] = pos2[0] + dirX * shift;
+            pos2[1] = pos2[1] + dirY * shift;
 
-            pos3[0] = pos3[0] + dirX1 * dis3;
-            pos3[1] = pos3[1] + dirY1 * dis3;
+            pos3[0] = pos3[0] + dirX * shift;
+            pos3[1] = pos3[1] + dirY * shift;
 
             pointActor2.SetPosition(pos2[0], pos2[1], pos2[2]);
             pointActor3.SetPosition(pos3[0], pos3[1], pos3[2]);
@@ -755,22 +755,22 @@ namespace Melvevan.WS.Renderer
             double len = Math.Sqrt(sdis / (s3 + s4));
 
             //左右对称线段中点至上面对称点线段中点的距离
-            double dis2 = Math.Sqrt((midBottomX - midUpX) * (midBottomX - midUpX) + (midBottomY - midUpY) * (midBottomY - midUpY));
+            double halfSize = Math.Sqrt((midBottomX - midUpX) * (midBottomX - midUpX) + (midBottomY - midUpY) * (midBottomY - midUpY));
 
-            double dis3 = len - dis2;
+            double shift = len - halfSize;
 
             // This is the unit vector from the centre toward the bottom side. Corners 1 and 2 move
-            // along it by dis3, so the top side stays fixed.
-            double dirX1 = -(midUpX - midBottomX) / dis2;
-            double dirY1 = -(midUpY - midBottomY) / dis2;
+            // along it by shift, so the top side stays fixed.
+            double dirX = -(midUpX - midBottomX) / halfSize;
+            double dirY = -(midUpY - midBottomY) / halfSize;
 
             double[] pos1 = pointActor1.GetPosition();
             double[] pos2 = pointActor2.GetPosition();
-            pos1[0] = pos1[0] + dirX1 * dis3;
-            pos1[1] = pos1[1] + dirY1 * dis3;
+            pos1[0] = pos1[0] + dirX * shift;
+            pos1[1] = pos1[1] + dirY * shift;
 
-            pos2[0] = pos2[0] + dirX1 * dis3;
-            pos2[1] = pos2[1] + dirY1 * dis3;
+            pos2[0] = pos2[0] + dirX * shift;
+            pos2[1] = pos2[1] + dirY * shift;
 
             pointActor1.SetPosition(pos1[0], pos1[1], pos1[2]);
             pointActor2.SetPosition(pos2[0], pos2[1], pos2[2]);
@@ -800,20 +800,20 @@ namespace Melvevan.WS.Renderer
             double len = Math.Sqrt(sdis / (s3 + s4));
 
             //左右对称线段中点至上面对称点线段中点的距离
-            double dis2 = Math.Sqrt((midTopX - midUpX) * (midTopX - midUpX) + (midTopY - midUpY) * (midTopY - midUpY));
+            double halfSize = Math.Sqrt((midTopX - midUpX) * (midTopX - midUpX) + (midTopY - midUpY) * (midTopY - midUpY));
 
-            double dis3 = len - dis2;
+            double shift = len - halfSize;
 
-            double dirX1 = -(midUpX - midTopX) / dis2;
-            double dirY1 = -(midUpY - midTopY) / dis2;
+            double dirX = -(midUpX - midTopX) / halfSize;
+            double dirY = -(midUpY - midTopY) / halfSize;
 
             double[] pos3 = pointActor3.GetPosition();
             double[] pos4 = pointActor4.GetPosition();
-            pos3[0] = pos3[0] + dirX1 * dis3;
-            pos3[1] = pos3[1] + dirY1 * dis3;
+            pos3[0] = pos3[0] + dirX * shift;
+            pos3[1] = pos3[1] + dirY * shift;
 
-            pos4[0] = pos4[0] + dirX1 * dis3;
-            pos4[1] = pos4[1] + dirY1 * dis3;
+            pos4[0] = pos4[0] + dirX * shift;
+            pos4[1] = pos4[1] + dirY * shift;
 
             pointActor3.SetPosition(pos3[0], pos3[1], pos3[2]);
             pointActor4.SetPosition(pos4[0], pos4[1], pos4[2]);
