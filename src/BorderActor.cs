@@ -322,7 +322,7 @@ namespace Melvevan.WS.Renderer
             // This is the centre-to-corner distance, half the diagonal. Every rotated corner is
             // rescaled back to this radius below, so the drift from rounding sin and cos does not
             // make the frame grow or shrink over repeated rotations.
-            double height = Math.Sqrt((pt4Pos[0] - midUpX) * (pt4Pos[0] - midUpX) + (pt4Pos[1] - midUpY) * (pt4Pos[1] - midUpY));
+            double radius = Math.Sqrt((pt4Pos[0] - midUpX) * (pt4Pos[0] - midUpX) + (pt4Pos[1] - midUpY) * (pt4Pos[1] - midUpY));
 
             // Rounding to 5 places makes quarter turns exact, for example cos(90°) becomes 0
             // rather than a tiny remainder.
@@ -352,8 +352,8 @@ namespace Melvevan.WS.Renderer
             // The frame must have nonzero size. A corner at the centre gives dis = 0, and the
             // division then produces NaN.
             double dis = Math.Sqrt(pt1Pos[0] * pt1Pos[0] + pt1Pos[1] * pt1Pos[1]);
-            pt1Pos[0] = pt1Pos[0] / dis * height;
-            pt1Pos[1] = pt1Pos[1] / dis * height;
+            pt1Pos[0] = pt1Pos[0] / dis * radius;
+            pt1Pos[1] = pt1Pos[1] / dis * radius;
 
             //2对应下右点
             ytmp = pt2Pos[0];
@@ -361,8 +361,8 @@ namespace Melvevan.WS.Renderer
             pt2Pos[1] = sinValue * ytmp + cosValue * pt2Pos[1];
             pt2Pos[2] = pt2Pos[2];
             dis = Math.Sqrt(pt2Pos[0] * pt2Pos[0] + pt2Pos[1] * pt2Pos[1]);
-            pt2Pos[0] = pt2Pos[0] / dis * height;
-            pt2Pos[1] = pt2Pos[1] / dis * height;
+            pt2Pos[0] = pt2Pos[0] / dis * radius;
+            pt2Pos[1] = pt2Pos[1] / dis * radius;
 
             //3对应上右点
             ytmp = pt3Pos[0];
@@ -370,8 +370,8 @@ namespace Melvevan.WS.Renderer
             pt3Pos[1] = sinValue * ytmp + cosValue * pt3Pos[1];
             pt3Pos[2] = pt3Pos[2];
             dis = Math.Sqrt(pt3Pos[0] * pt3Pos[0] + pt3Pos[1] * pt3Pos[1]);
-            pt3Pos[0] = pt3Pos[0] / dis * height;
-            pt3Pos[1] = pt3Pos[1] / dis * height;
+            pt3Pos[0] = pt3Pos[0] / dis * radius;
+            pt3Pos[1] = pt3Pos[1] / dis * radius;
 
             //4对应上左点
             ytmp = pt4Pos[0];
@@ -379,8 +379,8 @@ namespace Melvevan.WS.Renderer
             pt4Pos[1] = sinValue * ytmp + cosValue * pt4Pos[1];
             pt4Pos[2] = pt4Pos[2];
             dis = Math.Sqrt(pt4Pos[0] * pt4Pos[0] + pt4Pos[1] * pt4Pos[1]);
-            pt4Pos[0] = pt4Pos[0] / dis * height;
-            pt4Pos[1] = pt4Pos[1] / dis * height;
+            pt4Pos[0] = pt4Pos[0] / dis * radius;
+            pt4Pos[1] = pt4Pos[1] / dis * radius;
 
             pt1Pos[0] = pt1Pos[0] + midUpX;
             pt1Pos[1] = pt1Pos[1] + midUpY;
@@ -431,7 +431,7 @@ namespace Melvevan.WS.Renderer
             double midUpX = (pt1Pos[0] + pt3Pos[0]) / 2;
             double midUpY = (pt1Pos[1] + pt3Pos[1]) / 2;
 
-            double height = Math.Sqrt((pt4Pos[0] - midUpX) * (pt4Pos[0] - midUpX) + (pt4Pos[1] - midUpY) * (pt4Pos[1] - midUpY));
+            double radius = Math.Sqrt((pt4Pos[0] - midUpX) * (pt4Pos[0] - midUpX) + (pt4Pos[1] - midUpY) * (pt4Pos[1] - midUpY));
 
             double sinValue = Math.Round(Math.Sin(d * 1.0 / 180 * 3.1415926535897932384626), 5);
             double cosValue = Math.Round(Math.Cos(d * 1.0 / 180 * 3.1415926535897932384626), 5);
@@ -456,8 +456,8 @@ namespace Melvevan.WS.Renderer
             pt1Pos[1] = -sinValue * ytmp + cosValue * pt1Pos[1];
             pt1Pos[2] = pt1Pos[2];
             double dis = Math.Sqrt(pt1Pos[0] * pt1Pos[0] + pt1Pos[1] * pt1Pos[1]);
-            pt1Pos[0] = pt1Pos[0] / dis * height;
-            pt1Pos[1] = pt1Pos[1] / dis * height;
+            pt1Pos[0] = pt1Pos[0] / dis * radius;
+            pt1Pos[1] = pt1Pos[1] / dis * radius;
 
             //2对应下右点
             ytmp = pt2Pos[0];
@@ -465,8 +465,8 @@ namespace Melvevan.WS.Renderer
             pt2Pos[1] = -sinValue * ytmp + cosValue * pt2Pos[1];
             pt2Pos[2] = pt2Pos[2];
             dis = Math.Sqrt(pt2Pos[0] * pt2Pos[0] + pt2Pos[1] * pt2Pos[1]);
-            pt2Pos[0] = pt2Pos[0] / dis * height;
-            pt2Pos[1] = pt2Pos[1] / dis * height;
+            pt2Pos[0] = pt2Pos[0] / dis * radius;
+            pt2Pos[1] = pt2Pos[1] / dis * radius;
 
             //3对应上右点
             ytmp = pt3Pos[0];
@@ -474,8 +474,8 @@ namespace Melvevan.WS.Renderer
             pt3Pos[1] = -sinValue * ytmp + cosValue * pt3Pos[1];
             pt3Pos[2] = pt3Pos[2];
             dis = Math.Sqrt(pt3Pos[0] * pt3Pos[0] + pt3Pos[1] * pt3Pos[1]);
-            pt3Pos[0] = pt3Pos[0] / dis * height;
-            pt3Pos[1] = pt3Pos[1] / dis * height;
+            pt3Pos[0] = pt3Pos[0] / dis * radius;
+            pt3Pos[1] = pt3Pos[1] / dis * radius;
 
             //4对应上左点
             ytmp = pt4Pos[0];
@@ -483,8 +483,8 @@ namespace Melvevan.WS.Renderer
             pt4Pos[1] = -sinValue * ytmp + cosValue * pt4Pos[1];
             pt4Pos[2] = pt4Pos[2];
             dis = Math.Sqrt(pt4Pos[0] * pt4Pos[0] + pt4Pos[1] * pt4Pos[1]);
-            pt4Pos[0] = pt4Pos[0] / dis * height;
-            pt4Pos[1] = pt4Pos[1] / dis * height;
+            pt4Pos[0] = pt4Pos[0] / dis * radius;
+            pt4Pos[1] = pt4Pos[1] / dis * radius;
 
             pt1Pos[0] = pt1Pos[0] + midUpX;
             pt1Pos[1] = pt1Pos[1] + midUpY;
