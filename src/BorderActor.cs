@@ -326,8 +326,8 @@ namespace Melvevan.WS.Renderer
 
             // Rounding to 5 places makes quarter turns exact, for example cos(90°) becomes 0
             // rather than a tiny remainder.
-            double sinValue = Math.Round(Math.Sin(d * 1.0 / 180 * 3.1415926535897932384626), 5);
-            double cosValue = Math.Round(Math.Cos(d * 1.0 / 180 * 3.1415926535897932384626), 5);
+            double sinValue = Math.Round(Math.Sin(d * 1.0 / 180 * Math.PI), 5);
+            double cosValue = Math.Round(Math.Cos(d * 1.0 / 180 * Math.PI), 5);
 
             //以中间线段的中点为原点建立局部坐标系
             pt1Pos[0] = pt1Pos[0] - midUpX;
@@ -433,8 +433,8 @@ namespace Melvevan.WS.Renderer
 
             double radius = Math.Sqrt((pt4Pos[0] - midUpX) * (pt4Pos[0] - midUpX) + (pt4Pos[1] - midUpY) * (pt4Pos[1] - midUpY));
 
-            double sinValue = Math.Round(Math.Sin(d * 1.0 / 180 * 3.1415926535897932384626), 5);
-            double cosValue = Math.Round(Math.Cos(d * 1.0 / 180 * 3.1415926535897932384626), 5);
+            double sinValue = Math.Round(Math.Sin(d * 1.0 / 180 * Math.PI), 5);
+            double cosValue = Math.Round(Math.Cos(d * 1.0 / 180 * Math.PI), 5);
 
             //以中间线段的中点为原点建立局部坐标系
             pt1Pos[0] = pt1Pos[0] - midUpX;
