@@ -289,17 +289,17 @@ namespace Melvevan.WS.Renderer
             }
 
             //{ 点p的位置， 矩形顶点1, 矩形顶点2 }
-            double d1 = (x - pt1Pos[0]) * (pt2Pos[0] - pt1Pos[0]) + (y - pt1Pos[1]) * (pt2Pos[1] - pt1Pos[1]);
-            double len1 = (pt2Pos[0] - pt1Pos[0]) * (pt2Pos[0] - pt1Pos[0]) + (pt2Pos[1] - pt1Pos[1]) * (pt2Pos[1] - pt1Pos[1]);
-            if(!(0 <= d1 && d1 <= len1))
+            double dot = (x - pt1Pos[0]) * (pt2Pos[0] - pt1Pos[0]) + (y - pt1Pos[1]) * (pt2Pos[1] - pt1Pos[1]);
+            double lenSq = (pt2Pos[0] - pt1Pos[0]) * (pt2Pos[0] - pt1Pos[0]) + (pt2Pos[1] - pt1Pos[1]) * (pt2Pos[1] - pt1Pos[1]);
+            if(!(0 <= dot && dot <= lenSq))
             {
                 return false;
             }
 
             // { 点p的位置， 矩形顶点2, 矩形顶点3 }
-            d1 = (x - pt2Pos[0]) * (pt3Pos[0] - pt2Pos[0]) + (y - pt2Pos[1]) * (pt3Pos[1] - pt2Pos[1]);
-            len1 = (pt3Pos[0] - pt2Pos[0]) * (pt3Pos[0] - pt2Pos[0]) + (pt3Pos[1] - pt2Pos[1]) * (pt3Pos[1] - pt2Pos[1]);
-            if (!(0 <= d1 && d1 <= len1))
+            dot = (x - pt2Pos[0]) * (pt3Pos[0] - pt2Pos[0]) + (y - pt2Pos[1]) * (pt3Pos[1] - pt2Pos[1]);
+            lenSq = (pt3Pos[0] - pt2Pos[0]) * (pt3Pos[0] - pt2Pos[0]) + (pt3Pos[1] - pt2Pos[1]) * (pt3Pos[1] - pt2Pos[1]);
+            if (!(0 <= dot && dot <= lenSq))
             {
                 return false;
             }
