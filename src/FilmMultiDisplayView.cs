@@ -133,24 +133,24 @@ namespace Melvevan.WS.Renderer
         {
             if (imageDataList == null)
                 return;
-            List<ShowImageData> sss = new List<ShowImageData>();
+            List<ShowImageData> showImageDataList = new List<ShowImageData>();
             for (int i = 0; i < imageDataList.Count; i++)
             {
-                ShowImageData dd = new ShowImageData();
-                dd.Index = i;
+                ShowImageData showImageData = new ShowImageData();
+                showImageData.Index = i;
                 if (imageDataList[i].GetImageInfor() == null)
                 {
-                    dd.ImageCount = 1;
+                    showImageData.ImageCount = 1;
                 }
                 else
                 {
-                    dd.ImageCount = this.GetImageCount(imageDataList[i].GetImage());
+                    showImageData.ImageCount = this.GetImageCount(imageDataList[i].GetImage());
                 }
-                sss.Add(dd);
+                showImageDataList.Add(showImageData);
             }
-            ShowFilmImageModel _img = new ShowFilmImageModel();
-            allFilmImageList = _img.InitShowFilmImageList(renderList.Count(), sss, allFilmImageList);
-            pageTotal = _img.pageTotal;
+            ShowFilmImageModel model = new ShowFilmImageModel();
+            allFilmImageList = model.InitShowFilmImageList(renderList.Count(), showImageDataList, allFilmImageList);
+            pageTotal = model.pageTotal;
         }
 
         #region 胶片视图布局计算
@@ -392,8 +392,8 @@ namespace Melvevan.WS.Renderer
                 //is synchronized perspective
                 this.renderList.ElementAt(i).GetRenderer().SetActiveCamera(origVtkCamera);
             }
-            List<ShowFilmImage> _fil = allFilmImageList.Where(t => t.PageIndex == PageIndex && !t.isDeleted).ToList();
-            foreach (var item in _fil)
+            List<ShowFilmImage> filmImageList = allFilmImageList.Where(t => t.PageIndex == PageIndex && !t.isDeleted).ToList();
+            foreach (var item in filmImageList)
             {
                 if (!item.isDeleted)
                 {
