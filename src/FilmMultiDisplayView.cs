@@ -166,13 +166,13 @@ namespace Melvevan.WS.Renderer
         {
             int row = 0;
             int col = 0;
-            int m = 0;
+            int cellCount = 0;
             List<double[]> pArray = new List<double[]>();
             if (e == 0)
             {
                 row = Convert.ToInt32(paramArray[0]);
                 col = Convert.ToInt32(paramArray[1]);
-                m = row * col;
+                cellCount = row * col;
                 // Sizes are rounded to 4 places, so for col = 3 the width is 0.3333 and the last
                 // cell ends at 0.9999 rather than 1. A zero row or column count makes this
                 // division infinite.
@@ -181,7 +181,7 @@ namespace Melvevan.WS.Renderer
                 int q = 0;
                 int p = 0;
 
-                for (int i = 0; i < m; i++)
+                for (int i = 0; i < cellCount; i++)
                 {
                     double[] pResult = new double[4];
                     q = i % col;

@@ -128,7 +128,7 @@ namespace Melvevan.WS.Renderer
         {
             int row = 0;
             int col = 0;
-            int num = 0;
+            int cellCount = 0;
             List<double[]> posArray = new List<double[]>();
             // Mode 0 builds a uniform grid from paramArray[0] rows and paramArray[1] columns. For
             // 2x3, cell i=4 is column 1, row 1, with viewport (0.3333, 0, 0.6666, 0.5). Cells are
@@ -137,7 +137,7 @@ namespace Melvevan.WS.Renderer
             {
                 row = Convert.ToInt32(paramArray[0]);
                 col = Convert.ToInt32(paramArray[1]);
-                num = row * col;
+                cellCount = row * col;
 
                 // Cell width and height are rounded to 4 decimals, so for 3 columns the last cell
                 // ends at 0.9999 and not 1.0, which can leave a thin strip uncovered on the right.
@@ -146,7 +146,7 @@ namespace Melvevan.WS.Renderer
 
                 int tempCol = 0;
                 int tempRow = 0;
-                for (int i = 0; i < num; i++)
+                for (int i = 0; i < cellCount; i++)
                 {
                     double[] postemp = new double[4];
 
