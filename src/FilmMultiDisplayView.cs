@@ -170,8 +170,8 @@ namespace Melvevan.WS.Renderer
             List<double[]> pArray = new List<double[]>();
             if (e == 0)
             {
-                row = Convert.ToInt32(paramArray[0]);
-                col = Convert.ToInt32(paramArray[1]);
+                row = paramArray[0];
+                col = paramArray[1];
                 cellCount = row * col;
                 // Sizes are rounded to 4 places, so for col = 3 the width is 0.3333 and the last
                 // cell ends at 0.9999 rather than 1. A zero row or column count makes this
@@ -202,13 +202,13 @@ namespace Melvevan.WS.Renderer
                 // In this branch "width" is the height of one row (1 / number of rows) and
                 // "height" is the width of one cell in that row, so x uses height and y uses
                 // width.
-                row = Convert.ToInt32(paramArray.Length);
+                row = paramArray.Length;
                 double width = Math.Round(Convert.ToDouble(1) / Convert.ToDouble(row), 4);
                 int q = 0;
                 int p = 0;
                 for (int i = 0; i < row; i++)
                 {
-                    col = Convert.ToInt32(paramArray[i]);
+                    col = paramArray[i];
                     double height = Math.Round(Convert.ToDouble(1) / Convert.ToDouble(col), 4);
                     for (int j = 0; j < col; j++)
                     {
@@ -231,13 +231,13 @@ namespace Melvevan.WS.Renderer
             {
                 // One column per entry: width is the column width and each column is split evenly
                 // into paramArray[i] cells stacked from the top.
-                col = Convert.ToInt32(paramArray.Length);
+                col = paramArray.Length;
                 double width = Math.Round(Convert.ToDouble(1) / Convert.ToDouble(col), 4);
                 int q = 0;
                 int p = 0;
                 for (int i = 0; i < col; i++)
                 {
-                    row = Convert.ToInt32(paramArray[i]);
+                    row = paramArray[i];
                     double height = Math.Round(Convert.ToDouble(1) / Convert.ToDouble(row), 4);
                     for (int j = 0; j < row; j++)
                     {

@@ -135,8 +135,8 @@ namespace Melvevan.WS.Renderer
             // filled row by row.
             if (e == 0)
             {
-                row = Convert.ToInt32(paramArray[0]);
-                col = Convert.ToInt32(paramArray[1]);
+                row = paramArray[0];
+                col = paramArray[1];
                 cellCount = row * col;
 
                 // Cell width and height are rounded to 4 decimals, so for 3 columns the last cell
@@ -164,13 +164,13 @@ namespace Melvevan.WS.Renderer
             }
             else if (e == 1)
             {
-                row = Convert.ToInt32(paramArray.Length);
+                row = paramArray.Length;
                 double newRow = Math.Round(Convert.ToDouble(1) / Convert.ToDouble(row), 4);
                 int tempCol = 0;
                 int tempRow = 0;
                 for (int i = 0; i < row; i++)
                 {
-                    col = Convert.ToInt32(paramArray[i]);
+                    col = paramArray[i];
                     double newCol = Math.Round(Convert.ToDouble(1) / Convert.ToDouble(col), 4);
                     for (int j = 0; j < col; j++)
                     {
@@ -190,13 +190,13 @@ namespace Melvevan.WS.Renderer
             }
             else if (e == 2)
             {
-                col = Convert.ToInt32(paramArray.Length);
+                col = paramArray.Length;
                 double newCol = Math.Round(Convert.ToDouble(1) / Convert.ToDouble(col), 4);
                 int tempCol = 0;
                 int tempRow = 0;
                 for (int i = 0; i < col; i++)
                 {
-                    row = Convert.ToInt32(paramArray[i]);
+                    row = paramArray[i];
                     double newRow = Math.Round(Convert.ToDouble(1) / Convert.ToDouble(row), 4);
                     for (int j = 0; j < row; j++)
                     {
