@@ -141,8 +141,8 @@ namespace Melvevan.WS.Renderer
 
                 // Cell width and height are rounded to 4 decimals, so for 3 columns the last cell
                 // ends at 0.9999 and not 1.0, which can leave a thin strip uncovered on the right.
-                double newCol = Math.Round(Convert.ToDouble(1) / Convert.ToDouble(col), 4);
-                double newRow = Math.Round(Convert.ToDouble(1) / Convert.ToDouble(row), 4);
+                double width = Math.Round(Convert.ToDouble(1) / Convert.ToDouble(col), 4);
+                double height = Math.Round(Convert.ToDouble(1) / Convert.ToDouble(row), 4);
 
                 int tempCol = 0;
                 int tempRow = 0;
@@ -152,12 +152,12 @@ namespace Melvevan.WS.Renderer
 
                     tempCol = i % col;
                     tempRow = i / col;
-                    postemp[0] = tempCol * newCol;
+                    postemp[0] = tempCol * width;
                     // Viewport y is flipped: VTK puts y=0 at the bottom, so row 0 is drawn at the
                     // top. With 2 rows, row 0 spans y 0.5 to 1.0 and row 1 spans y 0.0 to 0.5.
-                    postemp[1] = 1 - tempRow * newRow - newRow;
-                    postemp[2] = tempCol * newCol + newCol;
-                    postemp[3] = 1 - tempRow * newRow;
+                    postemp[1] = 1 - tempRow * height - height;
+                    postemp[2] = tempCol * width + width;
+                    postemp[3] = 1 - tempRow * height;
 
                     posArray.Add(postemp);
                 }
@@ -165,23 +165,23 @@ namespace Melvevan.WS.Renderer
             else if (e == 1)
             {
                 row = paramArray.Length;
-                double newRow = Math.Round(Convert.ToDouble(1) / Convert.ToDouble(row), 4);
+                double height = Math.Round(Convert.ToDouble(1) / Convert.ToDouble(row), 4);
                 int tempCol = 0;
                 int tempRow = 0;
                 for (int i = 0; i < row; i++)
                 {
                     col = paramArray[i];
-                    double newCol = Math.Round(Convert.ToDouble(1) / Convert.ToDouble(col), 4);
+                    double width = Math.Round(Convert.ToDouble(1) / Convert.ToDouble(col), 4);
                     for (int j = 0; j < col; j++)
                     {
                         double[] postemp = new double[4];
 
                         tempCol = j;
                         tempRow = i;
-                        postemp[0] = tempCol * newCol;
-                        postemp[1] = 1 - tempRow * newRow - newRow;
-                        postemp[2] = tempCol * newCol + newCol;
-                        postemp[3] = 1 - tempRow * newRow;
+                        postemp[0] = tempCol * width;
+                        postemp[1] = 1 - tempRow * height - height;
+                        postemp[2] = tempCol * width + width;
+                        postemp[3] = 1 - tempRow * height;
 
                         posArray.Add(postemp);
                     }
@@ -191,23 +191,23 @@ namespace Melvevan.WS.Renderer
             else if (e == 2)
             {
                 col = paramArray.Length;
-                double newCol = Math.Round(Convert.ToDouble(1) / Convert.ToDouble(col), 4);
+                double width = Math.Round(Convert.ToDouble(1) / Convert.ToDouble(col), 4);
                 int tempCol = 0;
                 int tempRow = 0;
                 for (int i = 0; i < col; i++)
                 {
                     row = paramArray[i];
-                    double newRow = Math.Round(Convert.ToDouble(1) / Convert.ToDouble(row), 4);
+                    double height = Math.Round(Convert.ToDouble(1) / Convert.ToDouble(row), 4);
                     for (int j = 0; j < row; j++)
                     {
                         double[] postemp = new double[4];
 
                         tempCol = i;
                         tempRow = j;
-                        postemp[0] = tempCol * newCol;
-                        postemp[1] = 1 - tempRow * newRow - newRow;
-                        postemp[2] = tempCol * newCol + newCol;
-                        postemp[3] = 1 - tempRow * newRow;
+                        postemp[0] = tempCol * width;
+                        postemp[1] = 1 - tempRow * height - height;
+                        postemp[2] = tempCol * width + width;
+                        postemp[3] = 1 - tempRow * height;
 
                         posArray.Add(postemp);
                     }
