@@ -199,30 +199,30 @@ namespace Melvevan.WS.Renderer
             }
             else if (e == 1)
             {
-                // In this branch "width" is the height of one row (1 / number of rows) and
-                // "height" is the width of one cell in that row, so x uses height and y uses
-                // width.
+                // In this branch "height" is the height of one row (1 / number of rows) and
+                // "width" is the width of one cell in that row, so x uses width and y uses
+                // height.
                 row = paramArray.Length;
-                double width = Math.Round(Convert.ToDouble(1) / Convert.ToDouble(row), 4);
+                double height = Math.Round(Convert.ToDouble(1) / Convert.ToDouble(row), 4);
                 int q = 0;
                 int p = 0;
                 for (int i = 0; i < row; i++)
                 {
                     col = paramArray[i];
-                    double height = Math.Round(Convert.ToDouble(1) / Convert.ToDouble(col), 4);
+                    double width = Math.Round(Convert.ToDouble(1) / Convert.ToDouble(col), 4);
                     for (int j = 0; j < col; j++)
                     {
                         double[] pResult = new double[4];
                         q = j;
                         p = i;
                         //x1
-                        pResult[0] = q * height;
+                        pResult[0] = q * width;
                         //y1
-                        pResult[1] = 1 - p * width - width;
+                        pResult[1] = 1 - p * height - height;
                         //x2
-                        pResult[2] = q * height + height;
+                        pResult[2] = q * width + width;
                         //y2
-                        pResult[3] = 1 - p * width;
+                        pResult[3] = 1 - p * height;
                         pArray.Add(pResult);
                     }
                 }
