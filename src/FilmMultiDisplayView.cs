@@ -178,22 +178,22 @@ namespace Melvevan.WS.Renderer
                 // division infinite.
                 double width = Math.Round(Convert.ToDouble(1) / Convert.ToDouble(col), 4);
                 double height = Math.Round(Convert.ToDouble(1) / Convert.ToDouble(row), 4);
-                int q = 0;
-                int p = 0;
+                int colIndex = 0;
+                int rowIndex = 0;
 
                 for (int i = 0; i < cellCount; i++)
                 {
                     double[] pResult = new double[4];
-                    q = i % col;
-                    p = i / col;
+                    colIndex = i % col;
+                    rowIndex = i / col;
                     //x1
-                    pResult[0] = q * width;
+                    pResult[0] = colIndex * width;
                     //y1
-                    pResult[1] = 1 - p * height - height;
+                    pResult[1] = 1 - rowIndex * height - height;
                     //x2
-                    pResult[2] = q * width + width;
+                    pResult[2] = colIndex * width + width;
                     //y2
-                    pResult[3] = 1 - p * height;
+                    pResult[3] = 1 - rowIndex * height;
                     pArray.Add(pResult);
                 }
             }
@@ -204,8 +204,8 @@ namespace Melvevan.WS.Renderer
                 // height.
                 row = paramArray.Length;
                 double height = Math.Round(Convert.ToDouble(1) / Convert.ToDouble(row), 4);
-                int q = 0;
-                int p = 0;
+                int colIndex = 0;
+                int rowIndex = 0;
                 for (int i = 0; i < row; i++)
                 {
                     col = paramArray[i];
@@ -213,16 +213,16 @@ namespace Melvevan.WS.Renderer
                     for (int j = 0; j < col; j++)
                     {
                         double[] pResult = new double[4];
-                        q = j;
-                        p = i;
+                        colIndex = j;
+                        rowIndex = i;
                         //x1
-                        pResult[0] = q * width;
+                        pResult[0] = colIndex * width;
                         //y1
-                        pResult[1] = 1 - p * height - height;
+                        pResult[1] = 1 - rowIndex * height - height;
                         //x2
-                        pResult[2] = q * width + width;
+                        pResult[2] = colIndex * width + width;
                         //y2
-                        pResult[3] = 1 - p * height;
+                        pResult[3] = 1 - rowIndex * height;
                         pArray.Add(pResult);
                     }
                 }
@@ -233,8 +233,8 @@ namespace Melvevan.WS.Renderer
                 // into paramArray[i] cells stacked from the top.
                 col = paramArray.Length;
                 double width = Math.Round(Convert.ToDouble(1) / Convert.ToDouble(col), 4);
-                int q = 0;
-                int p = 0;
+                int colIndex = 0;
+                int rowIndex = 0;
                 for (int i = 0; i < col; i++)
                 {
                     row = paramArray[i];
@@ -242,16 +242,16 @@ namespace Melvevan.WS.Renderer
                     for (int j = 0; j < row; j++)
                     {
                         double[] pResult = new double[4];
-                        q = i;
-                        p = j;
+                        colIndex = i;
+                        rowIndex = j;
                         //x1
-                        pResult[0] = q * width;
+                        pResult[0] = colIndex * width;
                         //y1
-                        pResult[1] = 1 - p * height - height;
+                        pResult[1] = 1 - rowIndex * height - height;
                         //x2
-                        pResult[2] = q * width + width;
+                        pResult[2] = colIndex * width + width;
                         //y2
-                        pResult[3] = 1 - p * height;
+                        pResult[3] = 1 - rowIndex * height;
                         pArray.Add(pResult);
                     }
                 }

@@ -144,20 +144,20 @@ namespace Melvevan.WS.Renderer
                 double width = Math.Round(Convert.ToDouble(1) / Convert.ToDouble(col), 4);
                 double height = Math.Round(Convert.ToDouble(1) / Convert.ToDouble(row), 4);
 
-                int tempCol = 0;
-                int tempRow = 0;
+                int colIndex = 0;
+                int rowIndex = 0;
                 for (int i = 0; i < cellCount; i++)
                 {
                     double[] postemp = new double[4];
 
-                    tempCol = i % col;
-                    tempRow = i / col;
-                    postemp[0] = tempCol * width;
+                    colIndex = i % col;
+                    rowIndex = i / col;
+                    postemp[0] = colIndex * width;
                     // Viewport y is flipped: VTK puts y=0 at the bottom, so row 0 is drawn at the
                     // top. With 2 rows, row 0 spans y 0.5 to 1.0 and row 1 spans y 0.0 to 0.5.
-                    postemp[1] = 1 - tempRow * height - height;
-                    postemp[2] = tempCol * width + width;
-                    postemp[3] = 1 - tempRow * height;
+                    postemp[1] = 1 - rowIndex * height - height;
+                    postemp[2] = colIndex * width + width;
+                    postemp[3] = 1 - rowIndex * height;
 
                     posArray.Add(postemp);
                 }
@@ -166,8 +166,8 @@ namespace Melvevan.WS.Renderer
             {
                 row = paramArray.Length;
                 double height = Math.Round(Convert.ToDouble(1) / Convert.ToDouble(row), 4);
-                int tempCol = 0;
-                int tempRow = 0;
+                int colIndex = 0;
+                int rowIndex = 0;
                 for (int i = 0; i < row; i++)
                 {
                     col = paramArray[i];
@@ -176,12 +176,12 @@ namespace Melvevan.WS.Renderer
                     {
                         double[] postemp = new double[4];
 
-                        tempCol = j;
-                        tempRow = i;
-                        postemp[0] = tempCol * width;
-                        postemp[1] = 1 - tempRow * height - height;
-                        postemp[2] = tempCol * width + width;
-                        postemp[3] = 1 - tempRow * height;
+                        colIndex = j;
+                        rowIndex = i;
+                        postemp[0] = colIndex * width;
+                        postemp[1] = 1 - rowIndex * height - height;
+                        postemp[2] = colIndex * width + width;
+                        postemp[3] = 1 - rowIndex * height;
 
                         posArray.Add(postemp);
                     }
@@ -192,8 +192,8 @@ namespace Melvevan.WS.Renderer
             {
                 col = paramArray.Length;
                 double width = Math.Round(Convert.ToDouble(1) / Convert.ToDouble(col), 4);
-                int tempCol = 0;
-                int tempRow = 0;
+                int colIndex = 0;
+                int rowIndex = 0;
                 for (int i = 0; i < col; i++)
                 {
                     row = paramArray[i];
@@ -202,12 +202,12 @@ namespace Melvevan.WS.Renderer
                     {
                         double[] postemp = new double[4];
 
-                        tempCol = i;
-                        tempRow = j;
-                        postemp[0] = tempCol * width;
-                        postemp[1] = 1 - tempRow * height - height;
-                        postemp[2] = tempCol * width + width;
-                        postemp[3] = 1 - tempRow * height;
+                        colIndex = i;
+                        rowIndex = j;
+                        postemp[0] = colIndex * width;
+                        postemp[1] = 1 - rowIndex * height - height;
+                        postemp[2] = colIndex * width + width;
+                        postemp[3] = 1 - rowIndex * height;
 
                         posArray.Add(postemp);
                     }
