@@ -378,7 +378,7 @@ namespace Melvevan.WS.Renderer
             {
                 return;
             }
-            int[] dim = imageData.GetExtent();
+            int[] imgExtent = imageData.GetExtent();
             int count = renderList.Count();
 
             for (int i = 0; i < count; ++i)
@@ -398,7 +398,7 @@ namespace Melvevan.WS.Renderer
                 // Pages hold 30 slices. Slices start at (nPageNum-1)*30, so page 2 starts at slice
                 // 30. A viewport whose slice lies past the last slice of the extent is left without
                 // an image actor and without masks.
-                if (i + (nPageNum - 1) * 30 > dim[5]) // 序列沒有到某個位置不顯示，不讓排序改變最後一張空白黑圖
+                if (i + (nPageNum - 1) * 30 > imgExtent[5]) // 序列沒有到某個位置不顯示，不讓排序改變最後一張空白黑圖
                 {
                     // imgActor is set to null here, and the AddActor call after this branch then
                     // receives null for this viewport.
