@@ -16,7 +16,7 @@ namespace Melvevan.WS.Renderer
         List<vtkActor> SideScaleLineActorList;
         vtkActor textActor_sidescale;
         vtkVectorText labelTextsideruler;
-        vtkPolyDataMapper polyMapper2;
+        vtkPolyDataMapper textMapper;
         private List<vtkPolyDataMapper> SideScaleLineMapperList;
         private List<vtkPoints> SideScalePointsList;
         private int Span_sub = 10;
@@ -63,9 +63,9 @@ namespace Melvevan.WS.Renderer
             labelTextsideruler = vtkVectorText.New();
             labelTextsideruler.SetText("10mm");
 
-            polyMapper2 = vtkPolyDataMapper.New();
-            polyMapper2.SetInputConnection(labelTextsideruler.GetOutputPort());
-            textActor_sidescale.SetMapper(polyMapper2);
+            textMapper = vtkPolyDataMapper.New();
+            textMapper.SetInputConnection(labelTextsideruler.GetOutputPort());
+            textActor_sidescale.SetMapper(textMapper);
             textActor_sidescale.SetScale(6);
         }
 
