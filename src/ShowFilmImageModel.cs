@@ -27,17 +27,17 @@ namespace Melvevan.WS.Renderer
                 oldFilmImageList = new List<ShowFilmImage>();
             }
             int AllIndex = 0;
-            int CountIndex = 0;
+            int imageCount = 0;
             for (int i = 0; i < ImageDataList.Count; i++)
             {
-                CountIndex = ImageDataList[i].ImageCount;
-                for (int j = 0; j < CountIndex; j++)
+                imageCount = ImageDataList[i].ImageCount;
+                for (int j = 0; j < imageCount; j++)
                 {
                     ShowImageDataItem sid = new ShowImageDataItem();
                     sid.GlobalIndex = AllIndex;
                     sid.Index = i;
                     sid.SliceIndex = j;
-                    sid.ImageCount = CountIndex;
+                    sid.ImageCount = imageCount;
                     AllIndex++;
                     ShowImageDataItemList.Add(sid);
                 }
