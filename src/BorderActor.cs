@@ -343,11 +343,11 @@ namespace Melvevan.WS.Renderer
             pt4Pos[1] = pt4Pos[1] - midUpY;
 
             //1对应下左点
-            double ytmp = pt1Pos[0];
-            // Standard counter-clockwise rotation: x' = cos·x − sin·y, y' = sin·x + cos·y. ytmp
+            double oldX = pt1Pos[0];
+            // Standard counter-clockwise rotation: x' = cos·x − sin·y, y' = sin·x + cos·y. oldX
             // keeps the pre-rotation x for the y' term.
             pt1Pos[0] = cosValue * pt1Pos[0] - sinValue * pt1Pos[1];
-            pt1Pos[1] = sinValue * ytmp + cosValue * pt1Pos[1];
+            pt1Pos[1] = sinValue * oldX + cosValue * pt1Pos[1];
             pt1Pos[2] = pt1Pos[2];
             // The frame must have nonzero size. A corner at the centre gives dis = 0, and the
             // division then produces NaN.
@@ -356,27 +356,27 @@ namespace Melvevan.WS.Renderer
             pt1Pos[1] = pt1Pos[1] / dis * radius;
 
             //2对应下右点
-            ytmp = pt2Pos[0];
+            oldX = pt2Pos[0];
             pt2Pos[0] = cosValue * pt2Pos[0] - sinValue * pt2Pos[1];
-            pt2Pos[1] = sinValue * ytmp + cosValue * pt2Pos[1];
+            pt2Pos[1] = sinValue * oldX + cosValue * pt2Pos[1];
             pt2Pos[2] = pt2Pos[2];
             dis = Math.Sqrt(pt2Pos[0] * pt2Pos[0] + pt2Pos[1] * pt2Pos[1]);
             pt2Pos[0] = pt2Pos[0] / dis * radius;
             pt2Pos[1] = pt2Pos[1] / dis * radius;
 
             //3对应上右点
-            ytmp = pt3Pos[0];
+            oldX = pt3Pos[0];
             pt3Pos[0] = cosValue * pt3Pos[0] - sinValue * pt3Pos[1];
-            pt3Pos[1] = sinValue * ytmp + cosValue * pt3Pos[1];
+            pt3Pos[1] = sinValue * oldX + cosValue * pt3Pos[1];
             pt3Pos[2] = pt3Pos[2];
             dis = Math.Sqrt(pt3Pos[0] * pt3Pos[0] + pt3Pos[1] * pt3Pos[1]);
             pt3Pos[0] = pt3Pos[0] / dis * radius;
             pt3Pos[1] = pt3Pos[1] / dis * radius;
 
             //4对应上左点
-            ytmp = pt4Pos[0];
+            oldX = pt4Pos[0];
             pt4Pos[0] = cosValue * pt4Pos[0] - sinValue * pt4Pos[1];
-            pt4Pos[1] = sinValue * ytmp + cosValue * pt4Pos[1];
+            pt4Pos[1] = sinValue * oldX + cosValue * pt4Pos[1];
             pt4Pos[2] = pt4Pos[2];
             dis = Math.Sqrt(pt4Pos[0] * pt4Pos[0] + pt4Pos[1] * pt4Pos[1]);
             pt4Pos[0] = pt4Pos[0] / dis * radius;
@@ -450,37 +450,37 @@ namespace Melvevan.WS.Renderer
             pt4Pos[1] = pt4Pos[1] - midUpY;
 
             //1对应下左点
-            double ytmp = pt1Pos[0];
+            double oldX = pt1Pos[0];
             // Clockwise rotation: x' = cos·x + sin·y, y' = −sin·x + cos·y.
             pt1Pos[0] = cosValue * pt1Pos[0] + sinValue * pt1Pos[1];
-            pt1Pos[1] = -sinValue * ytmp + cosValue * pt1Pos[1];
+            pt1Pos[1] = -sinValue * oldX + cosValue * pt1Pos[1];
             pt1Pos[2] = pt1Pos[2];
             double dis = Math.Sqrt(pt1Pos[0] * pt1Pos[0] + pt1Pos[1] * pt1Pos[1]);
             pt1Pos[0] = pt1Pos[0] / dis * radius;
             pt1Pos[1] = pt1Pos[1] / dis * radius;
 
             //2对应下右点
-            ytmp = pt2Pos[0];
+            oldX = pt2Pos[0];
             pt2Pos[0] = cosValue * pt2Pos[0] + sinValue * pt2Pos[1];
-            pt2Pos[1] = -sinValue * ytmp + cosValue * pt2Pos[1];
+            pt2Pos[1] = -sinValue * oldX + cosValue * pt2Pos[1];
             pt2Pos[2] = pt2Pos[2];
             dis = Math.Sqrt(pt2Pos[0] * pt2Pos[0] + pt2Pos[1] * pt2Pos[1]);
             pt2Pos[0] = pt2Pos[0] / dis * radius;
             pt2Pos[1] = pt2Pos[1] / dis * radius;
 
             //3对应上右点
-            ytmp = pt3Pos[0];
+            oldX = pt3Pos[0];
             pt3Pos[0] = cosValue * pt3Pos[0] + sinValue * pt3Pos[1];
-            pt3Pos[1] = -sinValue * ytmp + cosValue * pt3Pos[1];
+            pt3Pos[1] = -sinValue * oldX + cosValue * pt3Pos[1];
             pt3Pos[2] = pt3Pos[2];
             dis = Math.Sqrt(pt3Pos[0] * pt3Pos[0] + pt3Pos[1] * pt3Pos[1]);
             pt3Pos[0] = pt3Pos[0] / dis * radius;
             pt3Pos[1] = pt3Pos[1] / dis * radius;
 
             //4对应上左点
-            ytmp = pt4Pos[0];
+            oldX = pt4Pos[0];
             pt4Pos[0] = cosValue * pt4Pos[0] + sinValue * pt4Pos[1];
-            pt4Pos[1] = -sinValue * ytmp + cosValue * pt4Pos[1];
+            pt4Pos[1] = -sinValue * oldX + cosValue * pt4Pos[1];
             pt4Pos[2] = pt4Pos[2];
             dis = Math.Sqrt(pt4Pos[0] * pt4Pos[0] + pt4Pos[1] * pt4Pos[1]);
             pt4Pos[0] = pt4Pos[0] / dis * radius;
