@@ -176,8 +176,8 @@ namespace Melvevan.WS.Renderer
                 // Sizes are rounded to 4 places, so for col = 3 the width is 0.3333 and the last
                 // cell ends at 0.9999 rather than 1. A zero row or column count makes this
                 // division infinite.
-                double width = Math.Round(Convert.ToDouble(1) / Convert.ToDouble(col), 4);
-                double height = Math.Round(Convert.ToDouble(1) / Convert.ToDouble(row), 4);
+                double width = Math.Round(1 / Convert.ToDouble(col), 4);
+                double height = Math.Round(1 / Convert.ToDouble(row), 4);
                 int colIndex = 0;
                 int rowIndex = 0;
 
@@ -203,13 +203,13 @@ namespace Melvevan.WS.Renderer
                 // "width" is the width of one cell in that row, so x uses width and y uses
                 // height.
                 row = paramArray.Length;
-                double height = Math.Round(Convert.ToDouble(1) / Convert.ToDouble(row), 4);
+                double height = Math.Round(1 / Convert.ToDouble(row), 4);
                 int colIndex = 0;
                 int rowIndex = 0;
                 for (int i = 0; i < row; i++)
                 {
                     col = paramArray[i];
-                    double width = Math.Round(Convert.ToDouble(1) / Convert.ToDouble(col), 4);
+                    double width = Math.Round(1 / Convert.ToDouble(col), 4);
                     for (int j = 0; j < col; j++)
                     {
                         double[] pResult = new double[4];
@@ -232,13 +232,13 @@ namespace Melvevan.WS.Renderer
                 // One column per entry: width is the column width and each column is split evenly
                 // into paramArray[i] cells stacked from the top.
                 col = paramArray.Length;
-                double width = Math.Round(Convert.ToDouble(1) / Convert.ToDouble(col), 4);
+                double width = Math.Round(1 / Convert.ToDouble(col), 4);
                 int colIndex = 0;
                 int rowIndex = 0;
                 for (int i = 0; i < col; i++)
                 {
                     row = paramArray[i];
-                    double height = Math.Round(Convert.ToDouble(1) / Convert.ToDouble(row), 4);
+                    double height = Math.Round(1 / Convert.ToDouble(row), 4);
                     for (int j = 0; j < row; j++)
                     {
                         double[] pResult = new double[4];

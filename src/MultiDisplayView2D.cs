@@ -141,8 +141,8 @@ namespace Melvevan.WS.Renderer
 
                 // Cell width and height are rounded to 4 decimals, so for 3 columns the last cell
                 // ends at 0.9999 and not 1.0, which can leave a thin strip uncovered on the right.
-                double width = Math.Round(Convert.ToDouble(1) / Convert.ToDouble(col), 4);
-                double height = Math.Round(Convert.ToDouble(1) / Convert.ToDouble(row), 4);
+                double width = Math.Round(1 / Convert.ToDouble(col), 4);
+                double height = Math.Round(1 / Convert.ToDouble(row), 4);
 
                 int colIndex = 0;
                 int rowIndex = 0;
@@ -165,13 +165,13 @@ namespace Melvevan.WS.Renderer
             else if (e == 1)
             {
                 row = paramArray.Length;
-                double height = Math.Round(Convert.ToDouble(1) / Convert.ToDouble(row), 4);
+                double height = Math.Round(1 / Convert.ToDouble(row), 4);
                 int colIndex = 0;
                 int rowIndex = 0;
                 for (int i = 0; i < row; i++)
                 {
                     col = paramArray[i];
-                    double width = Math.Round(Convert.ToDouble(1) / Convert.ToDouble(col), 4);
+                    double width = Math.Round(1 / Convert.ToDouble(col), 4);
                     for (int j = 0; j < col; j++)
                     {
                         double[] postemp = new double[4];
@@ -191,13 +191,13 @@ namespace Melvevan.WS.Renderer
             else if (e == 2)
             {
                 col = paramArray.Length;
-                double width = Math.Round(Convert.ToDouble(1) / Convert.ToDouble(col), 4);
+                double width = Math.Round(1 / Convert.ToDouble(col), 4);
                 int colIndex = 0;
                 int rowIndex = 0;
                 for (int i = 0; i < col; i++)
                 {
                     row = paramArray[i];
-                    double height = Math.Round(Convert.ToDouble(1) / Convert.ToDouble(row), 4);
+                    double height = Math.Round(1 / Convert.ToDouble(row), 4);
                     for (int j = 0; j < row; j++)
                     {
                         double[] postemp = new double[4];
