@@ -91,18 +91,18 @@ namespace Melvevan.WS.Renderer
             }
             #endregion
             renderList.Clear();
-            foreach (var render in renderWindowList)
+            foreach (var renWin in renderWindowList)
             {
-                render.GetRenderers().RemoveAllItems();
+                renWin.GetRenderers().RemoveAllItems();
             }
             List<double[]> results = GetArrayPosition(e, paramArray);
-            foreach (var render in renderWindowList)
+            foreach (var renWin in renderWindowList)
             {
                 for (int j = 0; j < results.Count; j++)
                 {
                     ViewRendererItem view = new ViewRendererItem();
                     view.GetRenderer().SetViewport(results[j][0], results[j][1], results[j][2], results[j][3]);//0.3333 0.5,1,0.5
-                    render.AddRenderer(view.GetRenderer());
+                    renWin.AddRenderer(view.GetRenderer());
                     renderList.Add(view);
                 }
             }
@@ -525,9 +525,9 @@ namespace Melvevan.WS.Renderer
             if (windowHandlerPreview == null && renderWindowList != null)
             {
                 windowHandlerPreview = new vtkObject.vtkObjectEventHandler(RenderWindow_AnyEventHandler);
-                foreach (var render in renderWindowList)
+                foreach (var renWin in renderWindowList)
                 {
-                    render.AnyEvt += windowHandlerPreview;
+                    renWin.AnyEvt += windowHandlerPreview;
                 }
             }
         }
