@@ -289,17 +289,17 @@ namespace Melvevan.WS.Renderer
             }
 
             //{ 点p的位置， 矩形顶点1, 矩形顶点2 }
-            double d1 = (x - pt1Pos[0]) * (pt2Pos[0] - pt1Pos[0]) + (y - pt1Pos[1]) * (pt2Pos[1] - pt1Pos[1]);
-            double len1 = (pt2Pos[0] - pt1Pos[0]) * (pt2Pos[0] - pt1Pos[0]) + (pt2Pos[1] - pt1Pos[1]) * (pt2Pos[1] - pt1Pos[1]);
-            if(!(0 <= d1 && d1 <= len1))
+            double dot = (x - pt1Pos[0]) * (pt2Pos[0] - pt1Pos[0]) + (y - pt1Pos[1]) * (pt2Pos[1] - pt1Pos[1]);
+            double lenSq = (pt2Pos[0] - pt1Pos[0]) * (pt2Pos[0] - pt1Pos[0]) + (pt2Pos[1] - pt1Pos[1]) * (pt2Pos[1] - pt1Pos[1]);
+            if(!(0 <= dot && dot <= lenSq))
             {
                 return false;
             }
 
             // { 点p的位置， 矩形顶点2, 矩形顶点3 }
-            d1 = (x - pt2Pos[0]) * (pt3Pos[0] - pt2Pos[0]) + (y - pt2Pos[1]) * (pt3Pos[1] - pt2Pos[1]);
-            len1 = (pt3Pos[0] - pt2Pos[0]) * (pt3Pos[0] - pt2Pos[0]) + (pt3Pos[1] - pt2Pos[1]) * (pt3Pos[1] - pt2Pos[1]);
-            if (!(0 <= d1 && d1 <= len1))
+            dot = (x - pt2Pos[0]) * (pt3Pos[0] - pt2Pos[0]) + (y - pt2Pos[1]) * (pt3Pos[1] - pt2Pos[1]);
+            lenSq = (pt3Pos[0] - pt2Pos[0]) * (pt3Pos[0] - pt2Pos[0]) + (pt3Pos[1] - pt2Pos[1]) * (pt3Pos[1] - pt2Pos[1]);
+            if (!(0 <= dot && dot <= lenSq))
             {
                 return false;
             }
@@ -322,12 +322,12 @@ namespace Melvevan.WS.Renderer
             // This is the centre-to-corner distance, half the diagonal. Every rotated corner is
             // rescaled back to this radius below, so the drift from rounding sin and cos does not
             // make the frame grow or shrink over repeated rotations.
-            double height = Math.Sqrt((pt4Pos[0] - midUpX) * (pt4Pos[0] - midUpX) + (pt4Pos[1] - midUpY) * (pt4Pos[1] - midUpY));
+            double radius = Math.Sqrt((pt4Pos[0] - midUpX) * (pt4Pos[0] - midUpX) + (pt4Pos[1] - midUpY) * (pt4Pos[1] - midUpY));
 
             // Rounding to 5 places makes quarter turns exact, for example cos(90°) becomes 0
             // rather than a tiny remainder.
-            double sinValue = Math.Round(Math.Sin(d * 1.0 / 180 * 3.1415926535897932384626), 5);
-            double cosValue = Math.Round(Math.Cos(d * 1.0 / 180 * 3.1415926535897932384626), 5);
+            double sinValue = Math.Round(Math.Sin(d * 1.0 / 180 * Math.PI), 5);
+            double cosValue = Math.Round(Math.Cos(d * 1.0 / 180 * Math.PI), 5);
 
             //以中间线段的中点为原点建立局部坐标系
             pt1Pos[0] = pt1Pos[0] - midUpX;
@@ -343,44 +343,44 @@ namespace Melvevan.WS.Renderer
             pt4Pos[1] = pt4Pos[1] - midUpY;
 
             //1对应下左点
-            double ytmp = pt1Pos[0];
-            // Standard counter-clockwise rotation: x' = cos·x − sin·y, y' = sin·x + cos·y. ytmp
+            double oldX = pt1Pos[0];
+            // Standard counter-clockwise rotation: x' = cos·x − sin·y, y' = sin·x + cos·y. oldX
             // keeps the pre-rotation x for the y' term.
             pt1Pos[0] = cosValue * pt1Pos[0] - sinValue * pt1Pos[1];
-            pt1Pos[1] = sinValue * ytmp + cosValue * pt1Pos[1];
+            pt1Pos[1] = sinValue * oldX + cosValue * pt1Pos[1];
             pt1Pos[2] = pt1Pos[2];
             // The frame must have nonzero size. A corner at the centre gives dis = 0, and the
             // division then produces NaN.
             double dis = Math.Sqrt(pt1Pos[0] * pt1Pos[0] + pt1Pos[1] * pt1Pos[1]);
-            pt1Pos[0] = pt1Pos[0] / dis * height;
-            pt1Pos[1] = pt1Pos[1] / dis * height;
+            pt1Pos[0] = pt1Pos[0] / dis * radius;
+            pt1Pos[1] = pt1Pos[1] / dis * radius;
 
             //2对应下右点
-            ytmp = pt2Pos[0];
+            oldX = pt2Pos[0];
             pt2Pos[0] = cosValue * pt2Pos[0] - sinValue * pt2Pos[1];
-            pt2Pos[1] = sinValue * ytmp + cosValue * pt2Pos[1];
+            pt2Pos[1] = sinValue * oldX + cosValue * pt2Pos[1];
             pt2Pos[2] = pt2Pos[2];
             dis = Math.Sqrt(pt2Pos[0] * pt2Pos[0] + pt2Pos[1] * pt2Pos[1]);
-            pt2Pos[0] = pt2Pos[0] / dis * height;
-            pt2Pos[1] = pt2Pos[1] / dis * height;
+            pt2Pos[0] = pt2Pos[0] / dis * radius;
+            pt2Pos[1] = pt2Pos[1] / dis * radius;
 
             //3对应上右点
-            ytmp = pt3Pos[0];
+            oldX = pt3Pos[0];
             pt3Pos[0] = cosValue * pt3Pos[0] - sinValue * pt3Pos[1];
-            pt3Pos[1] = sinValue * ytmp + cosValue * pt3Pos[1];
+            pt3Pos[1] = sinValue * oldX + cosValue * pt3Pos[1];
             pt3Pos[2] = pt3Pos[2];
             dis = Math.Sqrt(pt3Pos[0] * pt3Pos[0] + pt3Pos[1] * pt3Pos[1]);
-            pt3Pos[0] = pt3Pos[0] / dis * height;
-            pt3Pos[1] = pt3Pos[1] / dis * height;
+            pt3Pos[0] = pt3Pos[0] / dis * radius;
+            pt3Pos[1] = pt3Pos[1] / dis * radius;
 
             //4对应上左点
-            ytmp = pt4Pos[0];
+            oldX = pt4Pos[0];
             pt4Pos[0] = cosValue * pt4Pos[0] - sinValue * pt4Pos[1];
-            pt4Pos[1] = sinValue * ytmp + cosValue * pt4Pos[1];
+            pt4Pos[1] = sinValue * oldX + cosValue * pt4Pos[1];
             pt4Pos[2] = pt4Pos[2];
             dis = Math.Sqrt(pt4Pos[0] * pt4Pos[0] + pt4Pos[1] * pt4Pos[1]);
-            pt4Pos[0] = pt4Pos[0] / dis * height;
-            pt4Pos[1] = pt4Pos[1] / dis * height;
+            pt4Pos[0] = pt4Pos[0] / dis * radius;
+            pt4Pos[1] = pt4Pos[1] / dis * radius;
 
             pt1Pos[0] = pt1Pos[0] + midUpX;
             pt1Pos[1] = pt1Pos[1] + midUpY;
@@ -431,10 +431,10 @@ namespace Melvevan.WS.Renderer
             double midUpX = (pt1Pos[0] + pt3Pos[0]) / 2;
             double midUpY = (pt1Pos[1] + pt3Pos[1]) / 2;
 
-            double height = Math.Sqrt((pt4Pos[0] - midUpX) * (pt4Pos[0] - midUpX) + (pt4Pos[1] - midUpY) * (pt4Pos[1] - midUpY));
+            double radius = Math.Sqrt((pt4Pos[0] - midUpX) * (pt4Pos[0] - midUpX) + (pt4Pos[1] - midUpY) * (pt4Pos[1] - midUpY));
 
-            double sinValue = Math.Round(Math.Sin(d * 1.0 / 180 * 3.1415926535897932384626), 5);
-            double cosValue = Math.Round(Math.Cos(d * 1.0 / 180 * 3.1415926535897932384626), 5);
+            double sinValue = Math.Round(Math.Sin(d * 1.0 / 180 * Math.PI), 5);
+            double cosValue = Math.Round(Math.Cos(d * 1.0 / 180 * Math.PI), 5);
 
             //以中间线段的中点为原点建立局部坐标系
             pt1Pos[0] = pt1Pos[0] - midUpX;
@@ -450,41 +450,41 @@ namespace Melvevan.WS.Renderer
             pt4Pos[1] = pt4Pos[1] - midUpY;
 
             //1对应下左点
-            double ytmp = pt1Pos[0];
+            double oldX = pt1Pos[0];
             // Clockwise rotation: x' = cos·x + sin·y, y' = −sin·x + cos·y.
             pt1Pos[0] = cosValue * pt1Pos[0] + sinValue * pt1Pos[1];
-            pt1Pos[1] = -sinValue * ytmp + cosValue * pt1Pos[1];
+            pt1Pos[1] = -sinValue * oldX + cosValue * pt1Pos[1];
             pt1Pos[2] = pt1Pos[2];
             double dis = Math.Sqrt(pt1Pos[0] * pt1Pos[0] + pt1Pos[1] * pt1Pos[1]);
-            pt1Pos[0] = pt1Pos[0] / dis * height;
-            pt1Pos[1] = pt1Pos[1] / dis * height;
+            pt1Pos[0] = pt1Pos[0] / dis * radius;
+            pt1Pos[1] = pt1Pos[1] / dis * radius;
 
             //2对应下右点
-            ytmp = pt2Pos[0];
+            oldX = pt2Pos[0];
             pt2Pos[0] = cosValue * pt2Pos[0] + sinValue * pt2Pos[1];
-            pt2Pos[1] = -sinValue * ytmp + cosValue * pt2Pos[1];
+            pt2Pos[1] = -sinValue * oldX + cosValue * pt2Pos[1];
             pt2Pos[2] = pt2Pos[2];
             dis = Math.Sqrt(pt2Pos[0] * pt2Pos[0] + pt2Pos[1] * pt2Pos[1]);
-            pt2Pos[0] = pt2Pos[0] / dis * height;
-            pt2Pos[1] = pt2Pos[1] / dis * height;
+            pt2Pos[0] = pt2Pos[0] / dis * radius;
+            pt2Pos[1] = pt2Pos[1] / dis * radius;
 
             //3对应上右点
-            ytmp = pt3Pos[0];
+            oldX = pt3Pos[0];
             pt3Pos[0] = cosValue * pt3Pos[0] + sinValue * pt3Pos[1];
-            pt3Pos[1] = -sinValue * ytmp + cosValue * pt3Pos[1];
+            pt3Pos[1] = -sinValue * oldX + cosValue * pt3Pos[1];
             pt3Pos[2] = pt3Pos[2];
             dis = Math.Sqrt(pt3Pos[0] * pt3Pos[0] + pt3Pos[1] * pt3Pos[1]);
-            pt3Pos[0] = pt3Pos[0] / dis * height;
-            pt3Pos[1] = pt3Pos[1] / dis * height;
+            pt3Pos[0] = pt3Pos[0] / dis * radius;
+            pt3Pos[1] = pt3Pos[1] / dis * radius;
 
             //4对应上左点
-            ytmp = pt4Pos[0];
+            oldX = pt4Pos[0];
             pt4Pos[0] = cosValue * pt4Pos[0] + sinValue * pt4Pos[1];
-            pt4Pos[1] = -sinValue * ytmp + cosValue * pt4Pos[1];
+            pt4Pos[1] = -sinValue * oldX + cosValue * pt4Pos[1];
             pt4Pos[2] = pt4Pos[2];
             dis = Math.Sqrt(pt4Pos[0] * pt4Pos[0] + pt4Pos[1] * pt4Pos[1]);
-            pt4Pos[0] = pt4Pos[0] / dis * height;
-            pt4Pos[1] = pt4Pos[1] / dis * height;
+            pt4Pos[0] = pt4Pos[0] / dis * radius;
+            pt4Pos[1] = pt4Pos[1] / dis * radius;
 
             pt1Pos[0] = pt1Pos[0] + midUpX;
             pt1Pos[1] = pt1Pos[1] + midUpY;
@@ -662,25 +662,25 @@ namespace Melvevan.WS.Renderer
             double len = Math.Sqrt(sdis / (s3 + s4));
 
             //左右对称线段中点至上面对称点线段中点的距离
-            double dis2 = Math.Sqrt((midTopX - midUpX) * (midTopX - midUpX) + (midTopY - midUpY) * (midTopY - midUpY));
+            double halfSize = Math.Sqrt((midTopX - midUpX) * (midTopX - midUpX) + (midTopY - midUpY) * (midTopY - midUpY));
 
-            // dis2 is the current half-width, so dis3 is how far the left side moves outward. For
-            // example, with a frame from (0,0) to (10,4) and the cursor at x=-2: len=7, dis2=5 and
-            // dis3=2, so corners 1 and 4 go to x=-2. A negative dis3 moves them inward.
-            double dis3 = len - dis2;
+            // halfSize is the current half-width, so shift is how far the left side moves outward. For
+            // example, with a frame from (0,0) to (10,4) and the cursor at x=-2: len=7, halfSize=5 and
+            // shift=2, so corners 1 and 4 go to x=-2. A negative shift moves them inward.
+            double shift = len - halfSize;
 
             // This is the unit vector from the centre toward the left side. A zero-width frame
-            // makes dis2 zero and the division produces NaN.
-            double dirX1 = -(midUpX - midTopX) / dis2;
-            double dirY1 = -(midUpY - midTopY) / dis2;
+            // makes halfSize zero and the division produces NaN.
+            double dirX = -(midUpX - midTopX) / halfSize;
+            double dirY = -(midUpY - midTopY) / halfSize;
 
             double[] pos1 = pointActor1.GetPosition();
             double[] pos4 = pointActor4.GetPosition();
-            pos1[0] = pos1[0] + dirX1 * dis3;
-            pos1[1] = pos1[1] + dirY1 * dis3;
+            pos1[0] = pos1[0] + dirX * shift;
+            pos1[1] = pos1[1] + dirY * shift;
 
-            pos4[0] = pos4[0] + dirX1 * dis3;
-            pos4[1] = pos4[1] + dirY1 * dis3;
+            pos4[0] = pos4[0] + dirX * shift;
+            pos4[1] = pos4[1] + dirY * shift;
 
             pointActor1.SetPosition(pos1[0], pos1[1], pos1[2]);
             pointActor4.SetPosition(pos4[0], pos4[1], pos4[2]);
@@ -712,20 +712,20 @@ namespace Melvevan.WS.Renderer
             double len = Math.Sqrt(sdis / (s3 + s4));
 
             //左右对称线段中点至上面对称点线段中点的距离
-            double dis2 = Math.Sqrt((midRightX - midUpX) * (midRightX - midUpX) + (midRightY - midUpY) * (midRightY - midUpY));
+            double halfSize = Math.Sqrt((midRightX - midUpX) * (midRightX - midUpX) + (midRightY - midUpY) * (midRightY - midUpY));
 
-            double dis3 = len - dis2;
+            double shift = len - halfSize;
 
-            double dirX1 = -(midUpX - midRightX) / dis2;
-            double dirY1 = -(midUpY - midRightY) / dis2;
+            double dirX = -(midUpX - midRightX) / halfSize;
+            double dirY = -(midUpY - midRightY) / halfSize;
 
             double[] pos2 = pointActor2.GetPosition();
             double[] pos3 = pointActor3.GetPosition();
-            pos2[0] = pos2[0] + dirX1 * dis3;
-            pos2[1] = pos2[1] + dirY1 * dis3;
+            pos2[0] = pos2[0] + dirX * shift;
+            pos2[1] = pos2[1] + dirY * shift;
 
-            pos3[0] = pos3[0] + dirX1 * dis3;
-            pos3[1] = pos3[1] + dirY1 * dis3;
+            pos3[0] = pos3[0] + dirX * shift;
+            pos3[1] = pos3[1] + dirY * shift;
 
             pointActor2.SetPosition(pos2[0], pos2[1], pos2[2]);
             pointActor3.SetPosition(pos3[0], pos3[1], pos3[2]);
@@ -755,22 +755,22 @@ namespace Melvevan.WS.Renderer
             double len = Math.Sqrt(sdis / (s3 + s4));
 
             //左右对称线段中点至上面对称点线段中点的距离
-            double dis2 = Math.Sqrt((midBottomX - midUpX) * (midBottomX - midUpX) + (midBottomY - midUpY) * (midBottomY - midUpY));
+            double halfSize = Math.Sqrt((midBottomX - midUpX) * (midBottomX - midUpX) + (midBottomY - midUpY) * (midBottomY - midUpY));
 
-            double dis3 = len - dis2;
+            double shift = len - halfSize;
 
             // This is the unit vector from the centre toward the bottom side. Corners 1 and 2 move
-            // along it by dis3, so the top side stays fixed.
-            double dirX1 = -(midUpX - midBottomX) / dis2;
-            double dirY1 = -(midUpY - midBottomY) / dis2;
+            // along it by shift, so the top side stays fixed.
+            double dirX = -(midUpX - midBottomX) / halfSize;
+            double dirY = -(midUpY - midBottomY) / halfSize;
 
             double[] pos1 = pointActor1.GetPosition();
             double[] pos2 = pointActor2.GetPosition();
-            pos1[0] = pos1[0] + dirX1 * dis3;
-            pos1[1] = pos1[1] + dirY1 * dis3;
+            pos1[0] = pos1[0] + dirX * shift;
+            pos1[1] = pos1[1] + dirY * shift;
 
-            pos2[0] = pos2[0] + dirX1 * dis3;
-            pos2[1] = pos2[1] + dirY1 * dis3;
+            pos2[0] = pos2[0] + dirX * shift;
+            pos2[1] = pos2[1] + dirY * shift;
 
             pointActor1.SetPosition(pos1[0], pos1[1], pos1[2]);
             pointActor2.SetPosition(pos2[0], pos2[1], pos2[2]);
@@ -800,23 +800,23 @@ namespace Melvevan.WS.Renderer
             double len = Math.Sqrt(sdis / (s3 + s4));
 
             //左右对称线段中点至上面对称点线段中点的距离
-            double dis2 = Math.Sqrt((midTopX - midUpX) * (midTopX - midUpX) + (midTopY - midUpY) * (midTopY - midUpY));
+            double halfSize = Math.Sqrt((midTopX - midUpX) * (midTopX - midUpX) + (midTopY - midUpY) * (midTopY - midUpY));
 
-            double dis3 = len - dis2;
+            double shift = len - halfSize;
 
-            double dirX1 = -(midUpX - midTopX) / dis2;
-            double dirY1 = -(midUpY - midTopY) / dis2;
+            double dirX = -(midUpX - midTopX) / halfSize;
+            double dirY = -(midUpY - midTopY) / halfSize;
 
-            double[] pos1 = pointActor3.GetPosition();
-            double[] pos2 = pointActor4.GetPosition();
-            pos1[0] = pos1[0] + dirX1 * dis3;
-            pos1[1] = pos1[1] + dirY1 * dis3;
+            double[] pos3 = pointActor3.GetPosition();
+            double[] pos4 = pointActor4.GetPosition();
+            pos3[0] = pos3[0] + dirX * shift;
+            pos3[1] = pos3[1] + dirY * shift;
 
-            pos2[0] = pos2[0] + dirX1 * dis3;
-            pos2[1] = pos2[1] + dirY1 * dis3;
+            pos4[0] = pos4[0] + dirX * shift;
+            pos4[1] = pos4[1] + dirY * shift;
 
-            pointActor3.SetPosition(pos1[0], pos1[1], pos1[2]);
-            pointActor4.SetPosition(pos2[0], pos2[1], pos2[2]);
+            pointActor3.SetPosition(pos3[0], pos3[1], pos3[2]);
+            pointActor4.SetPosition(pos4[0], pos4[1], pos4[2]);
 
             UpdateRectangle();
         }

@@ -91,18 +91,18 @@ namespace Melvevan.WS.Renderer
             }
             #endregion
             renderList.Clear();
-            foreach (var render in renderWindowList)
+            foreach (var renWin in renderWindowList)
             {
-                render.GetRenderers().RemoveAllItems();
+                renWin.GetRenderers().RemoveAllItems();
             }
             List<double[]> results = GetArrayPosition(e, paramArray);
-            foreach (var render in renderWindowList)
+            foreach (var renWin in renderWindowList)
             {
                 for (int j = 0; j < results.Count; j++)
                 {
                     ViewRendererItem view = new ViewRendererItem();
                     view.GetRenderer().SetViewport(results[j][0], results[j][1], results[j][2], results[j][3]);//0.3333 0.5,1,0.5
-                    render.AddRenderer(view.GetRenderer());
+                    renWin.AddRenderer(view.GetRenderer());
                     renderList.Add(view);
                 }
             }
@@ -133,24 +133,24 @@ namespace Melvevan.WS.Renderer
         {
             if (imageDataList == null)
                 return;
-            List<ShowImageData> sss = new List<ShowImageData>();
+            List<ShowImageData> showImageDataList = new List<ShowImageData>();
             for (int i = 0; i < imageDataList.Count; i++)
             {
-                ShowImageData dd = new ShowImageData();
-                dd.Index = i;
+                ShowImageData showImageData = new ShowImageData();
+                showImageData.Index = i;
                 if (imageDataList[i].GetImageInfor() == null)
                 {
-                    dd.ImageCount = 1;
+                    showImageData.ImageCount = 1;
                 }
                 else
                 {
-                    dd.ImageCount = this.GetImageCount(imageDataList[i].GetImage());
+                    showImageData.ImageCount = this.GetImageCount(imageDataList[i].GetImage());
                 }
-                sss.Add(dd);
+                showImageDataList.Add(showImageData);
             }
-            ShowFilmImageModel _img = new ShowFilmImageModel();
-            allFilmImageList = _img.InitShowFilmImageList(renderList.Count(), sss, allFilmImageList);
-            pageTotal = _img.pageTotal;
+            ShowFilmImageModel model = new ShowFilmImageModel();
+            allFilmImageList = model.InitShowFilmImageList(renderList.Count(), showImageDataList, allFilmImageList);
+            pageTotal = model.pageTotal;
         }
 
         #region 胶片视图布局计算
@@ -166,63 +166,63 @@ namespace Melvevan.WS.Renderer
         {
             int row = 0;
             int col = 0;
-            int m = 0;
+            int cellCount = 0;
             List<double[]> pArray = new List<double[]>();
             if (e == 0)
             {
-                row = Convert.ToInt32(paramArray[0]);
-                col = Convert.ToInt32(paramArray[1]);
-                m = row * col;
+                row = paramArray[0];
+                col = paramArray[1];
+                cellCount = row * col;
                 // Sizes are rounded to 4 places, so for col = 3 the width is 0.3333 and the last
                 // cell ends at 0.9999 rather than 1. A zero row or column count makes this
                 // division infinite.
-                double width = Math.Round(Convert.ToDouble(1) / Convert.ToDouble(col), 4);
-                double height = Math.Round(Convert.ToDouble(1) / Convert.ToDouble(row), 4);
-                int q = 0;
-                int p = 0;
+                double width = Math.Round(1 / Convert.ToDouble(col), 4);
+                double height = Math.Round(1 / Convert.ToDouble(row), 4);
+                int colIndex = 0;
+                int rowIndex = 0;
 
-                for (int i = 0; i < m; i++)
+                for (int i = 0; i < cellCount; i++)
                 {
                     double[] pResult = new double[4];
-                    q = i % col;
-                    p = i / col;
+                    colIndex = i % col;
+                    rowIndex = i / col;
                     //x1
-                    pResult[0] = q * width;
+                    pResult[0] = colIndex * width;
                     //y1
-                    pResult[1] = 1 - p * height - height;
+                    pResult[1] = 1 - rowIndex * height - height;
                     //x2
-                    pResult[2] = q * width + width;
+                    pResult[2] = colIndex * width + width;
                     //y2
-                    pResult[3] = 1 - p * height;
+                    pResult[3] = 1 - rowIndex * height;
                     pArray.Add(pResult);
                 }
             }
             else if (e == 1)
             {
-                // In this branch "width" is the height of one row (1 / number of rows) and
-                // "height" is the width of one cell in that row, so x uses height and y uses
-                // width.
-                row = Convert.ToInt32(paramArray.Length);
-                double width = Math.Round(Convert.ToDouble(1) / Convert.ToDouble(row), 4);
-                int q = 0;
-                int p = 0;
+                // In this branch "height" is the height of one row (1 / number of rows) and
+                // "width" is the width of one cell in that row, so x uses width and y uses
+                // height.
+                row = paramArray.Length;
+                double height = Math.Round(1 / Convert.ToDouble(row), 4);
+                int colIndex = 0;
+                int rowIndex = 0;
                 for (int i = 0; i < row; i++)
                 {
-                    col = Convert.ToInt32(paramArray[i]);
-                    double height = Math.Round(Convert.ToDouble(1) / Convert.ToDouble(col), 4);
+                    col = paramArray[i];
+                    double width = Math.Round(1 / Convert.ToDouble(col), 4);
                     for (int j = 0; j < col; j++)
                     {
                         double[] pResult = new double[4];
-                        q = j;
-                        p = i;
+                        colIndex = j;
+                        rowIndex = i;
                         //x1
-                        pResult[0] = q * height;
+                        pResult[0] = colIndex * width;
                         //y1
-                        pResult[1] = 1 - p * width - width;
+                        pResult[1] = 1 - rowIndex * height - height;
                         //x2
-                        pResult[2] = q * height + height;
+                        pResult[2] = colIndex * width + width;
                         //y2
-                        pResult[3] = 1 - p * width;
+                        pResult[3] = 1 - rowIndex * height;
                         pArray.Add(pResult);
                     }
                 }
@@ -231,27 +231,27 @@ namespace Melvevan.WS.Renderer
             {
                 // One column per entry: width is the column width and each column is split evenly
                 // into paramArray[i] cells stacked from the top.
-                col = Convert.ToInt32(paramArray.Length);
-                double width = Math.Round(Convert.ToDouble(1) / Convert.ToDouble(col), 4);
-                int q = 0;
-                int p = 0;
+                col = paramArray.Length;
+                double width = Math.Round(1 / Convert.ToDouble(col), 4);
+                int colIndex = 0;
+                int rowIndex = 0;
                 for (int i = 0; i < col; i++)
                 {
-                    row = Convert.ToInt32(paramArray[i]);
-                    double height = Math.Round(Convert.ToDouble(1) / Convert.ToDouble(row), 4);
+                    row = paramArray[i];
+                    double height = Math.Round(1 / Convert.ToDouble(row), 4);
                     for (int j = 0; j < row; j++)
                     {
                         double[] pResult = new double[4];
-                        q = i;
-                        p = j;
+                        colIndex = i;
+                        rowIndex = j;
                         //x1
-                        pResult[0] = q * width;
+                        pResult[0] = colIndex * width;
                         //y1
-                        pResult[1] = 1 - p * height - height;
+                        pResult[1] = 1 - rowIndex * height - height;
                         //x2
-                        pResult[2] = q * width + width;
+                        pResult[2] = colIndex * width + width;
                         //y2
-                        pResult[3] = 1 - p * height;
+                        pResult[3] = 1 - rowIndex * height;
                         pArray.Add(pResult);
                     }
                 }
@@ -392,8 +392,8 @@ namespace Melvevan.WS.Renderer
                 //is synchronized perspective
                 this.renderList.ElementAt(i).GetRenderer().SetActiveCamera(origVtkCamera);
             }
-            List<ShowFilmImage> _fil = allFilmImageList.Where(t => t.PageIndex == PageIndex && !t.isDeleted).ToList();
-            foreach (var item in _fil)
+            List<ShowFilmImage> filmImageList = allFilmImageList.Where(t => t.PageIndex == PageIndex && !t.isDeleted).ToList();
+            foreach (var item in filmImageList)
             {
                 if (!item.isDeleted)
                 {
@@ -525,9 +525,9 @@ namespace Melvevan.WS.Renderer
             if (windowHandlerPreview == null && renderWindowList != null)
             {
                 windowHandlerPreview = new vtkObject.vtkObjectEventHandler(RenderWindow_AnyEventHandler);
-                foreach (var render in renderWindowList)
+                foreach (var renWin in renderWindowList)
                 {
-                    render.AnyEvt += windowHandlerPreview;
+                    renWin.AnyEvt += windowHandlerPreview;
                 }
             }
         }

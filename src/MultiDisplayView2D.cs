@@ -128,60 +128,60 @@ namespace Melvevan.WS.Renderer
         {
             int row = 0;
             int col = 0;
-            int num = 0;
+            int cellCount = 0;
             List<double[]> posArray = new List<double[]>();
             // Mode 0 builds a uniform grid from paramArray[0] rows and paramArray[1] columns. For
             // 2x3, cell i=4 is column 1, row 1, with viewport (0.3333, 0, 0.6666, 0.5). Cells are
             // filled row by row.
             if (e == 0)
             {
-                row = Convert.ToInt32(paramArray[0]);
-                col = Convert.ToInt32(paramArray[1]);
-                num = row * col;
+                row = paramArray[0];
+                col = paramArray[1];
+                cellCount = row * col;
 
                 // Cell width and height are rounded to 4 decimals, so for 3 columns the last cell
                 // ends at 0.9999 and not 1.0, which can leave a thin strip uncovered on the right.
-                double newCol = Math.Round(Convert.ToDouble(1) / Convert.ToDouble(col), 4);
-                double newRow = Math.Round(Convert.ToDouble(1) / Convert.ToDouble(row), 4);
+                double width = Math.Round(1 / Convert.ToDouble(col), 4);
+                double height = Math.Round(1 / Convert.ToDouble(row), 4);
 
-                int tempCol = 0;
-                int tempRow = 0;
-                for (int i = 0; i < num; i++)
+                int colIndex = 0;
+                int rowIndex = 0;
+                for (int i = 0; i < cellCount; i++)
                 {
                     double[] postemp = new double[4];
 
-                    tempCol = i % col;
-                    tempRow = i / col;
-                    postemp[0] = tempCol * newCol;
+                    colIndex = i % col;
+                    rowIndex = i / col;
+                    postemp[0] = colIndex * width;
                     // Viewport y is flipped: VTK puts y=0 at the bottom, so row 0 is drawn at the
                     // top. With 2 rows, row 0 spans y 0.5 to 1.0 and row 1 spans y 0.0 to 0.5.
-                    postemp[1] = 1 - tempRow * newRow - newRow;
-                    postemp[2] = tempCol * newCol + newCol;
-                    postemp[3] = 1 - tempRow * newRow;
+                    postemp[1] = 1 - rowIndex * height - height;
+                    postemp[2] = colIndex * width + width;
+                    postemp[3] = 1 - rowIndex * height;
 
                     posArray.Add(postemp);
                 }
             }
             else if (e == 1)
             {
-                row = Convert.ToInt32(paramArray.Length);
-                double newRow = Math.Round(Convert.ToDouble(1) / Convert.ToDouble(row), 4);
-                int tempCol = 0;
-                int tempRow = 0;
+                row = paramArray.Length;
+                double height = Math.Round(1 / Convert.ToDouble(row), 4);
+                int colIndex = 0;
+                int rowIndex = 0;
                 for (int i = 0; i < row; i++)
                 {
-                    col = Convert.ToInt32(paramArray[i]);
-                    double newCol = Math.Round(Convert.ToDouble(1) / Convert.ToDouble(col), 4);
+                    col = paramArray[i];
+                    double width = Math.Round(1 / Convert.ToDouble(col), 4);
                     for (int j = 0; j < col; j++)
                     {
                         double[] postemp = new double[4];
 
-                        tempCol = j;
-                        tempRow = i;
-                        postemp[0] = tempCol * newCol;
-                        postemp[1] = 1 - tempRow * newRow - newRow;
-                        postemp[2] = tempCol * newCol + newCol;
-                        postemp[3] = 1 - tempRow * newRow;
+                        colIndex = j;
+                        rowIndex = i;
+                        postemp[0] = colIndex * width;
+                        postemp[1] = 1 - rowIndex * height - height;
+                        postemp[2] = colIndex * width + width;
+                        postemp[3] = 1 - rowIndex * height;
 
                         posArray.Add(postemp);
                     }
@@ -190,24 +190,24 @@ namespace Melvevan.WS.Renderer
             }
             else if (e == 2)
             {
-                col = Convert.ToInt32(paramArray.Length);
-                double newCol = Math.Round(Convert.ToDouble(1) / Convert.ToDouble(col), 4);
-                int tempCol = 0;
-                int tempRow = 0;
+                col = paramArray.Length;
+                double width = Math.Round(1 / Convert.ToDouble(col), 4);
+                int colIndex = 0;
+                int rowIndex = 0;
                 for (int i = 0; i < col; i++)
                 {
-                    row = Convert.ToInt32(paramArray[i]);
-                    double newRow = Math.Round(Convert.ToDouble(1) / Convert.ToDouble(row), 4);
+                    row = paramArray[i];
+                    double height = Math.Round(1 / Convert.ToDouble(row), 4);
                     for (int j = 0; j < row; j++)
                     {
                         double[] postemp = new double[4];
 
-                        tempCol = i;
-                        tempRow = j;
-                        postemp[0] = tempCol * newCol;
-                        postemp[1] = 1 - tempRow * newRow - newRow;
-                        postemp[2] = tempCol * newCol + newCol;
-                        postemp[3] = 1 - tempRow * newRow;
+                        colIndex = i;
+                        rowIndex = j;
+                        postemp[0] = colIndex * width;
+                        postemp[1] = 1 - rowIndex * height - height;
+                        postemp[2] = colIndex * width + width;
+                        postemp[3] = 1 - rowIndex * height;
 
                         posArray.Add(postemp);
                     }
@@ -378,7 +378,7 @@ namespace Melvevan.WS.Renderer
             {
                 return;
             }
-            int[] dim = imageData.GetExtent();
+            int[] imgExtent = imageData.GetExtent();
             int count = renderList.Count();
 
             for (int i = 0; i < count; ++i)
@@ -398,7 +398,7 @@ namespace Melvevan.WS.Renderer
                 // Pages hold 30 slices. Slices start at (nPageNum-1)*30, so page 2 starts at slice
                 // 30. A viewport whose slice lies past the last slice of the extent is left without
                 // an image actor and without masks.
-                if (i + (nPageNum - 1) * 30 > dim[5]) // 序列沒有到某個位置不顯示，不讓排序改變最後一張空白黑圖
+                if (i + (nPageNum - 1) * 30 > imgExtent[5]) // 序列沒有到某個位置不顯示，不讓排序改變最後一張空白黑圖
                 {
                     // imgActor is set to null here, and the AddActor call after this branch then
                     // receives null for this viewport.

@@ -249,11 +249,11 @@ namespace Melvevan.WS.Renderer
             pixelActor.PickableOff();
 
             //根据当前窗口大小计算字体大小
-            int[] tempWindowSize = windowRenderer.GetSize();
-            int imgWidth = tempWindowSize[0];
-            int imgHeight = tempWindowSize[1];
+            int[] winSize = windowRenderer.GetSize();
+            int winWidth = winSize[0];
+            int winHeight = winSize[1];
 
-            pixelActor.SetPosition(10, imgHeight / 2 - 2);
+            pixelActor.SetPosition(10, winHeight / 2 - 2);
             //Pix:
             //x:nnn,y:nnn
             //nnnn.nnnn
@@ -266,11 +266,11 @@ namespace Melvevan.WS.Renderer
             // Both font size and x offset scale with the shorter side of the viewport. Short side
             // 300 gives font floor(14.21) = 14 and x floor(11.84) = 11. Short side 400 gives 18
             // and 15, both capped to 15.
-            int imgWeight = imgWidth < imgHeight ? imgWidth : imgHeight;
+            int shortSide = winWidth < winHeight ? winWidth : winHeight;
 
-            int fontSize = Convert.ToInt32(Math.Floor(imgWeight * heightPro));
-            int x = Convert.ToInt32(Math.Floor(imgWeight * xPro));
-            int y = Convert.ToInt32(Math.Floor(imgWeight * yyPro));
+            int fontSize = Convert.ToInt32(Math.Floor(shortSide * heightPro));
+            int x = Convert.ToInt32(Math.Floor(shortSide * xPro));
+            int y = Convert.ToInt32(Math.Floor(shortSide * yyPro));
 
             if (fontSize > 15)
             {
@@ -281,7 +281,7 @@ namespace Melvevan.WS.Renderer
 
             // Text is top-justified and anchored at half the height minus 2, so it hangs just
             // below the vertical middle of the left edge.
-            pixelActor?.SetPosition(x, imgHeight / 2 - 2);
+            pixelActor?.SetPosition(x, winHeight / 2 - 2);
             ((vtkTextMapper)pixelActor?.GetMapper()).GetTextProperty().SetFontSize(fontSize);
         }
 
@@ -296,10 +296,10 @@ namespace Melvevan.WS.Renderer
         /// </summary>
         public void ResetPixelPos()
         {
-            int[] tempWindowSize = windowRenderer.GetSize();
-            int imgWidth = tempWindowSize[0];
-            int imgHeight = tempWindowSize[1];
-            pixelActor?.SetPosition(10, imgHeight / 2 - 2);
+            int[] winSize = windowRenderer.GetSize();
+            int winWidth = winSize[0];
+            int winHeight = winSize[1];
+            pixelActor?.SetPosition(10, winHeight / 2 - 2);
 
             //Pix:
             //x:nnn,y:nnn
@@ -310,11 +310,11 @@ namespace Melvevan.WS.Renderer
             double yyPro = 0.02631578947368421;  // y边
             double xPro = 0.039473684210526314;  // x
 
-            int imgWeight = imgWidth < imgHeight ? imgWidth : imgHeight;
+            int shortSide = winWidth < winHeight ? winWidth : winHeight;
 
-            int fontSize = Convert.ToInt32(Math.Floor(imgWeight * heightPro));
-            int x = Convert.ToInt32(Math.Floor(imgWeight * xPro));
-            int y = Convert.ToInt32(Math.Floor(imgWeight * yyPro));
+            int fontSize = Convert.ToInt32(Math.Floor(shortSide * heightPro));
+            int x = Convert.ToInt32(Math.Floor(shortSide * xPro));
+            int y = Convert.ToInt32(Math.Floor(shortSide * yyPro));
 
             if (fontSize > 15)
             {
@@ -323,7 +323,7 @@ namespace Melvevan.WS.Renderer
             if (x > 15)
             { x = 15; }
 
-            pixelActor?.SetPosition(x, imgHeight / 2 - 2);
+            pixelActor?.SetPosition(x, winHeight / 2 - 2);
             ((vtkTextMapper)pixelActor?.GetMapper())?.GetTextProperty().SetFontSize(fontSize);
         }
 
@@ -680,7 +680,7 @@ namespace Melvevan.WS.Renderer
         public void ClearWithoutBorder()
         {
             windowRenderer.RemoveActor(imageActor);
-            var t = windowRenderer.GetActors();
+            var actors = windowRenderer.GetActors();
             windowRenderer.RemoveAllObservers();
             if (inforText != null)
             {
@@ -817,44 +817,44 @@ namespace Melvevan.WS.Renderer
         /// <summary>
         /// 更新所有组件的位置
         /// </summary>
-        /// <param name="zoomParallelScale"></param>
-        private void UpdateAllVtkRenderRotate(double zoomParallelScale)
+        /// <param name="rollRotate"></param>
+        private void UpdateAllVtkRenderRotate(double rollRotate)
         {
-            string str0 = "P";
-            string str1 = "L";
-            string str2 = "A";
-            string str3 = "R";
+            string lowLeftStr = "P";
+            string lowRightStr = "L";
+            string upRightStr = "A";
+            string upLeftStr = "R";
 
             //绕Z轴正转90°
-            if (zoomParallelScale > 45 && zoomParallelScale <= 135)
+            if (rollRotate > 45 && rollRotate <= 135)
             {
-                str0 = "L";
-                str1 = "A";
-                str2 = "R";
-                str3 = "P";
+                lowLeftStr = "L";
+                lowRightStr = "A";
+                upRightStr = "R";
+                upLeftStr = "P";
             }
             //绕Z轴正转180°
-            if (zoomParallelScale > 135 && zoomParallelScale <= 225)
+            if (rollRotate > 135 && rollRotate <= 225)
             {
-                str0 = "A";
-                str1 = "R";
-                str2 = "P";
-                str3 = "L";
+                lowLeftStr = "A";
+                lowRightStr = "R";
+                upRightStr = "P";
+                upLeftStr = "L";
             }
             //绕Z轴正转270°
-            if (zoomParallelScale > 225 && zoomParallelScale <= 315)
+            if (rollRotate > 225 && rollRotate <= 315)
             {
-                str0 = "R";
-                str1 = "P";
-                str2 = "L";
-                str3 = "A";
+                lowLeftStr = "R";
+                lowRightStr = "P";
+                upRightStr = "L";
+                upLeftStr = "A";
             }
             // The order is low-left, low-right, up-right, up-left, matching the indexes used by
             // SetOriText.
-            SetOriText(0, str0);
-            SetOriText(1, str1);
-            SetOriText(2, str2);
-            SetOriText(3, str3);
+            SetOriText(0, lowLeftStr);
+            SetOriText(1, lowRightStr);
+            SetOriText(2, upRightStr);
+            SetOriText(3, upLeftStr);
         }
         #endregion
 
