@@ -316,13 +316,13 @@ namespace Melvevan.WS.Renderer
             double[] pt4Pos = pointActor4.GetPosition();
 
             // The midpoint of diagonal corners 1 and 3 is the frame centre.
-            double midUpX = (pt1Pos[0] + pt3Pos[0]) / 2;
-            double midUpY = (pt1Pos[1] + pt3Pos[1]) / 2;
+            double centerX = (pt1Pos[0] + pt3Pos[0]) / 2;
+            double centerY = (pt1Pos[1] + pt3Pos[1]) / 2;
 
             // This is the centre-to-corner distance, half the diagonal. Every rotated corner is
             // rescaled back to this radius below, so the drift from rounding sin and cos does not
             // make the frame grow or shrink over repeated rotations.
-            double radius = Math.Sqrt((pt4Pos[0] - midUpX) * (pt4Pos[0] - midUpX) + (pt4Pos[1] - midUpY) * (pt4Pos[1] - midUpY));
+            double radius = Math.Sqrt((pt4Pos[0] - centerX) * (pt4Pos[0] - centerX) + (pt4Pos[1] - centerY) * (pt4Pos[1] - centerY));
 
             // Rounding to 5 places makes quarter turns exact, for example cos(90°) becomes 0
             // rather than a tiny remainder.
@@ -330,17 +330,17 @@ namespace Melvevan.WS.Renderer
             double cosValue = Math.Round(Math.Cos(d * 1.0 / 180 * Math.PI), 5);
 
             //以中间线段的中点为原点建立局部坐标系
-            pt1Pos[0] = pt1Pos[0] - midUpX;
-            pt1Pos[1] = pt1Pos[1] - midUpY;
+            pt1Pos[0] = pt1Pos[0] - centerX;
+            pt1Pos[1] = pt1Pos[1] - centerY;
 
-            pt2Pos[0] = pt2Pos[0] - midUpX;
-            pt2Pos[1] = pt2Pos[1] - midUpY;
+            pt2Pos[0] = pt2Pos[0] - centerX;
+            pt2Pos[1] = pt2Pos[1] - centerY;
 
-            pt3Pos[0] = pt3Pos[0] - midUpX;
-            pt3Pos[1] = pt3Pos[1] - midUpY;
+            pt3Pos[0] = pt3Pos[0] - centerX;
+            pt3Pos[1] = pt3Pos[1] - centerY;
 
-            pt4Pos[0] = pt4Pos[0] - midUpX;
-            pt4Pos[1] = pt4Pos[1] - midUpY;
+            pt4Pos[0] = pt4Pos[0] - centerX;
+            pt4Pos[1] = pt4Pos[1] - centerY;
 
             //1对应下左点
             double oldX = pt1Pos[0];
@@ -382,17 +382,17 @@ namespace Melvevan.WS.Renderer
             pt4Pos[0] = pt4Pos[0] / dis * radius;
             pt4Pos[1] = pt4Pos[1] / dis * radius;
 
-            pt1Pos[0] = pt1Pos[0] + midUpX;
-            pt1Pos[1] = pt1Pos[1] + midUpY;
+            pt1Pos[0] = pt1Pos[0] + centerX;
+            pt1Pos[1] = pt1Pos[1] + centerY;
 
-            pt2Pos[0] = pt2Pos[0] + midUpX;
-            pt2Pos[1] = pt2Pos[1] + midUpY;
+            pt2Pos[0] = pt2Pos[0] + centerX;
+            pt2Pos[1] = pt2Pos[1] + centerY;
 
-            pt3Pos[0] = pt3Pos[0] + midUpX;
-            pt3Pos[1] = pt3Pos[1] + midUpY;
+            pt3Pos[0] = pt3Pos[0] + centerX;
+            pt3Pos[1] = pt3Pos[1] + centerY;
 
-            pt4Pos[0] = pt4Pos[0] + midUpX;
-            pt4Pos[1] = pt4Pos[1] + midUpY;
+            pt4Pos[0] = pt4Pos[0] + centerX;
+            pt4Pos[1] = pt4Pos[1] + centerY;
 
             // Corners are written at lowLeft z + 5 and sides at lowLeft z, regardless of the z
             // they had before.
@@ -428,26 +428,26 @@ namespace Melvevan.WS.Renderer
             double[] pt3Pos = pointActor3.GetPosition();
             double[] pt4Pos = pointActor4.GetPosition();
 
-            double midUpX = (pt1Pos[0] + pt3Pos[0]) / 2;
-            double midUpY = (pt1Pos[1] + pt3Pos[1]) / 2;
+            double centerX = (pt1Pos[0] + pt3Pos[0]) / 2;
+            double centerY = (pt1Pos[1] + pt3Pos[1]) / 2;
 
-            double radius = Math.Sqrt((pt4Pos[0] - midUpX) * (pt4Pos[0] - midUpX) + (pt4Pos[1] - midUpY) * (pt4Pos[1] - midUpY));
+            double radius = Math.Sqrt((pt4Pos[0] - centerX) * (pt4Pos[0] - centerX) + (pt4Pos[1] - centerY) * (pt4Pos[1] - centerY));
 
             double sinValue = Math.Round(Math.Sin(d * 1.0 / 180 * Math.PI), 5);
             double cosValue = Math.Round(Math.Cos(d * 1.0 / 180 * Math.PI), 5);
 
             //以中间线段的中点为原点建立局部坐标系
-            pt1Pos[0] = pt1Pos[0] - midUpX;
-            pt1Pos[1] = pt1Pos[1] - midUpY;
+            pt1Pos[0] = pt1Pos[0] - centerX;
+            pt1Pos[1] = pt1Pos[1] - centerY;
 
-            pt2Pos[0] = pt2Pos[0] - midUpX;
-            pt2Pos[1] = pt2Pos[1] - midUpY;
+            pt2Pos[0] = pt2Pos[0] - centerX;
+            pt2Pos[1] = pt2Pos[1] - centerY;
 
-            pt3Pos[0] = pt3Pos[0] - midUpX;
-            pt3Pos[1] = pt3Pos[1] - midUpY;
+            pt3Pos[0] = pt3Pos[0] - centerX;
+            pt3Pos[1] = pt3Pos[1] - centerY;
 
-            pt4Pos[0] = pt4Pos[0] - midUpX;
-            pt4Pos[1] = pt4Pos[1] - midUpY;
+            pt4Pos[0] = pt4Pos[0] - centerX;
+            pt4Pos[1] = pt4Pos[1] - centerY;
 
             //1对应下左点
             double oldX = pt1Pos[0];
@@ -486,17 +486,17 @@ namespace Melvevan.WS.Renderer
             pt4Pos[0] = pt4Pos[0] / dis * radius;
             pt4Pos[1] = pt4Pos[1] / dis * radius;
 
-            pt1Pos[0] = pt1Pos[0] + midUpX;
-            pt1Pos[1] = pt1Pos[1] + midUpY;
+            pt1Pos[0] = pt1Pos[0] + centerX;
+            pt1Pos[1] = pt1Pos[1] + centerY;
 
-            pt2Pos[0] = pt2Pos[0] + midUpX;
-            pt2Pos[1] = pt2Pos[1] + midUpY;
+            pt2Pos[0] = pt2Pos[0] + centerX;
+            pt2Pos[1] = pt2Pos[1] + centerY;
 
-            pt3Pos[0] = pt3Pos[0] + midUpX;
-            pt3Pos[1] = pt3Pos[1] + midUpY;
+            pt3Pos[0] = pt3Pos[0] + centerX;
+            pt3Pos[1] = pt3Pos[1] + centerY;
 
-            pt4Pos[0] = pt4Pos[0] + midUpX;
-            pt4Pos[1] = pt4Pos[1] + midUpY;
+            pt4Pos[0] = pt4Pos[0] + centerX;
+            pt4Pos[1] = pt4Pos[1] + centerY;
 
             pointActor1.SetPosition(pt1Pos[0], pt1Pos[1], lowLeft[2] + 5);
             pointActor2.SetPosition(pt2Pos[0], pt2Pos[1], lowLeft[2] + 5);
@@ -639,30 +639,30 @@ namespace Melvevan.WS.Renderer
         //移动左边线段
         public void MoveLeftLine(double x, double y, double z)
         {
-            // midUp is the centre. midLeft is the midpoint of corners 1 and 2, the bottom side, so
-            // centre→midLeft runs parallel to the left side. midTop is the midpoint of corners 1
+            // center is the frame centre. axis is the midpoint of corners 1 and 2, the bottom side, so
+            // centre→axis runs parallel to the left side. midLeft is the midpoint of corners 1
             // and 4, the left side itself.
-            double midUpX = (pointActor1.GetPosition()[0] + pointActor3.GetPosition()[0]) / 2;
-            double midUpY = (pointActor1.GetPosition()[1] + pointActor3.GetPosition()[1]) / 2;
-            double midLeftX = (pointActor1.GetPosition()[0] + pointActor2.GetPosition()[0]) / 2;
-            double midLeftY = (pointActor1.GetPosition()[1] + pointActor2.GetPosition()[1]) / 2;
-            double midTopX = (pointActor1.GetPosition()[0] + pointActor4.GetPosition()[0]) / 2;
-            double midTopY = (pointActor1.GetPosition()[1] + pointActor4.GetPosition()[1]) / 2;
+            double centerX = (pointActor1.GetPosition()[0] + pointActor3.GetPosition()[0]) / 2;
+            double centerY = (pointActor1.GetPosition()[1] + pointActor3.GetPosition()[1]) / 2;
+            double axisX = (pointActor1.GetPosition()[0] + pointActor2.GetPosition()[0]) / 2;
+            double axisY = (pointActor1.GetPosition()[1] + pointActor2.GetPosition()[1]) / 2;
+            double midLeftX = (pointActor1.GetPosition()[0] + pointActor4.GetPosition()[0]) / 2;
+            double midLeftY = (pointActor1.GetPosition()[1] + pointActor4.GetPosition()[1]) / 2;
 
-            // len is the perpendicular distance from the cursor to the axis through the centre and
-            // midLeft. It is an absolute value, so a cursor on the right half gives the same width
+            // len is the perpendicular distance from the cursor to the line through center and
+            // axis. It is an absolute value, so a cursor on the right half gives the same width
             // as its mirror image on the left.
-            double s1 = (x - midUpX) * (midLeftY - midUpY);
-            double s2 = (y - midUpY) * (midUpX - midLeftX);
+            double s1 = (x - centerX) * (axisY - centerY);
+            double s2 = (y - centerY) * (centerX - axisX);
             double dis = s1 + s2;
             double sdis = dis * dis;
-            double s3 = (midLeftX - midUpX) * (midLeftX - midUpX);
-            double s4 = (midLeftY - midUpY) * (midLeftY - midUpY);
+            double s3 = (axisX - centerX) * (axisX - centerX);
+            double s4 = (axisY - centerY) * (axisY - centerY);
 
             double len = Math.Sqrt(sdis / (s3 + s4));
 
             //左右对称线段中点至上面对称点线段中点的距离
-            double halfSize = Math.Sqrt((midTopX - midUpX) * (midTopX - midUpX) + (midTopY - midUpY) * (midTopY - midUpY));
+            double halfSize = Math.Sqrt((midLeftX - centerX) * (midLeftX - centerX) + (midLeftY - centerY) * (midLeftY - centerY));
 
             // halfSize is the current half-width, so shift is how far the left side moves outward. For
             // example, with a frame from (0,0) to (10,4) and the cursor at x=-2: len=7, halfSize=5 and
@@ -671,8 +671,8 @@ namespace Melvevan.WS.Renderer
 
             // This is the unit vector from the centre toward the left side. A zero-width frame
             // makes halfSize zero and the division produces NaN.
-            double dirX = -(midUpX - midTopX) / halfSize;
-            double dirY = -(midUpY - midTopY) / halfSize;
+            double dirX = -(centerX - midLeftX) / halfSize;
+            double dirY = -(centerY - midLeftY) / halfSize;
 
             double[] pos1 = pointActor1.GetPosition();
             double[] pos4 = pointActor4.GetPosition();
@@ -695,29 +695,29 @@ namespace Melvevan.WS.Renderer
         {
             // Same scheme as MoveLeftLine. midRight is the midpoint of corners 2 and 3, and only
             // those two corners move, so the left side stays fixed.
-            double midUpX = (pointActor1.GetPosition()[0] + pointActor3.GetPosition()[0]) / 2;
-            double midUpY = (pointActor1.GetPosition()[1] + pointActor3.GetPosition()[1]) / 2;
-            double midLeftX = (pointActor1.GetPosition()[0] + pointActor2.GetPosition()[0]) / 2;
-            double midLeftY = (pointActor1.GetPosition()[1] + pointActor2.GetPosition()[1]) / 2;
+            double centerX = (pointActor1.GetPosition()[0] + pointActor3.GetPosition()[0]) / 2;
+            double centerY = (pointActor1.GetPosition()[1] + pointActor3.GetPosition()[1]) / 2;
+            double axisX = (pointActor1.GetPosition()[0] + pointActor2.GetPosition()[0]) / 2;
+            double axisY = (pointActor1.GetPosition()[1] + pointActor2.GetPosition()[1]) / 2;
             double midRightX = (pointActor2.GetPosition()[0] + pointActor3.GetPosition()[0]) / 2;
             double midRightY = (pointActor2.GetPosition()[1] + pointActor3.GetPosition()[1]) / 2;
 
-            double s1 = (x - midUpX) * (midLeftY - midUpY);
-            double s2 = (y - midUpY) * (midUpX - midLeftX);
+            double s1 = (x - centerX) * (axisY - centerY);
+            double s2 = (y - centerY) * (centerX - axisX);
             double dis = s1 + s2;
             double sdis = dis * dis;
-            double s3 = (midLeftX - midUpX) * (midLeftX - midUpX);
-            double s4 = (midLeftY - midUpY) * (midLeftY - midUpY);
+            double s3 = (axisX - centerX) * (axisX - centerX);
+            double s4 = (axisY - centerY) * (axisY - centerY);
 
             double len = Math.Sqrt(sdis / (s3 + s4));
 
             //左右对称线段中点至上面对称点线段中点的距离
-            double halfSize = Math.Sqrt((midRightX - midUpX) * (midRightX - midUpX) + (midRightY - midUpY) * (midRightY - midUpY));
+            double halfSize = Math.Sqrt((midRightX - centerX) * (midRightX - centerX) + (midRightY - centerY) * (midRightY - centerY));
 
             double shift = len - halfSize;
 
-            double dirX = -(midUpX - midRightX) / halfSize;
-            double dirY = -(midUpY - midRightY) / halfSize;
+            double dirX = -(centerX - midRightX) / halfSize;
+            double dirY = -(centerY - midRightY) / halfSize;
 
             double[] pos2 = pointActor2.GetPosition();
             double[] pos3 = pointActor3.GetPosition();
@@ -736,33 +736,33 @@ namespace Melvevan.WS.Renderer
         //移动下边线段
         public void MoveBottomLine(double x, double y, double z)
         {
-            // Same scheme turned 90°. midLeft here is the midpoint of corners 1 and 4, so the axis
+            // Same scheme turned 90°. axis here is the midpoint of corners 1 and 4, so the axis
             // runs parallel to the bottom side, and len is the cursor's distance from it.
-            double midUpX = (pointActor1.GetPosition()[0] + pointActor3.GetPosition()[0]) / 2;
-            double midUpY = (pointActor1.GetPosition()[1] + pointActor3.GetPosition()[1]) / 2;
-            double midLeftX = (pointActor1.GetPosition()[0] + pointActor4.GetPosition()[0]) / 2;
-            double midLeftY = (pointActor1.GetPosition()[1] + pointActor4.GetPosition()[1]) / 2;
+            double centerX = (pointActor1.GetPosition()[0] + pointActor3.GetPosition()[0]) / 2;
+            double centerY = (pointActor1.GetPosition()[1] + pointActor3.GetPosition()[1]) / 2;
+            double axisX = (pointActor1.GetPosition()[0] + pointActor4.GetPosition()[0]) / 2;
+            double axisY = (pointActor1.GetPosition()[1] + pointActor4.GetPosition()[1]) / 2;
             double midBottomX = (pointActor2.GetPosition()[0] + pointActor1.GetPosition()[0]) / 2;
             double midBottomY = (pointActor2.GetPosition()[1] + pointActor1.GetPosition()[1]) / 2;
 
-            double s1 = (x - midUpX) * (midLeftY - midUpY);
-            double s2 = (y - midUpY) * (midUpX - midLeftX);
+            double s1 = (x - centerX) * (axisY - centerY);
+            double s2 = (y - centerY) * (centerX - axisX);
             double dis = s1 + s2;
             double sdis = dis * dis;
-            double s3 = (midLeftX - midUpX) * (midLeftX - midUpX);
-            double s4 = (midLeftY - midUpY) * (midLeftY - midUpY);
+            double s3 = (axisX - centerX) * (axisX - centerX);
+            double s4 = (axisY - centerY) * (axisY - centerY);
 
             double len = Math.Sqrt(sdis / (s3 + s4));
 
             //左右对称线段中点至上面对称点线段中点的距离
-            double halfSize = Math.Sqrt((midBottomX - midUpX) * (midBottomX - midUpX) + (midBottomY - midUpY) * (midBottomY - midUpY));
+            double halfSize = Math.Sqrt((midBottomX - centerX) * (midBottomX - centerX) + (midBottomY - centerY) * (midBottomY - centerY));
 
             double shift = len - halfSize;
 
             // This is the unit vector from the centre toward the bottom side. Corners 1 and 2 move
             // along it by shift, so the top side stays fixed.
-            double dirX = -(midUpX - midBottomX) / halfSize;
-            double dirY = -(midUpY - midBottomY) / halfSize;
+            double dirX = -(centerX - midBottomX) / halfSize;
+            double dirY = -(centerY - midBottomY) / halfSize;
 
             double[] pos1 = pointActor1.GetPosition();
             double[] pos2 = pointActor2.GetPosition();
@@ -783,29 +783,29 @@ namespace Melvevan.WS.Renderer
         {
             // Like MoveBottomLine, but measured toward midTop, the midpoint of corners 3 and 4.
             // Only corners 3 and 4 move.
-            double midUpX = (pointActor1.GetPosition()[0] + pointActor3.GetPosition()[0]) / 2;
-            double midUpY = (pointActor1.GetPosition()[1] + pointActor3.GetPosition()[1]) / 2;
-            double midLeftX = (pointActor1.GetPosition()[0] + pointActor4.GetPosition()[0]) / 2;
-            double midLeftY = (pointActor1.GetPosition()[1] + pointActor4.GetPosition()[1]) / 2;
+            double centerX = (pointActor1.GetPosition()[0] + pointActor3.GetPosition()[0]) / 2;
+            double centerY = (pointActor1.GetPosition()[1] + pointActor3.GetPosition()[1]) / 2;
+            double axisX = (pointActor1.GetPosition()[0] + pointActor4.GetPosition()[0]) / 2;
+            double axisY = (pointActor1.GetPosition()[1] + pointActor4.GetPosition()[1]) / 2;
             double midTopX = (pointActor3.GetPosition()[0] + pointActor4.GetPosition()[0]) / 2;
             double midTopY = (pointActor3.GetPosition()[1] + pointActor4.GetPosition()[1]) / 2;
 
-            double s1 = (x - midUpX) * (midLeftY - midUpY);
-            double s2 = (y - midUpY) * (midUpX - midLeftX);
+            double s1 = (x - centerX) * (axisY - centerY);
+            double s2 = (y - centerY) * (centerX - axisX);
             double dis = s1 + s2;
             double sdis = dis * dis;
-            double s3 = (midLeftX - midUpX) * (midLeftX - midUpX);
-            double s4 = (midLeftY - midUpY) * (midLeftY - midUpY);
+            double s3 = (axisX - centerX) * (axisX - centerX);
+            double s4 = (axisY - centerY) * (axisY - centerY);
 
             double len = Math.Sqrt(sdis / (s3 + s4));
 
             //左右对称线段中点至上面对称点线段中点的距离
-            double halfSize = Math.Sqrt((midTopX - midUpX) * (midTopX - midUpX) + (midTopY - midUpY) * (midTopY - midUpY));
+            double halfSize = Math.Sqrt((midTopX - centerX) * (midTopX - centerX) + (midTopY - centerY) * (midTopY - centerY));
 
             double shift = len - halfSize;
 
-            double dirX = -(midUpX - midTopX) / halfSize;
-            double dirY = -(midUpY - midTopY) / halfSize;
+            double dirX = -(centerX - midTopX) / halfSize;
+            double dirY = -(centerY - midTopY) / halfSize;
 
             double[] pos3 = pointActor3.GetPosition();
             double[] pos4 = pointActor4.GetPosition();
